@@ -406,7 +406,7 @@ namespace GARTATRO
             IDbConnection sqlConn = NewDbConnection(HttpContext.Current.Application[Ls1.Connection].ToString());
             IDbCommand sqlCmd = NewDbCommand(commandText, sqlConn);
 
-            IDbCommand sqlCmd1 = NewDbCommand("set @return_value=SCOPE_IDENTITY()", sqlConn);
+            IDbCommand sqlCmd1 = NewDbCommand("SELECT @@IDENTITY", sqlConn);
 
             foreach (DbParameter p in parameterValues)
             {

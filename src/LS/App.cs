@@ -1,9 +1,6 @@
 using System.Configuration;
 using System.Web;
 using System.Web.UI;
-using LS.UI.Common;
-using LS.WS.Common;
-using LS.DAO;
 
 namespace LS {
     /// <summary>

@@ -160,7 +160,11 @@ namespace LS
         /// int outside that range to LicenseType does not throw. It yields an unnamed value that
         /// matches none of these members.
         /// </summary>
-        NetworkSupport = 7
+        NetworkSupport = 7,
+        ///<summary>
+        /// A key that does not validate: no license, so the console stays on freeware
+        ///</summary>
+        NoLicense = Freeware
     }
 
     /// <summary>

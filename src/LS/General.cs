@@ -596,7 +596,7 @@ namespace LS
 
         public static bool ValidStatus()
         {
-            return ((WebUser)HttpContext.Current.Session[dg.aid(-900313325)]).License.Edition != License.Editions.freeware;
+            return ((WebUser)HttpContext.Current.Session[dg.aid(-900313325)]).License.Edition != LicenseType.Freeware;
         }
 
         public static DateTime fixdate(string thedate, string dateformat)

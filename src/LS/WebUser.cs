@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
-using System.DirectoryServices.AccountManagement;
 using System.Globalization;
 using System.Security.Principal;
 using System.Web;

@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using LS.DAL;
 
 namespace LS.WS
 {
@@ -122,7 +121,7 @@ namespace LS.WS
                     n = 1;
                     row++;
                 }
-                DB.ExecuteNonQuery("Update Events_Accounts Set position=@Position,row=@row Where Account_ID=@Account_ID", DB.NewDBParameter("@Account_ID", (int) r["AccountName"]), DB.NewDBParameter("@Position", n), DB.NewDBParameter("@row", row));
+                DB.ExecuteNonQuery("Update Events_Accounts Set position=@Position,row=@row Where Account_ID=@Account_ID", DB.NewDBParameter("@Account_ID", (int) r["Account_ID"]), DB.NewDBParameter("@Position", n), DB.NewDBParameter("@row", row));
             }
             DB.ExecuteNonQuery("Update Events_Pagename Set Template=@templateid Where Pagename_ID=@Tab_ID", DB.NewDBParameter("@templateid", templateidStr), DB.NewDBParameter("@Tab_ID", tabidStr));
         }

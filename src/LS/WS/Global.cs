@@ -20,16 +20,16 @@ namespace LS.WS
         public static void Application_Start(object sender, EventArgs e)
         {
             HttpContext context = HttpContext.Current;
-            context.Application["Security"] = new System.Collections.Hashtable();
+            context.Application["objects"] = new System.Collections.Hashtable();
             context.Application["Constring"] = System.Configuration.ConfigurationManager.ConnectionStrings["WEBDBConnectionString"].ConnectionString;
             string strActivationlicensekeyProductpath = context.Server.MapPath("secretdata/") + "Activationlicensekey.txt";
             AppDomain.CurrentDomain.SetData("DataDirectory", strActivationlicensekeyProductpath);
             if (System.Configuration.ConfigurationManager.ConnectionStrings["WEBDBConnectionString"].ProviderName.ToLower() != "system.data.sqlserverce.4.0") {
-                context.Application["sqlserverce"] = false;
+                context.Application["sqlserverce"] = true;
                 context.Application["connection"] = DB.NewDbConnection(HttpContext.Current.Application["Constring"].ToString());
                 ((System.Data.IDbConnection)context.Application["connection"]).Open();
             } else {
-                context.Application["sqlserverce"] = true;
+                context.Application["sqlserverce"] = false;
             }
             context.Application["Constring"] = System.Configuration.ConfigurationManager.ConnectionStrings["WEBDBConnectionString"].ConnectionString;
             System.IO.StreamReader sr = null;
@@ -58,7 +58,7 @@ namespace LS.WS
                 context.Session["User"] = new WebUser();
             }
             User.Current().CheckWebsiteAccess();
-            context.Session["StartUpadtecheck"] = bool.FalseString;
+            context.Session["startupdatecheck"] = bool.FalseString;
         }
         public static void Application_Error(object sender, EventArgs e)
         {

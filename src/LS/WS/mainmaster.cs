@@ -16,7 +16,7 @@ namespace LS.WS
             browsercheck = false;
             webversion = string.Empty;
             serviceversion = string.Empty;
-            dsTabs = DB.ExecuteObject("select * from pagestabs WITH (READUNCOMMITTED) where pagestabs.pageid = @pageid and pagestabs.userid is null order by tabid", DB.NewDBParameter("@pageid", User.Current().PageID));
+            dsTabs = DB.ExecuteDataset("select * from pagestabs WITH (READUNCOMMITTED) where pagestabs.pageid = @pageid and pagestabs.userid is null order by tabid", DB.NewDBParameter("@pageid", User.Current().PageID));
             dsdomains = DB.GetDataFromCache(true, 30, "Domain", "Domain");
             dsdevices = DB.GetDataFromCache(true, 30, "Devices", "Devices");
             dsassetgroups = DB.GetDataFromCache(true, 30, "Assetgroups", "Assetgroups");
@@ -26,7 +26,7 @@ namespace LS.WS
                     browsercheck = true;
                 }
             }
-            if (context.Session["startupdatecheck"] == null) {
+            if (!bool.TrueString.Equals(context.Session["startupdatecheck"])) {
                 context.Session["startupdatecheck"] = bool.TrueString;
                 DataTable dtcheckophaalnieuweupdate = DB.ExecuteDataset("exec dbo.spGetSettings ", new object[0]);
                 if (dtcheckophaalnieuweupdate.Rows.Count > 0 && (bool)dtcheckophaalnieuweupdate.Rows[0]["UpdateCheck"]) {

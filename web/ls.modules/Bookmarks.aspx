@@ -1,0 +1,2 @@
+<%@ Page Language="C#" Inherits="LS.BaseControl" %>
+<form id="WidgetForm" runat="server"></form>
