@@ -34,8 +34,6 @@ public sealed class Site : IDisposable
         start.Environment["WEB"] = Web;
         start.Environment["NOBUILD"] = "1";
         server = Process.Start(start);
-        server.OutputDataReceived += (s, e) => { };
-        server.ErrorDataReceived += (s, e) => { };
         server.BeginOutputReadLine();
         server.BeginErrorReadLine();
         using var probe = new HttpClient();

@@ -27,7 +27,10 @@ namespace LS.Pages
             domains.DataSource = dsdomains;
             devices.DataSource = dsdevices;
             assetgroups.DataSource = dsassetgroups;
-            DataBind();
+            tabs.DataBind();
+            domains.DataBind();
+            devices.DataBind();
+            assetgroups.DataBind();
         }
     }
 }
