@@ -66,3 +66,19 @@ CREATE TABLE AssetGroups (AssetGroupsID INTEGER PRIMARY KEY AUTOINCREMENT, Asset
 INSERT INTO objects VALUES ('Domain', 'SELECT Domain, COUNT(*) AS Total FROM tblAssets GROUP BY Domain ORDER BY Domain');
 INSERT INTO objects VALUES ('Devices', 'SELECT AssetType, COUNT(*) AS Total FROM tblAssets GROUP BY AssetType ORDER BY AssetType');
 INSERT INTO objects VALUES ('Assetgroups', 'SELECT AssetGroupsID, AssetGroupName FROM AssetGroups ORDER BY AssetGroupName');
+
+-- Dashboard tabs, widgets and user settings
+
+-- Asset pages
+
+-- Reports, query builder and exports
+
+-- Scan credentials and the first-run wizard
+
+-- Scanning servers, queue, log, database and about pages
+
+-- Software licences and product keys
+
+-- Asset mapping and asset groups
+
+-- Configuration pages
