@@ -72,6 +72,21 @@ INSERT INTO objects VALUES ('Assetgroups', 'SELECT AssetGroupsID, AssetGroupName
 -- Asset pages
 
 -- Reports, query builder and exports
+-- newqueries keeps the last counted row total of each report; newreports the reports kept as SQL; report
+-- and query the reports the query builder saves (title, SQL); AdHoc the reports of the report editor.
+CREATE TABLE newqueries (id nvarchar(255) COLLATE NOCASE PRIMARY KEY, total int, modified datetime);
+CREATE TABLE newreports (id nvarchar(255) COLLATE NOCASE PRIMARY KEY, name nvarchar(255), sqlstatement ntext);
+CREATE TABLE report (report nvarchar(255) COLLATE NOCASE PRIMARY KEY, reptitle nvarchar(255), lastrun datetime, username nvarchar(255));
+CREATE TABLE query (queryname nvarchar(255) COLLATE NOCASE, queryvalue ntext, rptgroup nvarchar(255), type nvarchar(50));
+CREATE TABLE AdHoc (ID nvarchar(255) COLLATE NOCASE PRIMARY KEY, SQLcode ntext, lastchanged datetime, lastchangedby nvarchar(255));
+INSERT INTO objects VALUES ('Page_GetReport', 'SELECT name AS Name FROM newreports WHERE id = @reportid');
+INSERT INTO objects VALUES ('Page_ResetTotal', 'UPDATE newqueries SET total = NULL WHERE id = @reportid');
+INSERT INTO objects VALUES ('Report_UpdateTotal_hos', 'UPDATE newqueries SET modified = NULL WHERE id = @reportid');
+-- The change log of the assets, by change type; trends count its changes a day.
+CREATE TABLE tblChangeLog (ChangeID INTEGER PRIMARY KEY AUTOINCREMENT, AssetID int, ChangeType nvarchar(50), Description nvarchar(4000), Changed datetime);
+INSERT INTO objects VALUES ('change_overview', 'SELECT ChangeType, COUNT(*) AS Total FROM tblChangeLog GROUP BY ChangeType ORDER BY ChangeType');
+INSERT INTO objects VALUES ('GetChangeLog_AssetChange', 'SELECT c.AssetID, a.AssetName, a.IPAddress, c.Description, c.Changed FROM tblChangeLog c LEFT JOIN tblAssets a ON a.AssetID = c.AssetID WHERE c.ChangeType = ''AssetChange'' ORDER BY c.Changed DESC');
+INSERT INTO objects VALUES ('getTrendsData', 'SELECT date(Changed) AS Day, ChangeType, COUNT(*) AS Changes FROM tblChangeLog GROUP BY date(Changed), ChangeType ORDER BY Day, ChangeType');
 
 -- Scan credentials and the first-run wizard
 

@@ -19,7 +19,7 @@ namespace LS.WS
             HttpContext current = HttpContext.Current;
             User.Current().CheckRoleRedirect(WebRole.EditReports);
 
-            if (User.Current().License.Edition == Edition.Free)
+            if (User.Current().License.Edition == LicenseType.Freeware)
                 current.Response.Redirect("ReportSetup.aspx");
 
             if (current.Request["ReportID"] == null)

@@ -21,6 +21,7 @@ namespace LS.WS
         {
             HttpContext context = HttpContext.Current;
             context.Application["objects"] = new System.Collections.Hashtable();
+            context.Application["UseQueue"] = false;
             context.Application["Constring"] = System.Configuration.ConfigurationManager.ConnectionStrings["WEBDBConnectionString"].ConnectionString;
             string strActivationlicensekeyProductpath = context.Server.MapPath("secretdata/") + "Activationlicensekey.txt";
             AppDomain.CurrentDomain.SetData("DataDirectory", strActivationlicensekeyProductpath);

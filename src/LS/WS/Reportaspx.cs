@@ -46,7 +46,7 @@ namespace LS.WS
                 result = DB.ExecuteObject("GetChangeLog_" + strpage);
                 title = "Change log for '" + strpage + "' report";
                 readonlyrep = true;
-                url = "Default.aspx?id=ChangeLog&changetype=" + strpage + "&title=" + title;
+                url = "Report.aspx?id=changelog&changetype=" + strpage + "&title=" + title;
             }
 
             else if (!string.IsNullOrEmpty(context.Request["id"]))
@@ -92,7 +92,7 @@ namespace LS.WS
                 }
 
                 if(dbParams.Length != 0)
-                    dbParams = Strings.Mid(dbParams, 1, dbParams.Length - 1);
+                    dbParams = Strings.Mid(dbParams, 0, dbParams.Length - 1);
                 
             }
 
