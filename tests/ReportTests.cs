@@ -97,6 +97,22 @@ public class ReportTests
     }
 
     [Fact]
+    public void WithScheduledReportsARecentTotalIsTakenFromTheStoreAndAnOldOneRecounted()
+    {
+        site.Sql("INSERT INTO Sys_ScheduledReports (id, Status) VALUES (900, 1), (901, 2);" +
+                 "INSERT INTO objects VALUES ('rptCached', 'SELECT AssetID FROM tblAssets WHERE 1 = 0');" +
+                 "INSERT INTO objects VALUES ('rptStale', 'SELECT AssetID FROM tblAssets WHERE 1 = 0');" +
+                 "INSERT INTO newqueries (id, total, modified) VALUES ('rptCached', 42, datetime('now', 'localtime')), ('rptStale', 42, datetime('now', 'localtime', '-3 minutes'))");
+        try
+        {
+            var session = site.Session();
+            Assert.Equal("{\"Status\":42}", session.GetStringAsync("TotalReport.aspx?idtotal=rptCached").Result);
+            Assert.Equal("{\"Status\":0}", session.GetStringAsync("TotalReport.aspx?idtotal=rptStale").Result);
+        }
+        finally { site.Sql("DELETE FROM Sys_ScheduledReports WHERE id IN (900, 901)"); }
+    }
+
+    [Fact]
     public void AReportTotalIsReset()
     {
         site.Sql("INSERT INTO newqueries (id, total, modified) VALUES ('rptReset', 12, '2025-01-01 00:00:00')");

@@ -18,6 +18,7 @@ namespace System.Data.SqlServerCe
             Rule(@"\bWITH\s*\(\s*(NOLOCK|READUNCOMMITTED)\s*\)", ""),
             Rule(@"\[?\bdbo\]?\.", ""),
             Rule(@"\[([^\]]+)\]", "\"$1\""),
+            Rule(@"\bDATEDIFF\s*\(\s*(?:n|mi|minute)\s*,\s*([^,()]+?)\s*,\s*([^,()]+?(?:\(\s*\))?)\s*\)", "CAST((julianday($2) - julianday($1)) * 1440 AS INTEGER)"),
             Rule(@"\bGETDATE\s*\(\s*\)", "datetime('now','localtime')"),
             Rule(@"\bGETUTCDATE\s*\(\s*\)", "datetime('now')"),
             Rule(@"\bISNULL\s*\(", "IFNULL("),
