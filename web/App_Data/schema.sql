@@ -47,7 +47,7 @@ INSERT INTO Events_Path (SuppressActions) VALUES (0);
 CREATE TABLE Events_Pagename (Pagename_ID INTEGER PRIMARY KEY AUTOINCREMENT, Name nvarchar(255), Template int NOT NULL DEFAULT 1, UserID int);
 CREATE TABLE Events_Accounts (Account_ID INTEGER PRIMARY KEY AUTOINCREMENT, id int, AccountName int, Tab_ID int, "Row" int, Position int, WidgetMaximized bit NOT NULL DEFAULT 0);
 CREATE TABLE Events_Modules (Account_ID int, ModuleName nvarchar(255), ModuleClass nvarchar(255), maxed_mode bit NOT NULL DEFAULT 0, ModuleIconLocation nvarchar(255));
-CREATE VIEW pagestabs AS SELECT Pagename_ID AS Tab_ID, Pagename_ID AS tabid, Name, UserID AS pageid, NULL AS userid, NULL AS tabgroup FROM Events_Pagename;
+CREATE VIEW pagestabs AS SELECT Pagename_ID AS Tab_ID, Pagename_ID AS tabid, Name, UserID AS pageid, NULL AS userid, NULL AS tabgroup FROM Events_Pagename UNION ALL SELECT tabid, tabid, Name, pageid, userid, tabgroup FROM pagestabgroups;
 INSERT INTO objects VALUES ('p_DashboardGetTab', 'SELECT * FROM Events_Pagename WHERE Pagename_ID = @Pagename_ID');
 INSERT INTO Events_Pagename (Pagename_ID, Name, Template, UserID) VALUES (1, '/Overview', 5, 1);
 INSERT INTO Events_Pagename (Pagename_ID, Name, Template, UserID) VALUES (2, '/Reports', 2, 2);
@@ -68,6 +68,61 @@ INSERT INTO objects VALUES ('Devices', 'SELECT AssetType, COUNT(*) AS Total FROM
 INSERT INTO objects VALUES ('Assetgroups', 'SELECT AssetGroupsID, AssetGroupName FROM AssetGroups ORDER BY AssetGroupName');
 
 -- Dashboard tabs, widgets and user settings
+-- A user's tab groups (userid set), read and removed through the view pagestabs.
+CREATE TABLE pagestabgroups (tabid int, Name nvarchar(255), pageid int, userid int, tabgroup int);
+CREATE TRIGGER pagestabs_delete INSTEAD OF DELETE ON pagestabs
+BEGIN DELETE FROM pagestabgroups WHERE tabgroup = old.tabgroup AND userid = old.userid; END;
+-- Saved tab sets of the tab-set editor (AddTabs.aspx).
+CREATE TABLE tblDashboards (ID INTEGER PRIMARY KEY AUTOINCREMENT, Tabs ntext, ForUserID int);
+-- The tabbed widget dashboard of WidgetHandler.ashx and Usersettings.aspx: a user's tabs (UserId is the
+-- user's PageID, the column number holds the tab's template 1-8), the widgets on them and the widget catalogue.
+CREATE TABLE Ajaxdashboard_tab (ajaxdashboard_tab_id INTEGER PRIMARY KEY AUTOINCREMENT, tab_name nvarchar(255), UserId int, ajaxdashboard_widget_columnnr int NOT NULL DEFAULT 1);
+CREATE TABLE Ajaxdashboard_column (ajaxdashboard_column_id INTEGER PRIMARY KEY AUTOINCREMENT, ajaxdashboard_tab_id int, ajaxdashboard_widget_id int, ajaxdashboard_widget_columnnr int NOT NULL DEFAULT 1, ajaxdashboard_widget_loadpos int);
+CREATE TABLE Ajaxdashboard_widget (ajaxdashboard_widget_id INTEGER PRIMARY KEY, name nvarchar(255), header nvarchar(255), thumb nvarchar(255), page nvarchar(255));
+INSERT INTO Ajaxdashboard_widget VALUES (1, 'Bookmarks', 'Bookmarks', 'images/widgets/bookmarks.png', 'ls.modules/Bookmarks.aspx');
+INSERT INTO Ajaxdashboard_widget VALUES (2, 'Chart', 'Chart', 'images/widgets/chart.png', 'ls.modules/Chart.aspx');
+INSERT INTO Ajaxdashboard_widget VALUES (3, 'Dashboard reports', 'Dashboard', 'images/widgets/dashboard.png', 'ls.modules/Dashboard.aspx');
+INSERT INTO Ajaxdashboard_widget VALUES (4, 'Event filter', 'EventFilter', 'images/widgets/eventfilter.png', 'ls.modules/EventFilter.aspx');
+INSERT INTO Ajaxdashboard_widget VALUES (5, 'Event summary', 'EventSummary', 'images/widgets/eventsummary.png', 'ls.modules/EventSummary.aspx');
+INSERT INTO Ajaxdashboard_widget VALUES (6, 'One report', 'OneReport', 'images/widgets/onereport.png', 'ls.modules/OneReport.aspx');
+INSERT INTO objects VALUES ('Tabs_Delete_tabdata', 'DELETE FROM Ajaxdashboard_column WHERE ajaxdashboard_tab_id IN (SELECT ajaxdashboard_tab_id FROM Ajaxdashboard_tab WHERE ajaxdashboard_tab_id = @tab_value AND UserId = @UserId); DELETE FROM Ajaxdashboard_tab WHERE ajaxdashboard_tab_id = @tab_value AND UserId = @UserId');
+INSERT INTO objects VALUES ('Tabs_GetUsertabsList', 'SELECT COUNT(*) AS tabs, MIN(ajaxdashboard_tab_id) AS tab_value FROM Ajaxdashboard_tab WHERE UserId = @UserId');
+INSERT INTO objects VALUES ('Tabs_Insert_tabdata', 'INSERT INTO Ajaxdashboard_tab (tab_name, UserId) VALUES (@dataAr_Tab, @UserId)');
+INSERT INTO objects VALUES ('Tabs_Delete_widget_id', 'DELETE FROM Ajaxdashboard_column WHERE ajaxdashboard_column_id = @ajaxdashboard_widget_pageview_id');
+INSERT INTO objects VALUES ('Tabs_GetWidgets', 'SELECT page, name, thumb, header FROM Ajaxdashboard_widget WHERE ajaxdashboard_widget_id = @ajaxdashboard_pageview_id');
+INSERT INTO objects VALUES ('Tabs_Insert_tabdata_u', 'INSERT INTO Ajaxdashboard_column (ajaxdashboard_tab_id, ajaxdashboard_widget_id, ajaxdashboard_widget_loadpos) VALUES (@tabid, @ajaxdashboard_widget_id, @ajaxdashboard_widget_loadpos)');
+INSERT INTO objects VALUES ('GetTabdata_arr_Tabs', 'SELECT ajaxdashboard_column_id FROM Ajaxdashboard_column WHERE ajaxdashboard_tab_id = @ajaxdashboard_tab_id ORDER BY ajaxdashboard_widget_columnnr, ajaxdashboard_widget_loadpos, ajaxdashboard_column_id');
+INSERT INTO objects VALUES ('Tabs_UpdateColumnsPos', 'UPDATE Ajaxdashboard_column SET ajaxdashboard_widget_loadpos = @ajaxdashboard_widget_loadpos, ajaxdashboard_widget_columnnr = @ajaxdashboard_widget_columnnr WHERE ajaxdashboard_column_id = @ajaxdashboard_column_id');
+INSERT INTO objects VALUES ('Tabs_UpdateColumnNrs', 'UPDATE Ajaxdashboard_tab SET ajaxdashboard_widget_columnnr = @ajaxdashboard_widget_columnnr WHERE ajaxdashboard_tab_id = @ajaxdashboard_tab_id');
+INSERT INTO objects VALUES ('WebUser_UpdateDateFormat', 'UPDATE uws_preferences SET DateFormat = @dateformat WHERE PageID = @userid');
+-- Widget pages (ls.modules/): the event filter's pickers and the report list of the report-list widget
+-- (tblReporting, TBLREPORTRESULT and newqueries belong to the reports).
+CREATE TABLE tblReporting (ReportID nvarchar(255), ReportName nvarchar(255), ReportOwner nvarchar(255));
+CREATE TABLE TBLREPORTRESULT (REPORTID nvarchar(255), ADDEDAT datetime, DATEADDED datetime, added datetime);
+CREATE TABLE newqueries (id nvarchar(255), total int, modified datetime);
+CREATE TABLE tblDomainRoles (DomainRoleID int, RoleName nvarchar(255));
+CREATE TABLE tblEventLogTypes (ID int, EventlogName nvarchar(255));
+CREATE TABLE tblEventLogSources (ID int, SourceName nvarchar(255));
+-- Configuration: custom widgets (Widgets.aspx, WidgetActions.aspx) and their settings per software.
+CREATE TABLE cfwidget (id int PRIMARY KEY, title nvarchar(255), content nvarchar(255), type nvarchar(255), modDate datetime, userId int, softwareid int);
+CREATE TABLE cfwidget_settings (widgetId int, softwareID int);
+CREATE TABLE dashboard_datamodel (id int, widgetid int);
+CREATE TABLE dashboard_widgetsettings (widgetid int, softwareid int, datamodelID int);
+-- Configuration dashboard (dashboard.aspx, Dashboardactions.aspx): its pages, their tabs, the report items and
+-- advanced settings; the custom-scan tables belong to the custom scanning configuration.
+CREATE TABLE DashPages (DPid INTEGER PRIMARY KEY AUTOINCREMENT, DPName nvarchar(255), pageUrl nvarchar(1000), DPPosition int);
+CREATE TABLE TabPagesDash (TPDid INTEGER PRIMARY KEY AUTOINCREMENT, DPid int);
+CREATE TABLE dddash (dashitemid INTEGER PRIMARY KEY AUTOINCREMENT, name nvarchar(255), active bit NOT NULL DEFAULT 1);
+CREATE TABLE AdvancedSettings (Name nvarchar(255), Value nvarchar(4000));
+CREATE TABLE ConfigScanProject (CSFid INTEGER PRIMARY KEY AUTOINCREMENT, SkipBoot bit NOT NULL DEFAULT 0);
+CREATE TABLE ConfigScanRuleRe (CSRid INTEGER PRIMARY KEY AUTOINCREMENT, keyword nvarchar(255), csid int);
+CREATE TABLE ConfigScanRuleWS (CSRWSid INTEGER PRIMARY KEY AUTOINCREMENT, keyword nvarchar(255));
+CREATE TABLE ConfigScanRuleRVal (CSRVid INTEGER PRIMARY KEY AUTOINCREMENT, csrid int, rval int, roperator int);
+CREATE VIEW CSFHSummary AS SELECT CSFid, SkipBoot FROM ConfigScanProject;
+INSERT INTO objects VALUES ('GetDashDP', 'SELECT DPid, DPName, pageUrl, DPPosition FROM DashPages ORDER BY DPPosition');
+INSERT INTO objects VALUES ('GetDashDR', 'SELECT dashitemid, name FROM dddash WHERE active = 1 ORDER BY dashitemid');
+INSERT INTO objects VALUES ('CSFGetHost2Data', 'SELECT CSRid, keyword FROM ConfigScanRuleRe WHERE csid = @id ORDER BY CSRid');
+INSERT INTO objects VALUES ('SortCSRWS', 'SELECT CSRWSid, keyword FROM ConfigScanRuleWS WHERE CSRWSid = @exceptionId');
 
 -- Asset pages
 

@@ -7,9 +7,9 @@ namespace GARTATRO.CF
         public static void Load(ref DataTable Advancedsettings,
                                 ref DataTable Pages, ref DataTable Reportpages)
         {
-            Pages = GARTATRO.CF.DB.ExecuteDataset("exec GetDashDP");
-            Reportpages = GARTATRO.CF.DB.ExecuteDataset("exec GetDashDR");
-            Advancedsettings = GARTATRO.CF.DB.ExecuteDataset("Select * from [AdvancedSettings]");
+            Pages = DB.ExecuteDataset("exec GetDashDP");
+            Reportpages = DB.ExecuteDataset("exec GetDashDR");
+            Advancedsettings = DB.ExecuteDataset("Select * from [AdvancedSettings]");
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.Script.Serialization;
 using System.Collections.Generic;
-using GARTATRO.WS.Exclude;
+using LS.WS.Exclude;
 
 namespace GARTATRO.CF
 {
@@ -31,7 +31,7 @@ namespace GARTATRO.CF
             if (!clshyper_controlpage.IsPostBack)
             {
 
-                switch (clshyper_context.Request["doaction"].ToLower())
+                switch (clshyper_context.Request["doaction"]?.ToLower())
                 {
                     case "getwsexceptionsrules":
                         GetWsExceptionsRules();
@@ -64,7 +64,7 @@ namespace GARTATRO.CF
             }
             else
             {
-                switch (clshyper_context.Request["doaction"].ToLower())
+                switch (clshyper_context.Request["doaction"]?.ToLower())
                 {
                     case "geth1d":
                         AddRuleValues();
@@ -147,7 +147,7 @@ namespace GARTATRO.CF
 
                 string nameid2 = clshyper_context.Request["data1"];
                 string poz = clshyper_context.Request["data2"];
-                int position = (int)DB.ExecuteScalar("select max(DPPosition) from [DashPages]");
+                int position = DB.ExecuteScalar("select max(DPPosition) from [DashPages]") as int? ?? 0;
                 position++;
 
                 DB.ExecuteNonQuery("insert into [DashPages] (DPName,pageUrl,DPPosition) values (@name,@url,@id)",

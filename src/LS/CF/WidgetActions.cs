@@ -126,7 +126,7 @@ namespace LS.CF
                 string content = ctx.Request["content"];
 
                 int widget_id = 0;
-                widget_id = (int)DB.ExecuteScalar("SELECT MAX(id) FROM cfwidget", new object[0]);
+                widget_id = DB.ExecuteScalar("SELECT MAX(id) FROM cfwidget", new object[0]) as int? ?? 0;
                 widget_id++;
                 if (widget_id < 1000)
                     widget_id = 1000;
@@ -170,8 +170,8 @@ namespace LS.CF
                 string element = ctx.Request["elementId"] ?? ctx.Request["widgetId"];
                 string title = ctx.Request["title"] ?? ctx.Request["widgetId"];
                 int software_id = int.Parse(ctx.Request["softwareId"]);
-                string strSQL = "update cfwidget set content=@category, title=@type where softwareid=@softwareid";
-                DB.ExecuteNonQuery(strSQL, DB.NewDBParameter("@softwareid", software_id),
+                string strSQL = "update cfwidget set content=@category, title=@type where id=@id";
+                DB.ExecuteNonQuery(strSQL, DB.NewDBParameter("@id", ctx.Request["widgetId"]),
                     DB.NewDBParameter("@category", "custom_" + element), DB.NewDBParameter("@type", title));
                 ro.AddedRows.Add(new String[] { ctx.Request["widgetId"] });
             }

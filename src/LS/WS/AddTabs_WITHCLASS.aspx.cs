@@ -21,7 +21,7 @@ namespace LS.WS {
 
 
             if (page.IsPostBack) {
-                var tabs = context.Request["tabs"];
+                var tabs = context.Request[txtTabs.UniqueID];
 
                 var newid = 0;
                 const string SQLSTATEMENT = @"INSERT INTO tblDashboards (Tabs, ForUserID) VALUES (@tabs, @userid )";

@@ -19,7 +19,7 @@ namespace LS.WS
         public static void DeleteTabs(HttpContext context)
         {
             string ajaxdashboard_tab_id = context.Request.QueryString["tab_value"];
-            string userid = ((WebUser)context.Session["ObjWebUser"]).PageID.ToString(CultureInfo.InvariantCulture);
+            string userid = User.Current().PageID.ToString(CultureInfo.InvariantCulture);
             DB.ExecuteNonQuery("Tabs_Delete_tabdata", DB.NewDBParameter("@tab_value", ajaxdashboard_tab_id), DB.NewDBParameter("@UserId", userid));
 
             DataTable dsw = DB.ExecuteDataset("Tabs_GetUsertabsList", DB.NewDBParameter("@UserId", userid));
@@ -42,7 +42,7 @@ namespace LS.WS
         /// <param name="context">The context.</param>
         public static void AddTabs(HttpContext context)
         {
-            string userid = ((WebUser)context.Session["ObjWebUser"]).PageID.ToString(CultureInfo.InvariantCulture);
+            string userid = User.Current().PageID.ToString(CultureInfo.InvariantCulture);
             string tabstring = context.Request.QueryString["the_tab_string"];
             int test = 0;
             DB.ExecuteInsert("Tabs_Insert_tabdata", out test, DB.NewDBParameter("@dataAr_Tab", tabstring), DB.NewDBParameter("@UserId", userid));

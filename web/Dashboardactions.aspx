@@ -1,0 +1,2 @@
+<%@ Page Language="C#" Inherits="LS.Pages.Dashboardactions" %>
+<% if (results != null) { %><table id="results"><% foreach (System.Data.DataRow r in results.Rows) { %><tr><% foreach (var v in r.ItemArray) { %><td><%: v %></td><% } %></tr><% } %></table><% } %>

@@ -1,0 +1,3 @@
+<%@ Page Language="C#" Inherits="LS.Pages.WidgetActions" %>
+<% if (Request["act"] == "new" && !IsPostBack) { %><form method="post" action="WidgetActions.aspx?act=new"><input type="hidden" name="__EVENTTARGET" value="" />
+<input name="title" /><select name="category"><% foreach (string icon in icons) { %><option value="<%: icon %>"><%: icon %></option><% } %></select><input name="content" /><input type="submit" value="Add" /></form><% } %>
