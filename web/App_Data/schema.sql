@@ -99,7 +99,6 @@ INSERT INTO objects VALUES ('WebUser_UpdateDateFormat', 'UPDATE uws_preferences 
 -- (tblReporting, TBLREPORTRESULT and newqueries belong to the reports).
 CREATE TABLE tblReporting (ReportID nvarchar(255), ReportName nvarchar(255), ReportOwner nvarchar(255));
 CREATE TABLE TBLREPORTRESULT (REPORTID nvarchar(255), ADDEDAT datetime, DATEADDED datetime, added datetime);
-CREATE TABLE newqueries (id nvarchar(255), total int, modified datetime);
 CREATE TABLE tblDomainRoles (DomainRoleID int, RoleName nvarchar(255));
 CREATE TABLE tblEventLogTypes (ID int, EventlogName nvarchar(255));
 CREATE TABLE tblEventLogSources (ID int, SourceName nvarchar(255));
