@@ -142,7 +142,7 @@ namespace System.Data.SqlServerCe
                 }
             }
             var used = new List<string>();
-            var cmd = new SqliteCommand(TSql.Translate(sql, used), Connection.Inner);
+            var cmd = new SqliteCommand(TSql.Identity(TSql.Translate(sql, used), Connection.Inner), Connection.Inner);
             foreach (string name in used)
             {
                 int i = parameters.IndexOf(name);

@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
+using Mono.Data.Sqlite;
 
 namespace System.Data.SqlServerCe
 {
@@ -13,6 +14,7 @@ namespace System.Data.SqlServerCe
         static readonly Regex SelectList = new Regex(@"\bSELECT\s+(?:DISTINCT\s+)?(.*?)(?=\bFROM\b|$)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         static readonly Regex AliasItem = new Regex(@"^(\s*)\[?(\w+)\]?\s*=(?!=)\s*(.+?)(\s*)$", RegexOptions.Singleline);
         static readonly Regex Parameter = new Regex(@"@\w+");
+        static readonly Regex PositionalInsert = new Regex(@"^\s*INSERT\s+INTO\s+""?(\w+)""?\s*(?=VALUES\b)", RegexOptions.IgnoreCase);
         static readonly KeyValuePair<Regex, string>[] Rules =
         {
             Rule(@"\bWITH\s*\(\s*(NOLOCK|READUNCOMMITTED)\s*\)", ""),
@@ -55,6 +57,23 @@ namespace System.Data.SqlServerCe
             }
             string text = result.ToString().TrimEnd().TrimEnd(';');
             return limit == null ? text : text + " LIMIT " + limit;
+        }
+
+        /// <summary>An INSERT without a column list leaves out the identity column, as SQL Server does: the other columns are named.</summary>
+        public static string Identity(string sql, SqliteConnection connection)
+        {
+            Match m = PositionalInsert.Match(sql);
+            if (!m.Success) return sql;
+            var columns = new List<string>();
+            bool identity = false;
+            using (var info = new SqliteCommand("PRAGMA table_info(\"" + m.Groups[1].Value + "\")", connection))
+            using (SqliteDataReader r = info.ExecuteReader())
+                while (r.Read())
+                {
+                    if (Convert.ToInt32(r["pk"]) == 1 && string.Equals(r["type"].ToString(), "INTEGER", StringComparison.OrdinalIgnoreCase)) identity = true;
+                    else columns.Add("\"" + r["name"] + "\"");
+                }
+            return identity ? sql.Substring(0, m.Length) + "(" + string.Join(",", columns) + ") " + sql.Substring(m.Length) : sql;
         }
 
         /// <summary>Rewrites the select list items written as alias=expr into expr AS alias.</summary>

@@ -61,8 +61,8 @@ INSERT INTO Events_Modules (Account_ID, ModuleName, ModuleClass, maxed_mode, Mod
 INSERT INTO Events_Modules (Account_ID, ModuleName, ModuleClass, maxed_mode, ModuleIconLocation) VALUES (4, '/OneReport.aspx', 'OneReport', 0, 'images/widgets/onereport.png');
 
 -- Assets and asset groups, as the menus of the main master page count them
-CREATE TABLE tblAssets (AssetID INTEGER PRIMARY KEY AUTOINCREMENT, AssetName nvarchar(255), AssetType int, Domain nvarchar(255), IPAddress nvarchar(50));
-CREATE TABLE AssetGroups (AssetGroupsID INTEGER PRIMARY KEY AUTOINCREMENT, AssetGroupName nvarchar(255));
+CREATE TABLE tblAssets (AssetID INTEGER PRIMARY KEY AUTOINCREMENT, AssetName nvarchar(255), AssetType int, Domain nvarchar(255), IPAddress nvarchar(50), MacAddress nvarchar(50), Username nvarchar(255), Custom nvarchar(255), Lastseen datetime, Description nvarchar(255), Last_IPRange nvarchar(255), Last_IPCountry nvarchar(10));
+CREATE TABLE AssetGroups (AssetGroupsID INTEGER PRIMARY KEY AUTOINCREMENT, ReportTo nvarchar(255), Sort int, Column3 nvarchar(255), ipFrom bigint, ipTo bigint, Column6 nvarchar(255), UserGroup int NOT NULL DEFAULT 0, Column8 nvarchar(10), Column9 nvarchar(10), AssetGroupName nvarchar(255), ipFromDisplay nvarchar(50), ipToDisplay nvarchar(50));
 INSERT INTO objects VALUES ('Domain', 'SELECT Domain, COUNT(*) AS Total FROM tblAssets GROUP BY Domain ORDER BY Domain');
 INSERT INTO objects VALUES ('Devices', 'SELECT AssetType, COUNT(*) AS Total FROM tblAssets GROUP BY AssetType ORDER BY AssetType');
 INSERT INTO objects VALUES ('Assetgroups', 'SELECT AssetGroupsID, AssetGroupName FROM AssetGroups ORDER BY AssetGroupName');
@@ -80,5 +80,20 @@ INSERT INTO objects VALUES ('Assetgroups', 'SELECT AssetGroupsID, AssetGroupName
 -- Software licences and product keys
 
 -- Asset mapping and asset groups
+-- AssetGroups (above) in the order of the IP-range group's INSERT without a column list; the names of
+-- the columns it fills by position only (Column3, 6, 8, 9) are not in the code.
+-- The asset-mapping tree: the software's own nodes lie below id 900, nodes added by hand from 900 up.
+CREATE TABLE tsysassetmappingnodes (computername INTEGER PRIMARY KEY, ParentID int, groupname nvarchar(255), warningRule ntext, warningRuleVars ntext, SQLrule ntext, rcrd nvarchar(255));
+CREATE TABLE tsysviews (computername int, tblmappingtable nvarchar(255));
+CREATE TABLE LOOKUP_IP_Scan_Ranges (IPScanRangeID INTEGER PRIMARY KEY AUTOINCREMENT, ScanRangeListName nvarchar(255));
+CREATE TABLE LOOKUP_IP_Countries (CountryCode nvarchar(10), CountryFullName nvarchar(255));
+CREATE VIEW Asset_Enumeration AS SELECT AssetID, AssetName, Domain AS Userdomain, IPAddress, MacAddress, Username, AssetType AS Type, Custom, Lastseen, Description, Last_IPRange, Last_IPCountry FROM tblAssets;
+CREATE TABLE IPRanges (AssetGroupID int, IPFrom bigint, IPTo bigint);
+CREATE TABLE AssetGroups_Assets (AssetID int, AssetGroupID int);
+CREATE TABLE LOOKUP_AssetGroups_Assets_Add_History (AssetID int, AssetGroupID int);
+-- Permission groups of the console's users
+CREATE TABLE tblusergroups (groupnameid INTEGER PRIMARY KEY, groupname nvarchar(255), FilterAuthentication int, grouptype nvarchar(50), permissiongroupid nvarchar(50));
+CREATE TABLE tblusergrouppermissions (userid int, groupnameid int);
+CREATE TABLE tblpermissiongrouptranslations (permissiongroupid nvarchar(50), translation nvarchar(255));
 
 -- Configuration pages

@@ -111,7 +111,8 @@ namespace LS.CF
                     DB.NewDBParameter("@groupto", groupto),
                     DB.NewDBParameter("@groupname", computername),
                     DB.NewDBParameter("@groupipFrom", groupipFrom.ToString()),
-                    DB.NewDBParameter("@groupipTo", groupipTo.ToString()));
+                    DB.NewDBParameter("@groupipTo", groupipTo.ToString()),
+                    DB.NewDBParameter("@id", ctx.Request["id"]));
 
                 data.AddedRows.Add(new string[] { ctx.Request["name"] });
 			}
@@ -177,7 +178,7 @@ namespace LS.CF
                 var groupto = IPtoIPnumeric(ipto.ToString());
 
                 const string sql = @"INSERT INTO AssetGroups VALUES(@reportto, NULL, NULL, @from, @to, NULL, 1, 'Yes', '1', @groupname, @ipFromDisplay, @ipToDisplay)";
-				DB.ExecuteNonQuery(sql, DB.NewDBParameter("@reportto", groupfrom), DB.NewDBParameter("@from", groupto), 
+				DB.ExecuteNonQuery(sql, DB.NewDBParameter("@reportto", DBNull.Value), DB.NewDBParameter("@from", groupfrom), DB.NewDBParameter("@to", groupto),
                     DB.NewDBParameter("@groupname", groupname), DB.NewDBParameter("@ipFromDisplay", ipfrom.ToString()),
                     DB.NewDBParameter("@ipToDisplay", ipto.ToString()));
 
@@ -227,7 +228,8 @@ namespace LS.CF
 
 			try
 			{
-				int sort = int.Parse(DB.ExecuteDataset("SELECT MAX(Sort) AS MaxSort FROM AssetGroups").Rows[0]["MaxSort"].ToString());
+				int sort;
+				int.TryParse(DB.ExecuteDataset("SELECT MAX(Sort) AS MaxSort FROM AssetGroups").Rows[0]["MaxSort"].ToString(), out sort);
 				string groupname = ctx.Request["groupname"];
 
 				const string sql = @"INSERT INTO AssetGroups (AssetGroupName, Sort, UserGroup) VALUES(@groupname, @sort, 1)";
@@ -299,7 +301,7 @@ namespace LS.CF
 				foreach (string assetid in dataArray)
 				{
 					DB.ExecuteDataset(sql,
-						DB.NewDBParameter("@assetgroup", ctx.Request["asgroup"]),
+						DB.NewDBParameter("@asgroupid", ctx.Request["asgroup"]),
 						DB.NewDBParameter("@assetid", assetid));
 				}
 			}

@@ -71,7 +71,7 @@ namespace LS.CF
                 sb.Append("],");
             }
 
-            sb.Remove(sb.Length - 1, 1);
+            if (iprangeLocations.Rows.Count > 0) sb.Remove(sb.Length - 1, 1);
             sb.Append("],");
             sb.Append("\"scanranges\":[");
 
@@ -80,7 +80,7 @@ namespace LS.CF
                 sb.AppendFormat("[\"{0}\",\"{1}\"],", row["ScanRangeListName"], row["ScanRangeListName"]);
             }
 
-            sb.Remove(sb.Length - 1, 1);
+            if (iprangeLocationsCount.Rows.Count > 0) sb.Remove(sb.Length - 1, 1);
             sb.Append("],");
             sb.Append("\"aoColumns\":[");
 

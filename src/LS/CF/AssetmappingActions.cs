@@ -38,7 +38,7 @@ namespace LS.CF
                     EditNode();
                     break;
                 case "add":
-                    AddNode();
+                    if (!p.IsPostBack) AddNode();
                     break;
             }
 
@@ -91,10 +91,10 @@ namespace LS.CF
                 int count = (Int32)result;
                 if (count != 0)
                 {
-                    throw new Exception("The ID " + count + " is already in use. Choose another root parent ID, or edit the node instead.");
+                    throw new Exception("The ID " + ParentID + " is already in use. Choose another root parent ID, or edit the node instead.");
                 }
 
-                DB.ExecuteNonQuery("UPDATE tsysassetmappingnodes SET ParentID = @parentid WHERE computername = @ID", DB.NewDBParameter("@ID", ParentID));
+                DB.ExecuteNonQuery("UPDATE tsysassetmappingnodes SET ParentID = @parentid WHERE computername = @ID", DB.NewDBParameter("@ID", ParentID), DB.NewDBParameter("@parentid", ParentID));
             }
             catch (Exception ex)
             {
@@ -116,7 +116,7 @@ namespace LS.CF
                 string warningrulevars = h.Request["warningRuleVars"];
                 string SQLrule = h.Request["sqlrule"];
 
-                Int32 id_ = (Int32)DB.ExecuteScalar("SELECT TOP 1 computername FROM tsysassetmappingnodes ORDER BY computername DESC");
+                Int32 id_ = Convert.ToInt32(DB.ExecuteScalar("SELECT TOP 1 computername FROM tsysassetmappingnodes ORDER BY computername DESC"));
                 if (id_ < 900)
                 { id_ = 900; }
                 else
@@ -126,10 +126,11 @@ namespace LS.CF
                                 "(computername,ParentID,groupname,warningRule,warningRuleVars,SQLrule) " +
                                 "VALUES (@computername,@newparentid,@groupname,@warningRule,@warningRuleVars,@SQLrule)",
                                 DB.NewDBParameter("@computername", id_),
-                                DB.NewDBParameter("@newparentid", SQLrule),
+                                DB.NewDBParameter("@newparentid", DBNull.Value),
+                                DB.NewDBParameter("@SQLrule", SQLrule),
                                 DB.NewDBParameter("@groupname", gname),
-                                DB.NewDBParameter("@warningRuleVars", warningrule),
-                                DB.NewDBParameter("@SQLrule", warningrulevars));
+                                DB.NewDBParameter("@warningRule", warningrule),
+                                DB.NewDBParameter("@warningRuleVars", warningrulevars));
 
                 var newrow = new string[]
                     {
@@ -184,9 +185,10 @@ namespace LS.CF
                 DB.ExecuteNonQuery("INSERT INTO tsysassetmappingnodes " +
                                 "(computername,ParentID,groupname,warningRule,warningRuleVars,SQLrule) " +
                                 "VALUES (@computername,@newparentid,@groupname,@warningRule,@warningRuleVars,@SQLrule)",
-                                DB.NewDBParameter("@computername", ParentID),
-                                DB.NewDBParameter("@newparentid", groupname),
-                                DB.NewDBParameter("@groupname", warningrule),
+                                DB.NewDBParameter("@computername", DBNull.Value),
+                                DB.NewDBParameter("@newparentid", ParentID),
+                                DB.NewDBParameter("@groupname", groupname),
+                                DB.NewDBParameter("@warningRule", warningrule),
                                 DB.NewDBParameter("@warningRuleVars", warningrulevars),
                                 DB.NewDBParameter("@SQLrule", SQLrule));
 
@@ -395,10 +397,10 @@ namespace LS.CF
 
             string sql = "SELECT * FROM tsysassetmappingnodes " + node;
 
-            DataTable ds = DB.ExecuteDataset(sql, _ParentID, _page, DB.NewDBParameter("@sqlquery", searchvalue), DB.NewDBParameter("@parentid", sorttype), DB.NewDBParameter("@searchtext", sortfield), DB.NewDBParameter("@groupname", filter));
+            DataTable ds = DB.ExecuteDataset(sql, _start, _page, DB.NewDBParameter("@sqlquery", searchvalue), DB.NewDBParameter("@parentid", sorttype), DB.NewDBParameter("@searchtext", sortfield), DB.NewDBParameter("@groupname", filter));
             int totalrows = DB.ExecuteDataset(sql, DB.NewDBParameter("@sqlquery", searchvalue), DB.NewDBParameter("@parentid", sorttype), DB.NewDBParameter("@searchtext", sortfield), DB.NewDBParameter("@groupname", filter)).Rows.Count;
 
-            DataTable cds = DB.ExecuteDataset("SELECT tblmappingtable from tsysviews");
+            DataTable cds = DB.ExecuteDataset("SELECT computername, tblmappingtable from tsysviews");
 
             sb.Clear();
 
@@ -418,7 +420,7 @@ namespace LS.CF
                 sb.Append(String.Format("\"groupname\": {0},", JSONHelper.ToJSON("<span>" + HttpUtility.HtmlEncode(dr["groupname"].ToString()) + "</span>")));
 
                 //add warning rule rule
-                sb.Append(String.Format("\"warningrule\":\"{0}\",", JSONHelper.ToJSON(dr["warningRule"].ToString())));
+                sb.Append(String.Format("\"warningrule\":{0},", JSONHelper.ToJSON(dr["warningRule"].ToString())));
 
                 //add edit values
                 sb.Append("\"edit\": [\"<a  href='" + General.PathPrefix() + "computer/'><img border=0 src='" + General.PathPrefix() + "images/bricks.png'/></a>\"]");
@@ -447,7 +449,10 @@ namespace LS.CF
             }
 
             string groups = sb.ToString();
-            groups = groups.Remove(groups.Length - 1);
+            if (groups.Length > 0)
+            {
+                groups = groups.Remove(groups.Length - 1);
+            }
 
             sb.Clear();
             //build obj

@@ -16,7 +16,7 @@ namespace LS.CF
             
             DataTable user_groups = DB.ExecuteDataset(query);
             // Group 1 is always left out of this list.
-            query = "SELECT groupnameid, groupnameid FROM tblusergroups WHERE (groupnameid <> 1) AND ( groupnameid IN ( SELECT  groupnameid FROM tblusergrouppermissions WHERE (userid = @ID)) ) ORDER BY groupname";
+            query = "SELECT groupnameid, groupname, grouptype, permissiongroupid FROM tblusergroups WHERE (groupnameid <> 1) AND ( groupnameid IN ( SELECT  groupnameid FROM tblusergrouppermissions WHERE (userid = @ID)) ) ORDER BY groupname";
 
             result = DB.ExecuteDataset(query, DB.NewDBParameter("ID", HttpContext.Current.Request["ID"]));
 
@@ -24,11 +24,11 @@ namespace LS.CF
             result = AddTranslations(result, user_groups);
             // Lists groups with FilterAuthentication = 2 that the user is not in; group 1 is left
             // out here too.
-            query = "SELECT [GroupNameID], [GroupNameID] FROM tblUserGroups WHERE (GroupNameID <> 1) AND (FilterAuthentication = 2) AND ([GroupNameID] NOT IN (SELECT [GroupNameID] FROM tblUserGrouppermissions WHERE (UserID = @ID))) ORDER BY GroupName";
+            query = "SELECT [GroupNameID], [GroupName], [GroupType], [PermissionGroupID] FROM tblUserGroups WHERE (GroupNameID <> 1) AND (FilterAuthentication = 2) AND ([GroupNameID] NOT IN (SELECT [GroupNameID] FROM tblUserGrouppermissions WHERE (UserID = @ID))) ORDER BY GroupName";
             excluded = DB.ExecuteDataset(query, DB.NewDBParameter("ID", HttpContext.Current.Request["ID"]));
             excluded = AddTranslations(excluded, user_groups);
             // Lists every group id granted to any user, each id once.
-            query = "SELECT DISTINCT groupnameid, groupnameid FROM tblusergrouppermissions ORDER BY groupnameid";
+            query = "SELECT groupnameid, groupname, grouptype, permissiongroupid FROM tblusergroups WHERE groupnameid IN (SELECT groupnameid FROM tblusergrouppermissions) ORDER BY groupnameid";
 
             freeAssets = AddTranslations(DB.ExecuteDataset(query), user_groups);
         }

@@ -30,7 +30,7 @@ namespace LS.CF
             // removes the opening bracket instead.
             str = str.Remove(str.Length - 1);
             str += "]}";
-            ctx.Response.Write(JSONHelper.ToJSON(str));
+            ctx.Response.Write(str);
         }
     }
 }
