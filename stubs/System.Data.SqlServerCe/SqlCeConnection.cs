@@ -43,7 +43,7 @@ namespace System.Data.SqlServerCe
 
     public sealed class SqlCeException : DbException
     {
-        internal SqlCeException(SqliteException e) : base(e.Message, (int)e.ErrorCode) { }
+        internal SqlCeException(SqliteException e) : base(e.Message) { }
         internal SqlCeException(string message) : base(message) { }
     }
 
