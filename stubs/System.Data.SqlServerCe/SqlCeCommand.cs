@@ -141,6 +141,12 @@ namespace System.Data.SqlServerCe
                     else if (m.Groups[1].Success) throw new SqlCeException("The stored procedure " + m.Groups[2].Value + " does not exist.");
                 }
             }
+            sql = TSql.Conditional(sql, query =>
+            {
+                using (var test = new SqliteCommand(TSql.Translate(query, new List<string>()), Connection.Inner))
+                    try { return test.ExecuteScalar() != null; }
+                    catch (SqliteException e) { throw new SqlCeException(e); }
+            });
             var used = new List<string>();
             var cmd = new SqliteCommand(TSql.Translate(sql, used), Connection.Inner);
             foreach (string name in used)

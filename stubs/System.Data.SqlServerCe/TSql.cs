@@ -13,6 +13,8 @@ namespace System.Data.SqlServerCe
         static readonly Regex SelectList = new Regex(@"\bSELECT\s+(?:DISTINCT\s+)?(.*?)(?=\bFROM\b|$)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         static readonly Regex AliasItem = new Regex(@"^(\s*)\[?(\w+)\]?\s*=(?!=)\s*(.+?)(\s*)$", RegexOptions.Singleline);
         static readonly Regex Parameter = new Regex(@"@\w+");
+        static readonly Regex IfNotExists = new Regex(@"^\s*IF\s+NOT\s+EXISTS\s*\((.*?)\)\s*BEGIN\b(.*?)\bEND\s*;?", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        static readonly Regex SysColumns = new Regex(@"\bsys\.columns\s+WHERE\s+\[?name\]?\s*=\s*N?('[^']*')\s+AND\s+\[?object_id\]?\s*=\s*OBJECT_ID\s*\(\s*N?('[^']*')\s*\)", RegexOptions.IgnoreCase);
         static readonly KeyValuePair<Regex, string>[] Rules =
         {
             Rule(@"\bWITH\s*\(\s*(NOLOCK|READUNCOMMITTED)\s*\)", ""),
@@ -23,6 +25,7 @@ namespace System.Data.SqlServerCe
             Rule(@"\bISNULL\s*\(", "IFNULL("),
             Rule(@"\bSCOPE_IDENTITY\s*\(\s*\)|@@IDENTITY\b", "last_insert_rowid()"),
             Rule(@"\bN$", ""),
+            Rule(@"\bALTER\s+TABLE\s+(\w+)\s+ADD\s+(\w+)\s+INT\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)", "ALTER TABLE $1 ADD $2 int; UPDATE $1 SET $2 = rowid"),
         };
 
         static KeyValuePair<Regex, string> Rule(string pattern, string replacement)
@@ -42,7 +45,7 @@ namespace System.Data.SqlServerCe
             }
             var result = new StringBuilder();
             int at = 0;
-            foreach (Match m in Literal.Matches(sql + "''"))
+            foreach (Match m in Literal.Matches(sql + " ''"))
             {
                 string code = sql.Substring(at, Math.Min(m.Index, sql.Length) - at);
                 foreach (var rule in Rules) code = rule.Key.Replace(code, rule.Value);
@@ -55,6 +58,18 @@ namespace System.Data.SqlServerCe
             }
             string text = result.ToString().TrimEnd().TrimEnd(';');
             return limit == null ? text : text + " LIMIT " + limit;
+        }
+
+        /// <summary>
+        /// Resolves a batch that begins with IF NOT EXISTS (query) BEGIN ... END: the block's statements stay
+        /// only when exists (given the query, sys.columns read as SQLite's pragma_table_info) answers false.
+        /// </summary>
+        public static string Conditional(string sql, Func<string, bool> exists)
+        {
+            Match m = IfNotExists.Match(sql);
+            if (!m.Success) return sql;
+            string query = SysColumns.Replace(m.Groups[1].Value, "pragma_table_info($2) WHERE name = $1 COLLATE NOCASE");
+            return (exists(query) ? string.Empty : m.Groups[2].Value) + sql.Substring(m.Length);
         }
 
         /// <summary>Rewrites the select list items written as alias=expr into expr AS alias.</summary>

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Web.UI;
 using System.Web;
-using GARTATRO.WS.Exclude;
+using LS.WS.Exclude;
 using System.IO;
 using System.Data.SqlClient;
 using System.Data.SqlServerCe;
@@ -57,12 +57,12 @@ namespace GARTATRO.CF
 					break;
 				case "Filter":
 					DB.ExecuteDataset("update tables set filter = @_state", DB.NewDBParameter("@_state", state));
-					tables = DB.ExecuteObject("Select tableRelationShipSQL, db from tables order by tableid");
+					tables = DB.ExecuteDataset("Select tableRelationShipSQL, db from tables order by tableid");
 					HttpContext.Current.Session["tables"] = tables;
 					break;
 				case "Desc":
 					DB.ExecuteDataset("update tables set sortdesc = @_state", DB.NewDBParameter("@_state", bool.Parse(state)));
-					tables = DB.ExecuteObject("Select tableRelationShipSQL, db from tables order by tableid");
+					tables = DB.ExecuteDataset("Select tableRelationShipSQL, db from tables order by tableid");
 					HttpContext.Current.Session["tables"] = tables;
 					break;
 			}
@@ -139,10 +139,10 @@ namespace GARTATRO.CF
 				DB.ExecuteNonQuery(sql, DB.NewDBParameter("@_id",  icon), DB.NewDBParameter("@_value",  fieldName), DB.NewDBParameter("@_text",  showAs),
 					DB.NewDBParameter("@_number", sortOrder), DB.NewDBParameter("@_tab", tab), DB.NewDBParameter("@_details", details), DB.NewDBParameter("@_summary", summary));
 
-				DataTable assetPages = DB.ExecuteObject("select assetpages.label from assetpages where Visible=1");
+				DataTable assetPages = DB.ExecuteDataset("select assetpages.label from assetpages where Visible=1");
 				HttpContext.Current.Session["assetPagesTabs"] = assetPages;
 
-				DataTable customconnectors = DB.ExecuteObject("select * from customconnectors where visible=1");
+				DataTable customconnectors = DB.ExecuteDataset("select * from customconnectors where visible=1");
 				HttpContext.Current.Session["customconnectors"] = customconnectors;
 
 				string iconList = "<select class=\"iconlist\">";
@@ -390,10 +390,10 @@ namespace GARTATRO.CF
                     DB.NewDBParameter("@_text", label),
                     DB.NewDBParameter("@_number", tableID));
 
-				DataTable assetPages = DB.ExecuteObject("select assetpages.label from assetpages where Visible=1");
+				DataTable assetPages = DB.ExecuteDataset("select assetpages.label from assetpages where Visible=1");
 				HttpContext.Current.Session["assetPagesTabs"] = assetPages;
 
-				DataTable customconnectors = DB.ExecuteObject("select * from customconnectors where visible=1");
+				DataTable customconnectors = DB.ExecuteDataset("select * from customconnectors where visible=1");
 				HttpContext.Current.Session["customconnectors"] = customconnectors;
 
 				returnValue.AddedRows.Add(new string[] { context.Request["rowid"] });

@@ -133,7 +133,7 @@ namespace GARTATRO.CF
             fulljoin = "select reportid as id, types, display as reportName, descript as reportegenskaber, folder from reports where 1=1" + fulljoin;
             fulljoin += sortDirection == "asc" ? " order by " + orderColumn + " asc" : " order by " + orderColumn + " desc";
             
-            DataTable top10 = DB.ExecuteDataset(fulljoin, pageNumber, ResultPerPage,
+            DataTable top10 = DB.ExecuteDataset(fulljoin, (pageNumber - 1) * ResultPerPage, ResultPerPage,
                 DB.NewDBParameter("@_id", sysparameterstring),
                 DB.NewDBParameter("@_value1", sysValue),
                 DB.NewDBParameter("@_value2", username));
@@ -145,15 +145,15 @@ namespace GARTATRO.CF
             sb.Clear();
             string rows = string.Empty;
             int records = count;
-            int total = count;
+            int total = (count + ResultPerPage - 1) / ResultPerPage;
             foreach (DataRow row in top10.Rows)
             {
                 sb.Append('{');
                 sb.Append("\"id\":\"" + row["id"] + "\",");
-                sb.Append("\"type\":\"" + GetType(row["types"].ToString()) + "\",");
+                sb.Append("\"type\":" + JSONHelper.ToJSON(GetType(row["types"].ToString())) + ",");
                 sb.Append(string.Format("\"description\":{0},", JSONHelper.ToJSON(context.Server.HtmlEncode(row["reportegenskaber"].ToString()))));
                 sb.Append(string.Format("\"name\":{0},", JSONHelper.ToJSON(context.Server.HtmlEncode(row["reportName"].ToString()))));
-                sb.Append("\"approved\":\"" + GetApproved(row["folder"].ToString()) + "\",");
+                sb.Append("\"approved\":" + JSONHelper.ToJSON(GetApproved(row["folder"].ToString())) + ",");
                 sb.Append("\"kind\":\"report\"");
                 sb.Append("},");
             }
@@ -164,7 +164,7 @@ namespace GARTATRO.CF
             sb.Clear();
             sb.Append('{');
             sb.Append("\"page\":");
-            sb.Append(Query);
+            sb.Append(pageNumber);
             sb.Append(',');
             sb.Append("\"total\":");
             sb.Append(total);

@@ -4,7 +4,7 @@ using System.Web.UI;
 using System.Web.Script.Serialization;
 
 using System.Web.SessionState;
-using GARTATRO.WS.Exclude;
+using LS.WS.Exclude;
 
 namespace GARTATRO.CF
 {

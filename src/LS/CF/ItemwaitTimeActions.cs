@@ -1,4 +1,3 @@
-using LS.CF.DBFS;
 using System;
 using System.Linq;
 using System.Web;
