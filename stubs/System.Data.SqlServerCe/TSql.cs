@@ -13,7 +13,7 @@ namespace System.Data.SqlServerCe
         static readonly Regex SelectList = new Regex(@"\bSELECT\s+(?:DISTINCT\s+)?(.*?)(?=\bFROM\b|$)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         static readonly Regex AliasItem = new Regex(@"^(\s*)\[?(\w+)\]?\s*=(?!=)\s*(.+?)(\s*)$", RegexOptions.Singleline);
         static readonly Regex Parameter = new Regex(@"@\w+");
-        static readonly Regex IfNotExists = new Regex(@"^\s*IF\s+NOT\s+EXISTS\s*\((.*?)\)\s*BEGIN\b(.*?)\bEND\s*;?", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        static readonly Regex IfNotExists = new Regex(@"^\s*IF\s+NOT\s+EXISTS\s*\((.*?)\)\s*BEGIN\b(.*?)\bEND\b\s*;?", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         static readonly Regex SysColumns = new Regex(@"\bsys\.columns\s+WHERE\s+\[?name\]?\s*=\s*N?('[^']*')\s+AND\s+\[?object_id\]?\s*=\s*OBJECT_ID\s*\(\s*N?('[^']*')\s*\)", RegexOptions.IgnoreCase);
         static readonly KeyValuePair<Regex, string>[] Rules =
         {
