@@ -23,6 +23,7 @@ namespace System.Data.SqlServerCe
             Rule(@"\bISNULL\s*\(", "IFNULL("),
             Rule(@"\bSCOPE_IDENTITY\s*\(\s*\)|@@IDENTITY\b", "last_insert_rowid()"),
             Rule(@"\bN$", ""),
+            Rule(@"\bINFORMATION_SCHEMA\.TABLES\b", "(SELECT name AS TABLE_NAME, 'TABLE' AS TABLE_TYPE FROM sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%')"),
         };
 
         static KeyValuePair<Regex, string> Rule(string pattern, string replacement)
@@ -42,7 +43,7 @@ namespace System.Data.SqlServerCe
             }
             var result = new StringBuilder();
             int at = 0;
-            foreach (Match m in Literal.Matches(sql + "''"))
+            foreach (Match m in Literal.Matches(sql + " ''"))
             {
                 string code = sql.Substring(at, Math.Min(m.Index, sql.Length) - at);
                 foreach (var rule in Rules) code = rule.Key.Replace(code, rule.Value);

@@ -76,6 +76,58 @@ INSERT INTO objects VALUES ('Assetgroups', 'SELECT AssetGroupsID, AssetGroupName
 -- Scan credentials and the first-run wizard
 
 -- Scanning servers, queue, log, database and about pages
+-- Scan servers as their scanning service reports itself; it is a host that is not rebuilt.
+CREATE TABLE tsysScanServers (servername nvarchar(255) COLLATE NOCASE PRIMARY KEY, serverstate nvarchar(50), TimeStampServerState datetime, ServerStart datetime, Version nvarchar(50));
+-- Scanning methods of a server, and the computers never to scan.
+CREATE TABLE tsysDonotscan (Computername nvarchar(255));
+CREATE TABLE tsysADDomains (servername nvarchar(255) COLLATE NOCASE, Domain nvarchar(255));
+CREATE TABLE tsysADDomainOU (servername nvarchar(255) COLLATE NOCASE, OU nvarchar(1000));
+CREATE TABLE tsysADSites (servername nvarchar(255) COLLATE NOCASE, Site nvarchar(255));
+CREATE TABLE tsysWorkgroups (servername nvarchar(255) COLLATE NOCASE, Workgroup nvarchar(255));
+CREATE TABLE tsysIPRangeCrawler (servername nvarchar(255) COLLATE NOCASE, IPStart nvarchar(50), IPEnd nvarchar(50));
+CREATE TABLE tsysExcludeIP (servername nvarchar(255) COLLATE NOCASE, IP nvarchar(50));
+CREATE TABLE tsysEventlog (servername nvarchar(255) COLLATE NOCASE, Name nvarchar(255), Enabled bit NOT NULL DEFAULT 1, PullDate datetime);
+CREATE TABLE tsysSchedule (id INTEGER PRIMARY KEY AUTOINCREMENT, servername nvarchar(255) COLLATE NOCASE, Name nvarchar(255), Description nvarchar(1000), Enabled bit NOT NULL DEFAULT 1);
+CREATE TABLE tsysUserSchedule (id INTEGER PRIMARY KEY AUTOINCREMENT, servername nvarchar(255) COLLATE NOCASE, Name nvarchar(255), Description nvarchar(1000), Enabled bit NOT NULL DEFAULT 1);
+CREATE TABLE IF NOT EXISTS tsysIPRangeCredentials (IPStart nvarchar(50), IPEnd nvarchar(50));
+INSERT INTO objects VALUES ('LSUsersSelectTsysDonotscan', 'SELECT * FROM tsysDonotscan ORDER BY Computername');
+INSERT INTO objects VALUES ('LSCoreSelectRsiComputerSystem', 'SELECT * FROM tsysScanServers ORDER BY servername');
+INSERT INTO objects VALUES ('LSUsersSelectScanServerPerID', 'SELECT * FROM tsysScanServers WHERE servername = @scanner');
+INSERT INTO objects VALUES ('LSCoreSelectTSIADDomains', 'SELECT Domain FROM tsysADDomains WHERE servername = @scanner ORDER BY Domain');
+INSERT INTO objects VALUES ('LSOSCoreSelectTSADDomainOU', 'SELECT OU FROM tsysADDomainOU WHERE servername = @scanner ORDER BY OU');
+INSERT INTO objects VALUES ('LSOSCoreSelectADSites', 'SELECT Site FROM tsysADSites WHERE servername = @scanner ORDER BY Site');
+INSERT INTO objects VALUES ('LSCoreSelectTSysWorkgroups', 'SELECT Workgroup FROM tsysWorkgroups WHERE servername = @scanner ORDER BY Workgroup');
+INSERT INTO objects VALUES ('LSCoreSelectTSysRangeCrawler', 'SELECT IPStart, IPEnd FROM tsysIPRangeCrawler WHERE servername = @scanner ORDER BY IPStart');
+INSERT INTO objects VALUES ('LSCoreSelectTSysExcludeIP', 'SELECT IP FROM tsysExcludeIP WHERE servername = @scanner ORDER BY IP');
+INSERT INTO objects VALUES ('LSCoreSelectTSysEventlog', 'SELECT Name, Enabled, PullDate FROM tsysEventlog WHERE servername = @scanner ORDER BY Name');
+INSERT INTO objects VALUES ('LSUsersSelectTSysSchedule', 'SELECT id, Name, Description, Enabled FROM tsysSchedule WHERE servername = @scanner ORDER BY Name');
+INSERT INTO objects VALUES ('LSOSUsersSelectTSysUserSchedule', 'SELECT id, Name, Description, Enabled FROM tsysUserSchedule WHERE servername = @scanner ORDER BY Name');
+INSERT INTO objects VALUES ('LSCoreSelectTSysIprangeCredential', 'SELECT * FROM tsysIPRangeCredentials ORDER BY IPStart');
+-- Scan queues of a server: addresses to scan (IP scan) and computers being connected to (state 1 = active).
+CREATE TABLE tsysIPScanQueue (servername nvarchar(255) COLLATE NOCASE, Hostname nvarchar(255), IP nvarchar(50), Domainworkgroup nvarchar(255), IPStatus nvarchar(50), IPResult nvarchar(50));
+CREATE TABLE tsysConnectingScan (servername nvarchar(255) COLLATE NOCASE, Hostname nvarchar(255), IP nvarchar(50), Domainworkgroup nvarchar(255), IPStatus nvarchar(50), IPResult nvarchar(50), state int NOT NULL DEFAULT 0);
+INSERT INTO objects VALUES ('LSCoreSelectScanservers', 'SELECT * FROM tsysScanServers ORDER BY servername');
+INSERT INTO objects VALUES ('LSCoreWINSelectFirstScanServers', 'SELECT TOP 1 * FROM tsysScanServers ORDER BY servername');
+INSERT INTO objects VALUES ('LSCoreWINSelectScanserver', 'SELECT * FROM tsysScanServers WHERE servername = @servername');
+INSERT INTO objects VALUES ('LSCoreWINSelectActiveIPscanToCommence', 'SELECT Hostname, IP, Domainworkgroup, IPStatus, IPResult FROM tsysIPScanQueue WHERE servername = @scanner ORDER BY rowid');
+INSERT INTO objects VALUES ('LSCoreWINSelectActiveConnectingScan', 'SELECT Hostname, IP, Domainworkgroup, IPStatus, IPResult, state FROM tsysConnectingScan WHERE servername = @scanner ORDER BY rowid');
+-- Server log
+CREATE TABLE tsysServerLog (id INTEGER PRIMARY KEY AUTOINCREMENT, servername nvarchar(255) COLLATE NOCASE, LogTime datetime, Message nvarchar(4000));
+INSERT INTO objects VALUES ('select8', 'SELECT servername AS scanserver FROM tsysScanServers ORDER BY servername');
+INSERT INTO objects VALUES ('select19', 'SELECT LogTime, Message FROM tsysServerLog WHERE servername = @scanserver ORDER BY LogTime DESC, id DESC');
+-- Service options of a server; upd9 tells the services that the options changed.
+CREATE TABLE Configuration (servername nvarchar(255) COLLATE NOCASE NOT NULL PRIMARY KEY, usewmilookups bit, usesnmplookups bit, networkrange1 bit, networkrange2 bit, esmtpauth bit, esmtpssl bit, esmtpreplyto bit, enablesnmpv1 bit, portnumber nvarchar(10), ipfilter nvarchar(255), timelimit nvarchar(10), esmtpaddress nvarchar(255), esmtpport nvarchar(10), mailsubject nvarchar(255), systemtrays bit, runservice bit, networkrange1proto bit, networkrange2proto bit, "key" nvarchar(255), totalips nvarchar(20), usedips nvarchar(20), configchanged bit NOT NULL DEFAULT 0);
+INSERT INTO objects VALUES ('select22', 'SELECT * FROM Configuration WHERE servername = @servername');
+INSERT INTO objects VALUES ('upd9', 'UPDATE Configuration SET configchanged = 1');
+-- E-mail alerts: sites, mail groups, custom reports and event alerts.
+CREATE TABLE tblsites (sitename nvarchar(255), scanserver nvarchar(255));
+CREATE TABLE tblmailgroups (id INTEGER PRIMARY KEY AUTOINCREMENT, reporttype int, groupname nvarchar(255), mailaddress nvarchar(255));
+CREATE TABLE tlkpcustomreports (id INTEGER PRIMARY KEY AUTOINCREMENT, reporttype int, reportname nvarchar(255), deletechk bit NOT NULL DEFAULT 0);
+CREATE TABLE tsysEventAlerts (id INTEGER PRIMARY KEY AUTOINCREMENT, Eventlog nvarchar(255), EventCode int, mailgroup nvarchar(255));
+-- Update check in the browser (the flag the about page shows)
+INSERT INTO objects VALUES ('upd17', 'UPDATE SETTINGS SET UpdateCheck = @servername');
+-- Settings of each scan server (database server page); id is the server's name.
+CREATE TABLE serverconfig (id nvarchar(255) COLLATE NOCASE NOT NULL PRIMARY KEY, reset bit NOT NULL DEFAULT 0, error bit NOT NULL DEFAULT 0, info bit NOT NULL DEFAULT 0, debug bit NOT NULL DEFAULT 0, nscan bit NOT NULL DEFAULT 0, dscan bit NOT NULL DEFAULT 0, uname nvarchar(255), domain nvarchar(255), ldapserver nvarchar(255), ldapdirectory nvarchar(255), ldapuser nvarchar(255), ldappassword nvarchar(255), ldapauth bit NOT NULL DEFAULT 0, ldapssl bit NOT NULL DEFAULT 0, wins bit NOT NULL DEFAULT 0, instance nvarchar(10) NOT NULL DEFAULT 'False', showwarn nvarchar(10) NOT NULL DEFAULT 'False', description nvarchar(1000), scansabs bit NOT NULL DEFAULT 0, deleteinactive bit NOT NULL DEFAULT 0, wmi bit NOT NULL DEFAULT 0, ssh bit NOT NULL DEFAULT 0, agentscan bit NOT NULL DEFAULT 0, agent bit NOT NULL DEFAULT 0, agent_days int NOT NULL DEFAULT 0, agentlog bit NOT NULL DEFAULT 0, agentupdate bit NOT NULL DEFAULT 0, agentremove bit NOT NULL DEFAULT 0, loaddbone nvarchar(50), loaddbtwo nvarchar(50), ftpsite nvarchar(255), ftpuser nvarchar(255), ftppass nvarchar(1000), ftppwc nvarchar(50), ftpnotify bit NOT NULL DEFAULT 0);
 
 -- Software licences and product keys
 

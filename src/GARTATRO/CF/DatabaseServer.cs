@@ -4,9 +4,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using GARTATRO.DB;
-using GARTATRO.Data;
-using GARTATRO.Security;
 
 namespace GARTATRO.CF
 {
@@ -17,7 +14,7 @@ namespace GARTATRO.CF
             Page page = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
 
-            servers = DB.DB.ExecuteDataset(Sql.Server.Servers);
+            servers = DB.ExecuteDataset(Sql.Server.Servers);
             scanserver = context.Request[Akey.SCANSERVER];
 
             if (scanserver == null)
@@ -122,44 +119,44 @@ namespace GARTATRO.CF
                 string sql = "update serverconfig set " + addqry + " where id=@ID;";
 
                 object[] p2 = new object[] {
-                   DB.DB.NewDBParameter("@ID", servername), 
-                   DB.DB.NewDBParameter("@Reset", reset),
-                   DB.DB.NewDBParameter("@Error", err),
-                   DB.DB.NewDBParameter("@Info", info),
-                   DB.DB.NewDBParameter("@LdapSsl", ldaLp),
-                   DB.DB.NewDBParameter("@LdapAuth", ldaAp),
-                   DB.DB.NewDBParameter("@Debug", debug),
-                   DB.DB.NewDBParameter("@NetworkScan", nscan),
-                   DB.DB.NewDBParameter("@DetailScan", dscan),
-                   DB.DB.NewDBParameter("@UserName", uname),
-                   DB.DB.NewDBParameter("@Domain", domain),
-                   DB.DB.NewDBParameter("@LdapServer", ldaSrv),
-                   DB.DB.NewDBParameter("@LdapDirectory", ldaDir),
-                   DB.DB.NewDBParameter("@LdapUser", ldaUsr),
-                   DB.DB.NewDBParameter("@LdapPassword", ldaPwd),
-                   DB.DB.NewDBParameter("@Wins", ldaNp),
-                   DB.DB.NewDBParameter("@ScanAbsent", scansabs),
-                   DB.DB.NewDBParameter("@DeleteInactive", delete),
-                   DB.DB.NewDBParameter("@AgentLog", agentlog),
-                   DB.DB.NewDBParameter("@Instance", instance),
-                   DB.DB.NewDBParameter("@ShowWarning", showwarn),
-                   DB.DB.NewDBParameter("@Description", description),
-                   DB.DB.NewDBParameter("@AgentUpdate", agentupdate),
-                   DB.DB.NewDBParameter("@AgentRemove", agentremove),
-                   DB.DB.NewDBParameter("@Wmi", wmi),
-                   DB.DB.NewDBParameter("@Ssh", ssh),
-                   DB.DB.NewDBParameter("@AgentScan", agentscan),
-                   DB.DB.NewDBParameter("@Agent", agent),
-                   DB.DB.NewDBParameter("@AgentDays", agent_days),
-                   DB.DB.NewDBParameter("@FtpSite", ftpSite),
-                   DB.DB.NewDBParameter("@FtpUser", ftpUser),
-                   DB.DB.NewDBParameter("@FtpPass", ftpPass),
-                   DB.DB.NewDBParameter("@FtpPwc", pwChg),
-                   DB.DB.NewDBParameter("@FtpNotify", ftpNotify)};
+                   DB.NewDBParameter("@ID", servername), 
+                   DB.NewDBParameter("@Reset", reset),
+                   DB.NewDBParameter("@Error", err),
+                   DB.NewDBParameter("@Info", info),
+                   DB.NewDBParameter("@LdapSsl", ldaLp),
+                   DB.NewDBParameter("@LdapAuth", ldaAp),
+                   DB.NewDBParameter("@Debug", debug),
+                   DB.NewDBParameter("@NetworkScan", nscan),
+                   DB.NewDBParameter("@DetailScan", dscan),
+                   DB.NewDBParameter("@UserName", uname),
+                   DB.NewDBParameter("@Domain", domain),
+                   DB.NewDBParameter("@LdapServer", ldaSrv),
+                   DB.NewDBParameter("@LdapDirectory", ldaDir),
+                   DB.NewDBParameter("@LdapUser", ldaUsr),
+                   DB.NewDBParameter("@LdapPassword", ldaPwd),
+                   DB.NewDBParameter("@Wins", ldaNp),
+                   DB.NewDBParameter("@ScanAbsent", scansabs),
+                   DB.NewDBParameter("@DeleteInactive", delete),
+                   DB.NewDBParameter("@AgentLog", agentlog),
+                   DB.NewDBParameter("@Instance", instance),
+                   DB.NewDBParameter("@ShowWarning", showwarn),
+                   DB.NewDBParameter("@Description", description),
+                   DB.NewDBParameter("@AgentUpdate", agentupdate),
+                   DB.NewDBParameter("@AgentRemove", agentremove),
+                   DB.NewDBParameter("@Wmi", wmi),
+                   DB.NewDBParameter("@Ssh", ssh),
+                   DB.NewDBParameter("@AgentScan", agentscan),
+                   DB.NewDBParameter("@Agent", agent),
+                   DB.NewDBParameter("@AgentDays", agent_days),
+                   DB.NewDBParameter("@FtpSite", ftpSite),
+                   DB.NewDBParameter("@FtpUser", ftpUser),
+                   DB.NewDBParameter("@FtpPass", ftpPass),
+                   DB.NewDBParameter("@FtpPwc", pwChg),
+                   DB.NewDBParameter("@FtpNotify", ftpNotify)};
 
-                DB.DB.ExecuteNonQuery(sql, p2);
+                DB.ExecuteNonQuery(sql, p2);
 
-                DB.DB.ExecuteDataset(Sql.Preferences.SelectEvtLogPullDate); 
+                DB.ExecuteDataset(Sql.Preferences.SelectEvtLogPullDate); 
             }
             catch (Exception ex)
             {
@@ -175,7 +172,7 @@ namespace GARTATRO.CF
 
             String addqry = Sql.Server.Server;
 
-            DataTable server = DB.DB.ExecuteDataset(addqry, new object[]{DB.DB.NewDBParameter("@ID", 
+            DataTable server = DB.ExecuteDataset(addqry, new object[]{DB.NewDBParameter("@ID", 
             servername)});
 
             ContentPlaceHolder cph = page.Master.Master.FindControl(Akey.Content).FindControl(Akey.Content) as
@@ -215,13 +212,13 @@ namespace GARTATRO.CF
 
             ((TextBox)cph.FindControl(Akey.Ftp)).Text = server.Rows[0][Akey.Ftp].ToString();
             ((TextBox)cph.FindControl(Akey.FtpUser)).Text = server.Rows[0][Akey.FtpUser].ToString();
-            ((TextBox)cph.FindControl(Akey.FtpPass)).Text = server.Rows[0][Akey.FtpPass].ToString();
+            ((TextBox)cph.FindControl(Akey.FtpPass)).Text = AppKey.Bullets;
             ((TextBox)cph.FindControl(Akey.FtpPwc)).Text = server.Rows[0][Akey.FtpPwc].ToString();
 
             string sqlString = Sql.Server.Query;
 
-            int count = (int)DB.DB.ExecuteScalar(sqlString, new object[] {
-                DB.DB.NewDBParameter("@Server", servername)
+            int count = (int)DB.ExecuteScalar(sqlString, new object[] {
+                DB.NewDBParameter("@Server", servername)
             });
 
             if(count != 0){

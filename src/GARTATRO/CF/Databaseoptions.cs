@@ -7,9 +7,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.IO;
-using GARTATRO.DB;
-using GARTATRO.IO;
-using GARTATRO.Security;
 
 namespace GARTATRO.CF
 {
@@ -24,7 +21,7 @@ namespace GARTATRO.CF
             {
                 if ((Boolean)HttpContext.Current.Application[AppKey.isCloudDatabase])
                 {
-                    dsTableSpace = DB.DB.ExecuteDataset(Sql.Database.Size);
+                    dsTableSpace = DB.ExecuteDataset(Sql.Database.Size);
                 }
                 else
                 {
@@ -38,16 +35,16 @@ namespace GARTATRO.CF
         }
         public static long GetRowCount(String tableName)
         {
-            object count = DB.DB.ExecuteScalar(Sql.Database.RowCountStart + tableName + Sql.Database.RowCountEnd);
+            object count = DB.ExecuteScalar(Sql.Database.RowCountStart + tableName + Sql.Database.RowCountEnd);
             if (count != null)
             {
-                return (Int64) count;
+                return Convert.ToInt64(count);
             }
             return -1;
         }
         public static Dictionary<string, long> getSqlCompactinfo()
         {
-            DataTable table = DB.DB.ExecuteDataset(Sql.Database.TableSize);
+            DataTable table = DB.ExecuteDataset(Sql.Database.TableSize);
             Dictionary<string, long> dict = new Dictionary<string, long>();
             long rows;
             foreach (DataRow r in table.Rows)
@@ -90,7 +87,7 @@ namespace GARTATRO.CF
                         commandCount++;
                         try
                         {
-                            DB.DB.ExecuteNonQuery(thisCommand);
+                            DB.ExecuteNonQuery(thisCommand);
                             strResult = strResult + "Command success.<br>";
                         }
                         catch (Exception ex)

@@ -7,8 +7,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using GARTATRO.DB;
-using GARTATRO.Security;
 
 namespace GARTATRO.CF
 {
@@ -34,9 +32,9 @@ namespace GARTATRO.CF
             licenseStatus = user.License.Status;
             FreeOrTrial = user.License.FreeOrTrial;
 
-            dsservices = DB.DB.ExecuteDataset(Sql.Preferences.SelectServicesDate);
+            dsservices = DB.ExecuteDataset(Sql.Preferences.SelectServicesDate);
             serviceversion = dsservices.Rows[0][jKey.Version].ToString();
-            updates = (Boolean)DB.DB.ExecuteScalar(Sql.Preferences.SelectUpdatesDate);
+            updates = (Boolean)DB.ExecuteScalar(Sql.Preferences.SelectUpdatesDate);
             webversion = context.Application[AppKey.WebVersion].ToString();
 
             if (context.Session[SessionKey.PartnerSetup] == AppKey.PartnerActive)

@@ -104,6 +104,8 @@ onduplicatekeys +
 @ipfilter, @timelimit, @esmtpaddress, @esmtpport, @mailsubject, @systemtrays, @runservice, @networkrange1proto, @networkrange2proto,
 @key, @totalips, @usedips)";
 
+                // Saving a server that has options already replaces them.
+                DB.ExecuteNonQuery("delete from Configuration where servername = @servername", DB.NewDBParameter("servername", servername));
                 DB.ExecuteNonQuery(sql,
                     DB.NewDBParameter("servername", servername),
                     DB.NewDBParameter("name", usewmilookups),

@@ -7,7 +7,7 @@ namespace LS.CF
         public static void Load()
         {
             HttpContext c = HttpContext.Current;
-            User.Current().CheckRoleRedirect(LS.CF.WebRole.EditConfiguration);
+            User.Current().CheckRoleRedirect(LS.WebRole.EditConfiguration);
             if (c.Request["action"] == "upd")
             {
                 bool updatecheck = bool.Parse(c.Request["uptobrowser"]);
