@@ -29,6 +29,7 @@ namespace System.Data.SqlServerCe
             Rule(@"\bSCOPE_IDENTITY\s*\(\s*\)|@@IDENTITY\b", "last_insert_rowid()"),
             Rule(@"\bN$", ""),
             Rule(@"\bALTER\s+TABLE\s+(\w+)\s+ADD\s+(\w+)\s+INT\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)", "ALTER TABLE $1 ADD $2 int; UPDATE $1 SET $2 = rowid"),
+            Rule(@"\bINFORMATION_SCHEMA\.TABLES\b", "(SELECT name AS TABLE_NAME, 'TABLE' AS TABLE_TYPE FROM sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%')"),
         };
 
         static KeyValuePair<Regex, string> Rule(string pattern, string replacement)
