@@ -78,6 +78,29 @@ INSERT INTO objects VALUES ('Assetgroups', 'SELECT AssetGroupsID, AssetGroupName
 -- Scanning servers, queue, log, database and about pages
 
 -- Software licences and product keys
+-- Software licences (SoftwareLicenses) with their devices, configurations, contracts and exclusions
+-- (LicenseDevices), users, software, attachments and excluded files; the installed software they are
+-- counted against (SoftwareInventory); the product keys (TSysProductKeys).
+CREATE TABLE SoftwareLicenses (Id INTEGER PRIMARY KEY AUTOINCREMENT, ColumnSoftwareName nvarchar(255), ColumnVendor nvarchar(255), ColumnLicense_Type nvarchar(255), ColumnPrice float, ColumnPO datetime, ColumnQuantity int, ColumnAppVersion nvarchar(255), DeviceLicense bit NOT NULL DEFAULT 0, Quantity int, QuantityPO int, Cost float, Notes ntext, Deleted bit NOT NULL DEFAULT 0);
+CREATE TABLE LicenseDevices (Id INTEGER PRIMARY KEY AUTOINCREMENT, LicenseId int, Name nvarchar(255), Device nvarchar(255), Type nvarchar(255), Quantity int, Cost float, PONumber datetime, Exclude bit NOT NULL DEFAULT 0, Deleted bit NOT NULL DEFAULT 0);
+CREATE TABLE LicenseUsers (Id INTEGER PRIMARY KEY AUTOINCREMENT, LicenseId int, Name nvarchar(255), Deleted bit NOT NULL DEFAULT 0);
+CREATE TABLE LicenseSoftware (Id INTEGER PRIMARY KEY AUTOINCREMENT, LicenseId int, SoftwareName nvarchar(255), SoftwareVersion nvarchar(255), SoftwareId nvarchar(255));
+CREATE TABLE SoftwareLicenceFiles (Id INTEGER PRIMARY KEY AUTOINCREMENT, LicenseId int, FileName nvarchar(255), RealFileName nvarchar(50), DateUploaded datetime, DateModified datetime, Pref nvarchar(255), Deleted bit NOT NULL DEFAULT 0);
+CREATE TABLE ExcludedFiles (Id INTEGER PRIMARY KEY AUTOINCREMENT, LicenseId int, FileName nvarchar(255), RealFileName nvarchar(50), DateUploaded datetime, DateModified datetime, Pref nvarchar(255), Deleted bit NOT NULL DEFAULT 0);
+CREATE TABLE SoftwareInventory (SoftwareName nvarchar(255), SoftwarePublisher nvarchar(255), SoftwareVersion nvarchar(255));
+CREATE TABLE TSysProductKeys (RecordID INTEGER PRIMARY KEY AUTOINCREMENT, Username nvarchar(255), ProductKey nvarchar(255) NOT NULL UNIQUE, LicenseV nvarchar(255), Description nvarchar(255), Counts int NOT NULL DEFAULT 0, Stock bit NOT NULL DEFAULT 0, Used bit NOT NULL DEFAULT 0, LicenseType int NOT NULL DEFAULT 0);
+INSERT INTO objects VALUES ('LSUsersSelectLicenseKey', 'SELECT LICENSEKEY AS licensekey FROM SETTINGS');
+INSERT INTO objects VALUES ('LSUsersUpdateLicenseKey', 'UPDATE SETTINGS SET LICENSEKEY = @licensekey');
+-- Nothing here keeps a copy of the product keys or licences that would need refreshing.
+INSERT INTO objects VALUES ('LSCoreUpdateITRackerComponent', 'SELECT 0');
+INSERT INTO objects VALUES ('LSUsersSelectLicenseTracker', 'SELECT sl.ColumnSoftwareName AS Software, sl.ColumnVendor AS Vendor, sl.ColumnLicense_Type AS LicenseType, sl.ColumnQuantity AS Licenses, (SELECT COUNT(*) FROM SoftwareInventory si WHERE si.SoftwareName = sl.ColumnSoftwareName) AS Installations, sl.ColumnPrice AS Price FROM SoftwareLicenses sl WHERE sl.Deleted = 0 ORDER BY sl.ColumnSoftwareName');
+INSERT INTO objects VALUES ('LSOSUsersSelectLicenseTracker', 'SELECT LicenseV AS Product, COUNT(*) AS Keys, SUM(Used) AS Used, SUM(Stock) AS InStock, SUM(Counts) AS Counts FROM TSysProductKeys GROUP BY LicenseV ORDER BY LicenseV');
+INSERT INTO objects VALUES ('LSCoreInsertTSysProductKeys', 'INSERT INTO TSysProductKeys (Username, ProductKey, LicenseV, Description) VALUES (@username, @productkey, @licensev, @description)');
+INSERT INTO objects VALUES ('LSCoreInsertTSysProductKeysSpecific', 'INSERT INTO TSysProductKeys (Used, Stock, LicenseType, Username, ProductKey, Description) VALUES (@usechk, @stockchk, @licensetype, @username, @serialnumber, @description)');
+INSERT INTO objects VALUES ('LSCoreDeleteTSysProductKeys', 'DELETE FROM TSysProductKeys WHERE RecordID = @recordid');
+INSERT INTO objects VALUES ('LSCoreUpdateTSysProductKeys', 'UPDATE TSysProductKeys SET Counts = @counts WHERE RecordID = @recordid');
+INSERT INTO objects VALUES ('LSCoreUpdateTSysProductKeysStock', 'UPDATE TSysProductKeys SET Stock = @state WHERE RecordID = @recordid');
+INSERT INTO objects VALUES ('LSCoreUpdateTSysProductKeysUsed', 'UPDATE TSysProductKeys SET Used = @state WHERE RecordID = @recordid');
 
 -- Asset mapping and asset groups
 

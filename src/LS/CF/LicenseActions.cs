@@ -31,22 +31,23 @@ namespace LS.CF
 			currentsymbol = context.Server.HtmlEncode(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencySymbol);
 			
 			//===Date Formats
-			switch (((WebUser)context.Session["Portal_WebUser"]).DateFormatTime)
+			switch (User.Current().DateFormat)
 			{
-				case "yy/mm/dd":
+				case "yyyy/MM/dd":
+				case "yyyy-MM-dd":
 					dateformat4jquery = "year-0,month-1,day-2";
 					break;
-				case "mm/dd/yy":
+				case "MM/dd/yyyy":
 					dateformat4jquery = "month-0,day-1,year-2";
 					break;
-				case "dd/mm/yy":
+				case "dd/MM/yyyy":
 					dateformat4jquery = "day-0,month-1,year-2";
 					break;
 				default:
-					throw new Exception(((WebUser)context.Session["Portal_WebUser"]).DateFormatTime + " not a valid date format");
+					throw new Exception(User.Current().DateFormat + " not a valid date format");
 			}
 
-			if (context.Request["lid"] != string.Empty)
+			if (!string.IsNullOrEmpty(context.Request["lid"]))
 			{
 				switch ((context.Request["action"] ?? string.Empty).ToLower())
 				{
@@ -184,7 +185,7 @@ namespace LS.CF
 			{
 				if (context.Request["lid"] == string.Empty) return;
 				var lid = int.Parse(context.Request["lid"]);
-				dtresults = DB.ExecuteDataset("select ld.*, sl.Quantity, sl.QuantityPO, sl.Cost, sl.Notes, sl.Id as SLID from SoftwareLicenses sl left join LicenseDevices ld on sl.LicenseId = ld.LicenseId where sl.Id=@id",
+				dtresults = DB.ExecuteDataset("select ld.*, sl.Quantity, sl.QuantityPO, sl.Cost, sl.Notes, sl.Id as SLID from SoftwareLicenses sl left join LicenseDevices ld on sl.Id = ld.LicenseId where sl.Id=@id",
 				DB.NewDBParameter("@id", lid));
 
 				licensetypes = DB.ExecuteDataset("select * from SoftwareLicenses where DeviceLicense=0");
@@ -203,7 +204,7 @@ namespace LS.CF
 			{
 				if (context.Request["lid"] == string.Empty) return;
 				var lid = int.Parse(context.Request["lid"]);
-				dtresults = DB.ExecuteDataset("select ld.*, sl.Quantity, sl.QuantityPO, sl.Cost, sl.Notes, sl.Id as SLID from SoftwareLicenses sl left join LicenseDevices ld on sl.LicenseId = ld.LicenseId where sl.Id=@id",
+				dtresults = DB.ExecuteDataset("select ld.*, sl.Quantity, sl.QuantityPO, sl.Cost, sl.Notes, sl.Id as SLID from SoftwareLicenses sl left join LicenseDevices ld on sl.Id = ld.LicenseId where sl.Id=@id",
 				DB.NewDBParameter("@id", lid));
 			}
 			catch (Exception ex)
@@ -219,7 +220,7 @@ namespace LS.CF
 			{
 				if (context.Request["lid"] == string.Empty) return;
 				var lid = int.Parse(context.Request["lid"]);
-				dtresults = DB.ExecuteDataset("select ld.*, sl.Quantity, sl.QuantityPO, sl.Cost, sl.Notes, sl.Id as SLID from SoftwareLicenses sl left join LicenseDevices ld on sl.LicenseId = ld.LicenseId where sl.Id=@id",
+				dtresults = DB.ExecuteDataset("select ld.*, sl.Quantity, sl.QuantityPO, sl.Cost, sl.Notes, sl.Id as SLID from SoftwareLicenses sl left join LicenseDevices ld on sl.Id = ld.LicenseId where sl.Id=@id",
 				DB.NewDBParameter("@id", lid));
 			}
 			catch (Exception ex)
@@ -1056,7 +1057,7 @@ namespace LS.CF
 			{
 				var intLicenseId = int.Parse(context.Request["lid"]);
 				var s = new System.Web.Script.Serialization.JavaScriptSerializer();
-				var output = (Array)s.Deserialize(context.Request["pstr2"], Type.GetType(@"System.Array"));
+				var output = (Array)s.Deserialize(context.Request["pstr2"], typeof(string[]));
 
 				foreach (string t in output)
 				{
@@ -1096,7 +1097,7 @@ namespace LS.CF
 			{
 				var intLicenseId = int.Parse(context.Request["lid"]);
 				var s = new System.Web.Script.Serialization.JavaScriptSerializer();
-				var output = (Array)s.Deserialize(context.Request["pstr2"], Type.GetType(@"System.Array"));
+				var output = (Array)s.Deserialize(context.Request["pstr2"], typeof(string[][]));
 
 				foreach (object item in output)
 				{
@@ -1272,7 +1273,7 @@ namespace LS.CF
 
 			if (DateTime.TryParse(date, out DateTime dt))
 			{
-				return string.Format("{0:" + ((WebUser)context.Session["Portal_WebUser"]).DateFormatTime + " HH:mm}", dt).Substring(0, 10);
+				return string.Format("{0:" + User.Current().DateFormatTime + " HH:mm}", dt).Substring(0, 10);
 			}
 			return string.Empty;
 		}
@@ -1287,7 +1288,7 @@ namespace LS.CF
 		{
 			var page = (Page)HttpContext.Current.Handler;
 			var context = HttpContext.Current;
-			if (DateTime.TryParseExact(b, ((WebUser)context.Session["Portal_WebUser"]).DateFormatTime.ToString().Substring(0, 10),
+			if (DateTime.TryParseExact(b, User.Current().DateFormatTime.ToString().Substring(0, 10),
 				System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal, out var dt))
 			{
 

@@ -132,11 +132,11 @@ namespace LS.CF
             try
             {
                 // Each value prefers its first request field and falls back to the second when the
-                // first is absent; "snun" is the fallback for three of them.
-                string productkey = context.Request["recordid"] ?? context.Request["snun"];
+                // first is absent; the description is "snun", as in the search's insert.
+                string productkey = context.Request["serialnumber1"] ?? context.Request["snun"];
                 string username = context.Request["recordid"] ?? context.Request["newitems"];
-                string licensev = context.Request["serialnumber1"] ?? context.Request["snun"];
-                string description = context.Request["licensev1"] ?? context.Request["snun"];
+                string licensev = context.Request["licensev1"] ?? context.Request["snun"];
+                string description = context.Request["snun"];
 
                 DB.ExecuteNonQuery("LSCoreInsertTSysProductKeys",
                     DB.NewDBParameter("@username", username),
