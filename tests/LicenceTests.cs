@@ -79,6 +79,21 @@ public class LicenceTests
     }
 
     [Fact]
+    public void ADateFormatWithoutAPickerPatternStopsThePage()
+    {
+        Get("my_licenses.aspx");
+        string format = site.Sql("SELECT DateFormat FROM uws_preferences WHERE UserLogin = 'Anonymous\\Anonymous'");
+        site.Sql("UPDATE uws_preferences SET DateFormat = 'dd.MM.yyyy' WHERE UserLogin = 'Anonymous\\Anonymous'");
+        try
+        {
+            var response = Get("my_licenses.aspx");
+            Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
+            Assert.Contains("The error that caused this bug: \"dd.MM.yyyy not a valid date format", Body(response));
+        }
+        finally { site.Sql("UPDATE uws_preferences SET DateFormat = '" + format + "' WHERE UserLogin = 'Anonymous\\Anonymous'"); }
+    }
+
+    [Fact]
     public void TheSoftwareGridPagesSortsSearchesAndLeavesOutTheLicencesNames()
     {
         int lid = Licence("GridLicence");
