@@ -199,6 +199,29 @@ INSERT INTO objects VALUES ('upd17', 'UPDATE SETTINGS SET UpdateCheck = @servern
 CREATE TABLE serverconfig (id nvarchar(255) COLLATE NOCASE NOT NULL PRIMARY KEY, reset bit NOT NULL DEFAULT 0, error bit NOT NULL DEFAULT 0, info bit NOT NULL DEFAULT 0, debug bit NOT NULL DEFAULT 0, nscan bit NOT NULL DEFAULT 0, dscan bit NOT NULL DEFAULT 0, uname nvarchar(255), domain nvarchar(255), ldapserver nvarchar(255), ldapdirectory nvarchar(255), ldapuser nvarchar(255), ldappassword nvarchar(255), ldapauth bit NOT NULL DEFAULT 0, ldapssl bit NOT NULL DEFAULT 0, wins bit NOT NULL DEFAULT 0, instance nvarchar(10) NOT NULL DEFAULT 'False', showwarn nvarchar(10) NOT NULL DEFAULT 'False', description nvarchar(1000), scansabs bit NOT NULL DEFAULT 0, deleteinactive bit NOT NULL DEFAULT 0, wmi bit NOT NULL DEFAULT 0, ssh bit NOT NULL DEFAULT 0, agentscan bit NOT NULL DEFAULT 0, agent bit NOT NULL DEFAULT 0, agent_days int NOT NULL DEFAULT 0, agentlog bit NOT NULL DEFAULT 0, agentupdate bit NOT NULL DEFAULT 0, agentremove bit NOT NULL DEFAULT 0, loaddbone nvarchar(50), loaddbtwo nvarchar(50), ftpsite nvarchar(255), ftpuser nvarchar(255), ftppass nvarchar(1000), ftppwc nvarchar(50), ftpnotify bit NOT NULL DEFAULT 0);
 
 -- Software licences and product keys
+-- Software licences (SoftwareLicenses) with their devices, configurations, contracts and exclusions
+-- (LicenseDevices), users, software, attachments and excluded files; the installed software they are
+-- counted against (SoftwareInventory); the product keys (TSysProductKeys).
+CREATE TABLE SoftwareLicenses (Id INTEGER PRIMARY KEY AUTOINCREMENT, ColumnSoftwareName nvarchar(255), ColumnVendor nvarchar(255), ColumnLicense_Type nvarchar(255), ColumnPrice float, ColumnPO datetime, ColumnQuantity int, ColumnAppVersion nvarchar(255), DeviceLicense bit NOT NULL DEFAULT 0, Quantity int, QuantityPO int, Cost float, Notes ntext, Deleted bit NOT NULL DEFAULT 0);
+CREATE TABLE LicenseDevices (Id INTEGER PRIMARY KEY AUTOINCREMENT, LicenseId int, Name nvarchar(255), Device nvarchar(255), Type nvarchar(255), Quantity int, Cost float, PONumber datetime, Exclude bit NOT NULL DEFAULT 0, Deleted bit NOT NULL DEFAULT 0);
+CREATE TABLE LicenseUsers (Id INTEGER PRIMARY KEY AUTOINCREMENT, LicenseId int, Name nvarchar(255), Deleted bit NOT NULL DEFAULT 0);
+CREATE TABLE LicenseSoftware (Id INTEGER PRIMARY KEY AUTOINCREMENT, LicenseId int, SoftwareName nvarchar(255), SoftwareVersion nvarchar(255), SoftwareId nvarchar(255));
+CREATE TABLE SoftwareLicenceFiles (Id INTEGER PRIMARY KEY AUTOINCREMENT, LicenseId int, FileName nvarchar(255), RealFileName nvarchar(50), DateUploaded datetime, DateModified datetime, Pref nvarchar(255), Deleted bit NOT NULL DEFAULT 0);
+CREATE TABLE ExcludedFiles (Id INTEGER PRIMARY KEY AUTOINCREMENT, LicenseId int, FileName nvarchar(255), RealFileName nvarchar(50), DateUploaded datetime, DateModified datetime, Pref nvarchar(255), Deleted bit NOT NULL DEFAULT 0);
+CREATE TABLE SoftwareInventory (SoftwareName nvarchar(255), SoftwarePublisher nvarchar(255), SoftwareVersion nvarchar(255));
+CREATE TABLE TSysProductKeys (RecordID INTEGER PRIMARY KEY AUTOINCREMENT, Username nvarchar(255), ProductKey nvarchar(255) NOT NULL UNIQUE, LicenseV nvarchar(255), Description nvarchar(255), Counts int NOT NULL DEFAULT 0, Stock bit NOT NULL DEFAULT 0, Used bit NOT NULL DEFAULT 0, LicenseType int NOT NULL DEFAULT 0);
+INSERT INTO objects VALUES ('LSUsersSelectLicenseKey', 'SELECT LICENSEKEY AS licensekey FROM SETTINGS');
+INSERT INTO objects VALUES ('LSUsersUpdateLicenseKey', 'UPDATE SETTINGS SET LICENSEKEY = @licensekey');
+-- Nothing here keeps a copy of the product keys or licences that would need refreshing.
+INSERT INTO objects VALUES ('LSCoreUpdateITRackerComponent', 'SELECT 0');
+INSERT INTO objects VALUES ('LSUsersSelectLicenseTracker', 'SELECT sl.ColumnSoftwareName AS Software, sl.ColumnVendor AS Vendor, sl.ColumnLicense_Type AS LicenseType, sl.ColumnQuantity AS Licenses, (SELECT COUNT(*) FROM SoftwareInventory si WHERE si.SoftwareName = sl.ColumnSoftwareName) AS Installations, sl.ColumnPrice AS Price FROM SoftwareLicenses sl WHERE sl.Deleted = 0 ORDER BY sl.ColumnSoftwareName');
+INSERT INTO objects VALUES ('LSOSUsersSelectLicenseTracker', 'SELECT LicenseV AS Product, COUNT(*) AS Keys, SUM(Used) AS Used, SUM(Stock) AS InStock, SUM(Counts) AS Counts FROM TSysProductKeys GROUP BY LicenseV ORDER BY LicenseV');
+INSERT INTO objects VALUES ('LSCoreInsertTSysProductKeys', 'INSERT INTO TSysProductKeys (Username, ProductKey, LicenseV, Description) VALUES (@username, @productkey, @licensev, @description)');
+INSERT INTO objects VALUES ('LSCoreInsertTSysProductKeysSpecific', 'INSERT INTO TSysProductKeys (Used, Stock, LicenseType, Username, ProductKey, Description) VALUES (@usechk, @stockchk, @licensetype, @username, @serialnumber, @description)');
+INSERT INTO objects VALUES ('LSCoreDeleteTSysProductKeys', 'DELETE FROM TSysProductKeys WHERE RecordID = @recordid');
+INSERT INTO objects VALUES ('LSCoreUpdateTSysProductKeys', 'UPDATE TSysProductKeys SET Counts = @counts WHERE RecordID = @recordid');
+INSERT INTO objects VALUES ('LSCoreUpdateTSysProductKeysStock', 'UPDATE TSysProductKeys SET Stock = @state WHERE RecordID = @recordid');
+INSERT INTO objects VALUES ('LSCoreUpdateTSysProductKeysUsed', 'UPDATE TSysProductKeys SET Used = @state WHERE RecordID = @recordid');
 
 -- Asset mapping and asset groups
 -- AssetGroups (above) in the order of the IP-range group's INSERT without a column list; the names of
