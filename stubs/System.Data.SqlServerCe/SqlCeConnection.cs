@@ -43,7 +43,8 @@ namespace System.Data.SqlServerCe
 
     public sealed class SqlCeException : DbException
     {
-        internal SqlCeException(SqliteException e) : base(e.Message, (int)e.ErrorCode) { }
+        // SQL Server Compact reports its engine errors with the HRESULT E_FAIL, as ErrorCode gives it
+        internal SqlCeException(SqliteException e) : base(e.Message, -2147467259) { }
         internal SqlCeException(string message) : base(message) { }
     }
 

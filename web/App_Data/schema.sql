@@ -74,6 +74,45 @@ INSERT INTO objects VALUES ('Assetgroups', 'SELECT AssetGroupsID, AssetGroupName
 -- Reports, query builder and exports
 
 -- Scan credentials and the first-run wizard
+-- The scanning service's credentials by scope (GLOBAL, DOMAIN, UNIQUEIP, WINDOWS) and per IP range.
+CREATE TABLE tSysCredentials (type nvarchar(20), username nvarchar(255), password nvarchar(4000), domain nvarchar(255), ip nvarchar(50), wmi bit, cimom bit, scom bit, scommanagementserver nvarchar(255), ILOmmmport int, ILOsnmpvar nvarchar(255), ILOsnmppub nvarchar(255), ILOsnmppriv nvarchar(255), ILOsshport int, maxsshattempts int, sshtimeout int, dellusername nvarchar(255), dellpassword nvarchar(4000), cimpasswordtype int, sshkeyfile nvarchar(1000));
+CREATE TABLE tsysIPRangeCredentials (IPStart nvarchar(50), IPEnd nvarchar(50), Username nvarchar(255));
+-- Credentials by type, their links to targets (an AD domain, WMI, SNMP or SSH target) and the links' addresses.
+CREATE TABLE tblCredentials (ID INTEGER PRIMARY KEY AUTOINCREMENT, Name nvarchar(255), Login nvarchar(255), Password nvarchar(4000), CredentialType int, CredentialStatus int NOT NULL DEFAULT 0, UNIQUE (CredentialType, Login, Name));
+CREATE TABLE tblCredentialLinks (LinkID INTEGER PRIMARY KEY AUTOINCREMENT, Kind int, Target nvarchar(255), CredID int, SortOrder int, Status int NOT NULL DEFAULT 0, UNIQUE (Kind, Target, CredID));
+CREATE TABLE tblCredentialAddresses (AddressID INTEGER PRIMARY KEY AUTOINCREMENT, LinkID int, IPAddress nvarchar(50));
+CREATE TABLE tsysIPRangeCollections (RangeColID INTEGER PRIMARY KEY AUTOINCREMENT, RangeColName nvarchar(255));
+CREATE TABLE tsysIPRangeColLinks (Kind int, Target nvarchar(255), RangeColID int, SortOrder int NOT NULL DEFAULT 0, UNIQUE (Kind, Target, RangeColID));
+-- The scan credentials of each kind, one row.
+CREATE TABLE tsysScanCredentials (ID INTEGER PRIMARY KEY, WindowsUser nvarchar(255), WindowsPassword nvarchar(4000), WindowsDomain nvarchar(4000), DefaultUser nvarchar(255), DefaultPassword nvarchar(4000), SnmpUser nvarchar(255), SnmpPassword nvarchar(4000), SshUser nvarchar(255), SshPassword nvarchar(4000), VMwareUser nvarchar(255), VMwarePassword nvarchar(4000), LastChange datetime);
+INSERT INTO tsysScanCredentials (ID) VALUES (1);
+-- First-run wizard: the server it runs on (filled by the scanning service; isdomain 0 until it finds a
+-- domain), the setup state, and what the wizard adds: user-scan targets, domains, workgroups, IP ranges
+-- and scan jobs.
+CREATE TABLE tsysSetup (servername nvarchar(255), dnsdomainname nvarchar(255), netbiosname nvarchar(255), isdomain bit NOT NULL DEFAULT 0, IPRange_min nvarchar(50), IPRange_max nvarchar(50), DatabaseUpdate bit NOT NULL DEFAULT 0, SetupDone bit NOT NULL DEFAULT 0, Warranty bit NOT NULL DEFAULT 0, WizardDone bit NOT NULL DEFAULT 0);
+INSERT INTO tsysSetup (servername, dnsdomainname, netbiosname, isdomain, IPRange_min, IPRange_max) VALUES ('localhost', '', '', 0, '', '');
+CREATE TABLE tsysADUserScan (Domain nvarchar(255), LdapString nvarchar(1000), LdapServer nvarchar(255));
+CREATE TABLE tsysADDomains (ScanServer nvarchar(255), Domain nvarchar(255), NetbiosName nvarchar(255));
+CREATE TABLE tsysWorkgroups (ScanServer nvarchar(255), Workgroup nvarchar(255));
+CREATE TABLE tsysIPScanRanges (ScanServer nvarchar(255), IPStart nvarchar(50), IPEnd nvarchar(50));
+CREATE TABLE tsysScanJobs (ScanServer nvarchar(255), Job nvarchar(50), Target nvarchar(255));
+CREATE TABLE props (datevaluel nvarchar(50), username nvarchar(255));
+INSERT INTO objects VALUES ('LsInfo', 'SELECT servername, dnsdomainname, netbiosname, isdomain, IPRange_min, IPRange_max FROM tsysSetup');
+INSERT INTO objects VALUES ('LsLogin', 'UPDATE tsysScanCredentials SET WindowsUser = @_username, WindowsPassword = @_password, WindowsDomain = @_domain, LastChange = GETDATE()');
+INSERT INTO objects VALUES ('LsLoginSSH', 'UPDATE tsysScanCredentials SET SshUser = @_username, SshPassword = @_password, LastChange = GETDATE()');
+INSERT INTO objects VALUES ('LsLoginVMware', 'UPDATE tsysScanCredentials SET VMwareUser = @_username, VMwarePassword = @_password, LastChange = GETDATE()');
+INSERT INTO objects VALUES ('LsUserAdd', 'INSERT INTO tsysADUserScan (Domain, LdapString, LdapServer) VALUES (@_domain, @_ldapstring, @_ldapserver)');
+INSERT INTO objects VALUES ('LsDomainLsActive', 'INSERT INTO tsysADDomains (ScanServer, Domain, NetbiosName) VALUES (@_servername, @_username, @_password)');
+INSERT INTO objects VALUES ('LsDomainJob', 'INSERT INTO tsysScanJobs (ScanServer, Job) VALUES (@_servername, ''DOMAIN'')');
+INSERT INTO objects VALUES ('LsDomainAddsBTWNT', 'INSERT INTO tsysWorkgroups (ScanServer, Workgroup) VALUES (@_servername, @_username)');
+INSERT INTO objects VALUES ('LsDomainJobBTWNT', 'INSERT INTO tsysScanJobs (ScanServer, Job) VALUES (@_servername, ''WORKGROUP'')');
+INSERT INTO objects VALUES ('LsIpRangeAdd', 'INSERT INTO tsysIPScanRanges (ScanServer, IPStart, IPEnd) VALUES (@_servername, @_username, @_password)');
+INSERT INTO objects VALUES ('LsIpRangeAddJob', 'INSERT INTO tsysScanJobs (ScanServer, Job, Target) VALUES (@_servername, ''IPRANGE'', @_username || ''-'' || @_password)');
+INSERT INTO objects VALUES ('LsIpRangeAddJobJob', 'INSERT INTO tsysScanJobs (ScanServer, Job) VALUES (@_servername, ''IPSCAN'')');
+INSERT INTO objects VALUES ('LSDatabaseUpdate', 'UPDATE tsysSetup SET DatabaseUpdate = 1');
+INSERT INTO objects VALUES ('LsStateUpdateSetup', 'UPDATE tsysSetup SET SetupDone = 1');
+INSERT INTO objects VALUES ('LsSetWarranty', 'UPDATE tsysSetup SET Warranty = @_enablewarranty WHERE servername = @_servername');
+INSERT INTO objects VALUES ('LsWizardEnd', 'UPDATE tsysSetup SET WizardDone = 1');
 
 -- Scanning servers, queue, log, database and about pages
 

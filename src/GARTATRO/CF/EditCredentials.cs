@@ -5,8 +5,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using GARTATRO.DB;
-using GARTATRO.Security;
 
 namespace GARTATRO.CF
 {
@@ -25,8 +23,8 @@ namespace GARTATRO.CF
 
                     string sql = Sql.Credentials.Credential;
 
-                    DataTable dt = DB.DB.ExecuteDataset(sql, new object[] { 
-                        DB.DB.NewDBParameter("@credID" , id)});
+                    DataTable dt = DB.ExecuteDataset(sql, new object[] { 
+                        DB.NewDBParameter("@credID" , id)});
 
                     name.Value = dt.Rows[0][jKey.name].ToString();
                     login.Value = dt.Rows[0][jKey.login].ToString();
@@ -43,19 +41,19 @@ namespace GARTATRO.CF
                     switch ((int)dt.Rows[0][jKey.credentialtype])
                     {
                         case 1:
-                            credImage.Src = GARTATRO.IO.General.PathPrefix()+AppKey.SshUnix;
+                            credImage.Src = LS.General.PathPrefix()+AppKey.SshUnix;
                             lblType.InnerText = AppKey.SshUnixLabel;
                             break;
                         case 2:
-                            credImage.Src = GARTATRO.IO.General.PathPrefix()+AppKey.SshNetwork;
+                            credImage.Src = LS.General.PathPrefix()+AppKey.SshNetwork;
                             lblType.InnerText = AppKey.SshNetworkLabel;
                             break;
                         case 3:
-                            credImage.Src = GARTATRO.IO.General.PathPrefix()+AppKey.Snmp;
+                            credImage.Src = LS.General.PathPrefix()+AppKey.Snmp;
                             lblType.InnerText = AppKey.SnmpLabel;
                             break;
                         case 4:
-                            credImage.Src = GARTATRO.IO.General.PathPrefix()+AppKey.WmiWindows;
+                            credImage.Src = LS.General.PathPrefix()+AppKey.WmiWindows;
                             lblType.InnerText = AppKey.WmiLabel;
                             break;
                     }
@@ -74,9 +72,9 @@ namespace GARTATRO.CF
                     {
                         string sqlQry = Sql.Credentials.UpdateChangeCredsWithNoPass;
 
-                        DB.DB.ExecuteDataset(sqlQry, new object[]{DB.DB.NewDBParameter("@ID", id), 
-                            DB.DB.NewDBParameter("@name", credName), 
-                            DB.DB.NewDBParameter("@login", credLogin)});
+                        DB.ExecuteDataset(sqlQry, new object[]{DB.NewDBParameter("@ID", id), 
+                            DB.NewDBParameter("@name", credName), 
+                            DB.NewDBParameter("@login", credLogin)});
                     }
                     else
                     {
@@ -94,13 +92,13 @@ namespace GARTATRO.CF
                                 temp_password = Password.Encrypt(context.Request.Form["txtPassword1"]);
                             }
 
-                            DB.DB.ExecuteDataset(passsqlqry, new object[]{DB.DB.NewDBParameter("@ID", 
+                            DB.ExecuteDataset(passsqlqry, new object[]{DB.NewDBParameter("@ID", 
                             id), 
-                            DB.DB.NewDBParameter("@name", credName), 
-                            DB.DB.NewDBParameter("@login", credLogin), 
-                            DB.DB.NewDBParameter("@password",
+                            DB.NewDBParameter("@name", credName), 
+                            DB.NewDBParameter("@login", credLogin), 
+                            DB.NewDBParameter("@password",
                             temp_password), 
-                            DB.DB.NewDBParameter("@passwordchanged", 
+                            DB.NewDBParameter("@passwordchanged", 
                             passwordchanged)});
                         }
                     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Data;
-using LS.UT;
 using System.Security.Cryptography;
 namespace LS.CF
 {

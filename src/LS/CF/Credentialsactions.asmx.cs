@@ -217,11 +217,11 @@ namespace LS.CF
                     }
                     else if (typecred == Constants.CREDENTIALTYPE_SSH.ToString())
                     {
-                        DB.ExecuteDataset(Scripts.CMD_CREDACNT_UPDATERANGEORDER_2, DB.NewDBParameter("addexclude", order++), DB.NewDBParameter("credaddid", context.Request.QueryString[Constants.CREDENTIALTYPE_AD.ToString()]), DB.NewDBParameter("sortorder", rangeid));
+                        DB.ExecuteDataset(Scripts.CMD_CREDACNT_UPDATERANGEORDER_2, DB.NewDBParameter("addexclude", order++), DB.NewDBParameter("credaddid", context.Request.QueryString[Constants.CREDENTIALTYPE_SSH.ToString()]), DB.NewDBParameter("sortorder", rangeid));
                     }
                     else if (typecred == Constants.CREDENTIALTYPE_WMI.ToString())
                     {
-                        DB.ExecuteDataset(Scripts.CMD_CREDACNT_UPDATERANGEORDER_3, DB.NewDBParameter("addexclude", order++), DB.NewDBParameter("credaddid", context.Request.QueryString[Constants.CREDENTIALTYPE_AD.ToString()]), DB.NewDBParameter("sortorder", rangeid));
+                        DB.ExecuteDataset(Scripts.CMD_CREDACNT_UPDATERANGEORDER_3, DB.NewDBParameter("addexclude", order++), DB.NewDBParameter("credaddid", context.Request.QueryString[Constants.CREDENTIALTYPE_WMI.ToString()]), DB.NewDBParameter("sortorder", rangeid));
                     }
                 }
                 catch (Exception)
@@ -389,10 +389,6 @@ namespace LS.CF
             HttpContext context = HttpContext.Current;
             string username = context.Request.Form["username"];
             string credpassword = context.Request.Form["credpassword"];
-            if (context.Request.Form["credpassword"] != string.Empty)
-            {
-                credpassword = Password.Encrypt(credpassword);
-            }
 
             string sql = string.Empty;
             string credid = DB.ExecuteDataset(Scripts.CMD_CREDACNT_GETSCANCREDID).Rows[0][0].ToString();
@@ -441,6 +437,11 @@ namespace LS.CF
                     sql += Scripts.CMD_CREDACNT_SCANCRED4_PASSWORD;
                 }
                 sql += Scripts.CMD_CREDACNT_SCANCRED_END;
+            }
+
+            if (context.Request.Form["credpassword"] != string.Empty)
+            {
+                credpassword = Password.Encrypt(credpassword);
             }
 
             object[] inputs = { DB.NewDBParameter("addexclude", username), DB.NewDBParameter("credaddid", credpassword), DB.NewDBParameter("sortorder", credid) };
@@ -531,7 +532,7 @@ namespace LS.CF
                     try
                     {
                         var jss = new JavaScriptSerializer();
-                        Array objtoupdate = (Array)jss.Deserialize(context.Request["objecttoedit"], Type.GetType("System.Array"));
+                        Array objtoupdate = (Array)jss.Deserialize(context.Request["objecttoedit"], typeof(string[]));
                         string adOrwmiorsnmp = context.Request.QueryString["searchvalue"];
                         int sortorder = 500;
                         if (context.Request["sync"] == "0")
