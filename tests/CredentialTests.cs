@@ -95,14 +95,14 @@ public class CredentialTests
     [Fact]
     public void AddingACredentialAnswersItsIdAndRefusesADuplicate()
     {
-        string answer = PostBack("Credentialsactions.aspx?action=updateadddetails", ("username", "add-user"), ("ipadd", "10.8.0.1"), ("password", "pw12"), ("typecred", "3"));
+        string answer = PostBack("Credentialsactions.aspx?action=updateadddetails", ("username", "add-user"), ("ipadd", "10.8.0.1"), ("password", "pw12"), ("typecred", "1"));
         string id = site.Sql("SELECT ID FROM tblCredentials WHERE Login = 'add-user'");
-        Assert.Equal("{\"Error\":false,\"Emsg\":\"\",\"AddedRows\":[[\"" + id + "\",\"SSH\",\"10.8.0.1\",\"add-user\"]],\"Columns\":[]}", answer);
+        Assert.Equal("{\"Error\":false,\"Emsg\":\"\",\"AddedRows\":[[\"" + id + "\",\"WMI\",\"10.8.0.1\",\"add-user\"]],\"Columns\":[]}", answer);
         string[] row = site.Sql("SELECT Name, Password, CredentialStatus, CredentialType FROM tblCredentials WHERE ID = " + id).Split('|');
         AssertEncrypted(row[1], "pw12");
-        Assert.Equal(new[] { "10.8.0.1", "0", "3" }, new[] { row[0], row[2], row[3] });
+        Assert.Equal(new[] { "10.8.0.1", "0", "1" }, new[] { row[0], row[2], row[3] });
         Assert.Contains("\"Emsg\":\"This user and password already exist.\"",
-            PostBack("Credentialsactions.aspx?action=updateadddetails", ("username", "add-user"), ("ipadd", "10.8.0.1"), ("password", "other"), ("typecred", "3")));
+            PostBack("Credentialsactions.aspx?action=updateadddetails", ("username", "add-user"), ("ipadd", "10.8.0.1"), ("password", "other"), ("typecred", "1")));
         PostBack("Credentialsactions.aspx?action=updateadddetails", ("username", "add-empty"), ("ipadd", "g"), ("password", ""), ("typecred", "2"));
         Assert.Equal("|1", site.Sql("SELECT Password, CredentialStatus FROM tblCredentials WHERE Login = 'add-empty'"));
         Assert.Contains("\"Error\":true", PostBack("Credentialsactions.aspx?action=updateadddetails", ("username", "add-bad"), ("typecred", "ssh")));
