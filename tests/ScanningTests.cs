@@ -28,7 +28,7 @@ public class ScanningTests
     public void TheScanningMethodsOfTheChosenServerAreListed()
     {
         site.Sql("INSERT INTO tsysScanServers (servername, serverstate) VALUES ('MTH1', 'Running'), ('MTH2', 'Stopped');" +
-                 "INSERT INTO tsysADDomains VALUES ('MTH1', 'CORPONE'), ('MTH2', 'CORPTWO');" +
+                 "INSERT INTO tsysADDomains (servername, Domain) VALUES ('MTH1', 'CORPONE'), ('MTH2', 'CORPTWO');" +
                  "INSERT INTO tsysIPRangeCrawler VALUES ('MTH2', '10.2.0.1', '10.2.0.99');" +
                  "INSERT INTO tsysDonotscan VALUES ('fragile-printer');");
         string page = Flat(site.Session().GetStringAsync("ScanningMethods.aspx?scanserver=MTH2").Result);

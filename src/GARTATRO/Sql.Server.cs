@@ -1,4 +1,4 @@
-namespace GARTATRO.CF
+namespace GARTATRO
 {
     public static partial class Sql
     {

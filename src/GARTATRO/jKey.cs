@@ -1,11 +1,14 @@
-namespace GARTATRO.CF
+namespace GARTATRO
 {
     /// <summary>
-    /// Column names of the rows the configuration pages read.
+    /// Names of query-string keys and columns.
     /// </summary>
     public static class jKey
     {
+        public const string ID = "id";
         public const string name = "name";
+        public const string login = "login";
+        public const string credentialtype = "credentialtype";
         public const string wins = "wins";
         public const string sqlinstance = "sqlinstance";
         public const string showwarning = "showwarning";
