@@ -31,7 +31,7 @@ namespace LS.WS
                 dsEvents = DB.ExecuteObject("nAssetGetEvents", DB.NewDBParameter("@AssetID", context.Request["AssetID"]));
                 dsEvents1Comp = DB.ExecuteObject("nAssetGetEvents1Comp", DB.NewDBParameter("@AssetID", context.Request["AssetID"]));
                 assetDashboard = (bool)DB.ExecuteScalar("nWebGetOptions", new object[] { });
-                if (User.Current().License.Edition != LicenseType.Basic && User.Current().License.Edition != LicenseType.Standard750 && User.Current().License.Edition != LicenseType.Standard250)
+                if (User.Current().License.Edition != LicenseType.Freeware && User.Current().License.Edition != LicenseType.Standard750 && User.Current().License.Edition != LicenseType.Standard250)
                 {
                     if (dsAsset.Rows[0]["vmFriendlyName"].ToString().ToLowerInvariant() == "hyper-v" || dsAsset.Rows[0]["assetProduct"].ToString().ToLowerInvariant() == "hyper-v hypervisor")
                     {
@@ -40,13 +40,13 @@ namespace LS.WS
                     dsHyperVGuest = DB.ExecuteObject("nAssetGetHyperVGuest", DB.NewDBParameter("@assetID", context.Request["AssetID"]));
                 }
 
-                if (User.Current().License.Edition != LicenseType.Basic)
+                if (User.Current().License.Edition != LicenseType.Freeware)
                 {
                     dsSqlServer = DB.ExecuteDataset("nAssetGetSQLServers", DB.NewDBParameter("@assetID", context.Request["AssetID"]));
                 }
             }
             //Get VMware host
-            if (User.Current().License.Edition != LicenseType.Basic && User.Current().License.Edition != LicenseType.Standard750 && User.Current().License.Edition != LicenseType.Standard250 && dsAsset.Rows[0]["assetOS"].ToString().ToLowerInvariant().Contains("esx"))
+            if (User.Current().License.Edition != LicenseType.Freeware && User.Current().License.Edition != LicenseType.Standard750 && User.Current().License.Edition != LicenseType.Standard250 && dsAsset.Rows[0]["assetOS"].ToString().ToLowerInvariant().Contains("esx"))
             {
                 dsWhichVmwareHost = DB.ExecuteDataset("nAssetWhichVMwareHost", DB.NewDBParameter("@assetID", dsAsset.Rows[0]["AssetID"].ToString()));
             }
@@ -104,7 +104,7 @@ namespace LS.WS
                 User.Current().CheckRoleRedirect(WebRole.AddComments);
                 try
                 {
-                    WebUser user = (WebUser)context.Session["auth"];
+                    WebUser user = User.Current();
                     string comment = context.Request["txtComment"];
                     int AssetID = int.Parse(context.Request["id"]);
                     string userName;
@@ -162,7 +162,7 @@ namespace LS.WS
                     int AssetID = int.Parse(context.Request["id"]);
                     DateTime dt = DateTime.Now;
                     string dateStr = dt.ToString(User.Current().DateFormatTime);
-                    WebUser user = (WebUser)context.Session["auth"];
+                    WebUser user = User.Current();
                     string userName;
 
                     if (user.IsAuthenticated)
@@ -527,7 +527,7 @@ namespace LS.WS
                 {
                     try
                     {
-                        DB.ExecuteNonQuery("nAssetSetUserSpace_" + int.Parse(kvp.Key) + "", DB.NewDBParameter("@userspace", kvp.Value));
+                        DB.ExecuteNonQuery("nAssetSetUserSpace", DB.NewDBParameter("@assetid", int.Parse(kvp.Key)), DB.NewDBParameter("@userspace", kvp.Value));
                     }
                     catch
                     {

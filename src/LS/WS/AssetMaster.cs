@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using LS.DAL;
 
 namespace LS.WS
 {
@@ -24,9 +23,9 @@ namespace LS.WS
             var page = (Page) HttpContext.Current.Handler;
             var context = HttpContext.Current;
             assetimage = string.Empty;
-            // The page type name is lowercased so it can be compared with the "ls.pages.assetedit"
-            // and "ls.pages.assetdetails" strings below.
-            currentpage = assethead.Page.GetType().FullName.ToLowerInvariant();
+            // The code-behind class of the compiled page (its base type) is lowercased so it can be
+            // compared with the "ls.pages.assetedit" and "ls.pages.assetdetails" strings below.
+            currentpage = assethead.Page.GetType().BaseType.FullName.ToLowerInvariant();
             if (currentpage == "ls.pages.assetedit")
             {
                 // Only set to true here; on any other page editing keeps the value the caller
@@ -154,7 +153,7 @@ namespace LS.WS
 
                             // VMware data is only loaded for license editions other than Free,
                             // Standard750 and Standard250.
-                            if (User.Current().License.Edition != LicenseType.Free && User.Current().License.Edition != LicenseType.Standard750 && User.Current().License.Edition != LicenseType.Standard250)
+                            if (User.Current().License.Edition != LicenseType.Freeware && User.Current().License.Edition != LicenseType.Standard750 && User.Current().License.Edition != LicenseType.Standard250)
                             {
                                 if (dsAsset.Rows[0]["TypeName"].ToString() == AssetType.Vmwareserver.ToString(CultureInfo.InvariantCulture))
                                 {

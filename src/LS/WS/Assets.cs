@@ -1,5 +1,4 @@
 using System.Data;
-using LS.DAL;
 
 namespace LS.WS
 {

@@ -56,7 +56,7 @@ namespace LS.WS
             {
                 // Only the first query uses @assetid. The second query is given the same parameter
                 // but does not reference it.
-                dsGroups = DB.ExecuteDataset("SELECT p.name FROM tblGroupAssets a, tblADGroups p WHERE p.id = a.groupid AND p.isgroup = 1 AND AssetID = @assetid AND PATH <> '' AND p.Name <> 'Ralvorix Servers' ORDER BY p.name",
+                dsGroups = DB.ExecuteDataset("SELECT p.name FROM tblAssetgroups a, tblADGroups p WHERE p.id = a.groupid AND p.isgroup = 1 AND AssetID = @assetid AND PATH <> '' AND p.Name <> 'Ralvorix Servers' ORDER BY p.name",
                     DB.NewDBParameter("@assetid", current.Request["ASSETID"]));
                 // A group with a non-empty displayname gets 1000 added to isgroup. This makes it
                 // sort ahead of plain groups under "isgroup desc", for example 1 becomes 1001. The

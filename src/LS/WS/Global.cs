@@ -51,7 +51,7 @@ namespace LS.WS
         public static void Session_Start(object sender, EventArgs e)
         {
             HttpContext context = HttpContext.Current;
-            context.Session["Cachedresults"] = new System.Collections.Hashtable();
+            context.Session["Thumbnails"] = new System.Collections.Hashtable();
             User.Create();
             User.Current().CheckWebsiteAccess();
             if (context.Session["User"] == null) {

@@ -61,7 +61,7 @@ namespace LS.WS
 
                 }
 
-                query = query.Insert(query.IndexOf("from", StringComparison.InvariantCultureIgnoreCase) - 1, @" AssetID, IPAddress,");
+                query = query.Insert(query.IndexOf("from", StringComparison.InvariantCultureIgnoreCase) - 1, @", AssetID, IPAddress");
 
                 List<IDbDataParameter> queryparams = HttpContext.Current.Request.QueryString.Cast<string>().Where(b => Strings.Left(b, 1) == "@").Select(b => DB.NewDBParameter(b, HttpContext.Current.Request.Params[b])).ToList();
 

@@ -16,7 +16,7 @@ namespace LS.WS
             string strIPadres = string.Empty;
             if (context.Request["ip"] != null) {
                 System.Net.NetworkInformation.Ping pingSender = new System.Net.NetworkInformation.Ping();
-                tblData = DB.ExecuteDataset("select assetname,ipaddress,isnull(lastipaddress,'') as lastip from assets WITH (READUNCOMMITTED) THERE assetid = @id ", DB.NewDBParameter("@id", context.Request["ip"]));
+                tblData = DB.ExecuteDataset("select assetname,ipaddress,isnull(lastipaddress,'') as lastip,assettype from assets WITH (READUNCOMMITTED) WHERE assetid = @id ", DB.NewDBParameter("@id", context.Request["ip"]));
                 if (tblData.Rows.Count > 0) {
                     if (tblData.Rows[0]["AssetType"].ToString() != "Domain") {
                         strIPadres = tblData.Rows[0]["AssetName"].ToString();
