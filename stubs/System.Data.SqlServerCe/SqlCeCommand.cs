@@ -3,6 +3,7 @@
 //   under that name in the table objects(name, sqlstatement); a bare name may be followed by its
 //   arguments (name @a, 2, 'x', ASC) as T-SQL's first statement of a batch; a literal argument binds by
 //   position to the parameter that comes at that place in the stored SQL, when no value of that name is given;
+//   a stored statement's parameter that gets no value is NULL, as a procedure parameter's default;
 // - the T-SQL the console sends is translated (TSql.Translate);
 // - parameters bind by name, with or without '@', and unused ones are ignored;
 // - results carry SQL Server's CLR types (int -> Int32, bit -> Boolean, datetime -> DateTime, COUNT(*) -> Int32).
@@ -165,6 +166,9 @@ namespace System.Data.SqlServerCe
                     else cmd.Parameters.AddWithValue(used[k], a);
                 }
             }
+            if (args != null)
+                foreach (string name in used)
+                    if (!cmd.Parameters.Contains(name)) cmd.Parameters.AddWithValue(name, DBNull.Value);
             return cmd;
         }
     }

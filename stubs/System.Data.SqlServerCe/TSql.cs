@@ -42,7 +42,7 @@ namespace System.Data.SqlServerCe
             }
             var result = new StringBuilder();
             int at = 0;
-            foreach (Match m in Literal.Matches(sql + "''"))
+            foreach (Match m in Literal.Matches(sql + " ''"))
             {
                 string code = sql.Substring(at, Math.Min(m.Index, sql.Length) - at);
                 foreach (var rule in Rules) code = rule.Key.Replace(code, rule.Value);
