@@ -42,7 +42,9 @@ public class AssetTests
                  "INSERT INTO tblADGroups (id, name, isgroup, PATH) VALUES (401, 'Winadmins', 1, 'CORP'); INSERT INTO tblAssetgroups VALUES (401, 401);" +
                  "INSERT INTO tblWarranty VALUES (401, 'Acme care', '2024-01-01', '2027-01-01'); INSERT INTO tblSqlServers VALUES (401, 'MSSQLSERVER', '15.0');" +
                  "INSERT INTO tblAssetDisks VALUES (401, 'C:', 100, 40); INSERT INTO tblAssetErrors VALUES (401, 'WMI access denied', '2024-05-05');");
-        string page = Get("AssetDetails.aspx?AssetID=401&id=401");
+        var client = site.Session();
+        client.GetStringAsync("Default.aspx").Wait();
+        string page = client.GetStringAsync("AssetDetails.aspx?AssetID=401&id=401").Result;
         Assert.Matches("<title>\\s*winbox\\s*</title>", page);
         Assert.Matches("(?s)id=\"ctl00_assethead_events\".*<td>logon failed again</td>.*<td>logon failed</td>", page);
         Assert.Matches("(?s)id=\"ctl00_assethead_events1comp\".*<td>4625</td><td>2</td>", page);

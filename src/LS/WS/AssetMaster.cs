@@ -38,7 +38,7 @@ namespace LS.WS
                 dsAsset = DB.ExecuteDataset("[p_AssetGet]", DB.NewDBParameter("@assetID", context.Request["assetid"]));
                 // The actions path is cached per session, but an empty value is never stored, so
                 // it is queried again on the next request until it is not empty.
-                if (context.Session["ActionsPath"] == null)
+                if (context.Session["AssetActionsPath"] == null)
                 {
                     var dbActionPath = DB.ExecuteObject("[p_ActionsPath]");
                     actionpath = dbActionPath.Rows[0]["ActionsPath"].ToString();
@@ -50,12 +50,12 @@ namespace LS.WS
                         {
                             actionpath = actionpath + "/";
                         }
-                        context.Session["ActionsPath"] = actionpath;
+                        context.Session["AssetActionsPath"] = actionpath;
                     }
                 }
                 else
                 {
-                    actionpath = context.Session["ActionsPath"].ToString();
+                    actionpath = context.Session["AssetActionsPath"].ToString();
                 }
 
                 // Basic, advanced, wake-on-LAN and custom-name settings are read once per session
