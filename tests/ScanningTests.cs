@@ -206,7 +206,7 @@ public class ScanningTests
         Assert.Contains("<div id=\"status\">InvalidKey</div>", page);
         Assert.Contains("<div id=\"freeortrial\">True</div>", page);
         Assert.Contains("<div id=\"validuntil\">01/01/0001</div>", page);
-        Assert.Matches("<div id=\"webversion\">.+</div>", page);
+        Assert.Contains("<div id=\"webversion\">5.0</div>", page);
         Assert.Contains("<div id=\"updates\">False</div>", page);
     }
 

@@ -41,7 +41,7 @@ namespace LS.WS
             int pos = 0;
             pos = Strings.InStr(strVersion, "VERSIONMAJOR");
             if (pos > -1) {
-                strVersion = Strings.Mid(strVersion, pos + 1, 4);
+                strVersion = Strings.Mid(strVersion, pos + "VERSIONMAJOR".Length, 4).Trim();
             } else {
                 strVersion = string.Empty;
             }
