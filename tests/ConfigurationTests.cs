@@ -49,7 +49,9 @@ public class ConfigurationTests
         string add = "AssetpagesActions.aspx?_function=AssetPagesAdd&id=cfg-net&_label=Network&_tableid=3&rowid=r1";
         Assert.Equal("[[\"r1\"]]", Rows(Get(add).Item2));
         Assert.Equal("cfg-net|Network|3", site.Sql("SELECT assetTypeID, Label, TableID FROM assetpages WHERE uniqueid = 'cfg-net'"));
-        Assert.Equal("error [[\"r1\"]]", Rows(Get(add).Item2));
+        string taken = Get(add).Item2;
+        Assert.Equal("error [[\"r1\"]]", Rows(taken));
+        Assert.Contains("A page with this name already exists.", taken);
         Assert.Equal("error [[\"r2\"]]", Rows(Get("AssetpagesActions.aspx?_function=AssetPagesAdd&id=cfg-x&_tableid=three&_rowid=r2").Item2));
     }
 
