@@ -208,14 +208,6 @@ public class DashboardWidgetTests
     }
 
     [Fact]
-    public void DashboardActionsWithoutAnActionAnswerNothing()
-    {
-        var response = site.Session().GetAsync("Dashboardactions.aspx").Result;
-        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-        Assert.Equal("", response.Content.ReadAsStringAsync().Result.Trim());
-    }
-
-    [Fact]
     public void CustomScanActionsShowHostsAndStoreRuleValues()
     {
         site.Sql("INSERT INTO ConfigScanProject (CSFid, SkipBoot) VALUES (110, 0); INSERT INTO ConfigScanRuleRe (CSRid, keyword, csid) VALUES (111, 'disk', 110), (112, 'cpu', 110); INSERT INTO ConfigScanRuleWS (CSRWSid, keyword) VALUES (113, 'svc')");

@@ -103,7 +103,7 @@ CREATE TABLE tblDomainRoles (DomainRoleID int, RoleName nvarchar(255));
 CREATE TABLE tblEventLogTypes (ID int, EventlogName nvarchar(255));
 CREATE TABLE tblEventLogSources (ID int, SourceName nvarchar(255));
 -- Configuration: custom widgets (Widgets.aspx, WidgetActions.aspx) and their settings per software.
-CREATE TABLE cfwidget (id int PRIMARY KEY, title nvarchar(255), content nvarchar(255), type nvarchar(255), modDate datetime, userId int, softwareid int);
+CREATE TABLE cfwidget (id int PRIMARY KEY, title nvarchar(255), content nvarchar(255), type nvarchar(255), modDate datetime, userId int);
 CREATE TABLE cfwidget_settings (widgetId int, softwareID int);
 CREATE TABLE dashboard_datamodel (id int, widgetid int);
 CREATE TABLE dashboard_widgetsettings (widgetid int, softwareid int, datamodelID int);

@@ -31,7 +31,7 @@ namespace GARTATRO.CF
             if (!clshyper_controlpage.IsPostBack)
             {
 
-                switch (clshyper_context.Request["doaction"]?.ToLower())
+                switch (clshyper_context.Request["doaction"].ToLower())
                 {
                     case "getwsexceptionsrules":
                         GetWsExceptionsRules();
@@ -64,7 +64,7 @@ namespace GARTATRO.CF
             }
             else
             {
-                switch (clshyper_context.Request["doaction"]?.ToLower())
+                switch (clshyper_context.Request["doaction"].ToLower())
                 {
                     case "geth1d":
                         AddRuleValues();

@@ -37,7 +37,7 @@ namespace LS.Widgets {
                 MyWidget.State = new XElement("lswidget", string.Empty);
                 MyWidget.State.Add(new XElement("page", "0"));
             }
-            dspages = DB.ExecuteDataset("SELECT PAGE_NAME, PAGE_ID FROM AssetReportPages WHERE PAGE_TYPE = 'reports/dashboard' ORDER BY PAGE_NAME");
+            dspages = DB.ExecuteObject("SELECT PAGE_NAME, PAGE_ID FROM AssetReportPages WHERE PAGE_TYPE = 'reports/dashboard' ORDER BY PAGE_NAME");
             SelectPage.DataSource = dspages;
             // SelectedValue is set before DataBind, so it is applied when the list items are
             // created; a saved page id no longer in the list makes DataBind throw.
