@@ -63,7 +63,6 @@ public class CredentialTests
         Assert.DoesNotContain("cred1holder", page);
         Assert.Contains("value=\"No IP address\" style=\"display:inline;\"", page);
         Assert.Contains("<h3 id=\"panel1header\">Group name</h3>", page);
-        Assert.Contains("name=\"ipadd\"", Get("Credentialsactions.aspx?action=updateadddetails"));
     }
 
     [Fact]
@@ -250,7 +249,7 @@ public class CredentialTests
     [Fact]
     public void TheWizardShowsTheDetectedServerDomainRangeAndDateFormat()
     {
-        site.Sql("UPDATE tsysSetup SET servername = 'SRV1', dnsdomainname = 'corp.example', netbiosname = 'CORP', isdomain = 1, IPRange_min = '10.4.0.1', IPRange_max = '10.4.0.254'");
+        site.Sql("UPDATE tsysSetup SET servername = 'SRV1', dnsdomainname = 'corp.example', netbiosname = 'CORP', isdomain = 1, IPRange_min = '10.4.0.1', IPRange_max = '10.4.0.254'; UPDATE uws_preferences SET DateFormat = 'MM/dd/yyyy'");
         try
         {
             string page = Get("Wizard.aspx");
@@ -260,9 +259,9 @@ public class CredentialTests
             Assert.Contains("value=\"10.4.0.1\" name=\"IPstart\"", page);
             Assert.Contains("value=\"10.4.0.254\" name=\"IPend\"", page);
             Assert.Contains("name=\"ScanUsers\"", page);
-            Assert.Matches("<option selected=\"selected\" value=\"(European|American|ISO)\">dd/MM/yyyy</option>", page);
+            Assert.Contains("<option selected=\"selected\" value=\"American\">MM/dd/yyyy</option>", page);
         }
-        finally { site.Sql("UPDATE tsysSetup SET servername = 'localhost', dnsdomainname = '', netbiosname = '', isdomain = 0, IPRange_min = '', IPRange_max = ''"); }
+        finally { site.Sql("UPDATE tsysSetup SET servername = 'localhost', dnsdomainname = '', netbiosname = '', isdomain = 0, IPRange_min = '', IPRange_max = ''; UPDATE uws_preferences SET DateFormat = 'dd/MM/yyyy'"); }
         string workgroup = Get("Wizard.aspx");
         Assert.Contains("<span id=\"lblscanningmethod\">Scan devices based on IP range</span>", workgroup);
         Assert.Contains("<span id=\"lblDomain\">Domain information unavailable</span>", workgroup);

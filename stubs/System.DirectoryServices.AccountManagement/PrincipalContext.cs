@@ -7,22 +7,15 @@ namespace System.DirectoryServices.AccountManagement
     public enum ContextType
     {
         Machine = 0,
-        Domain = 1,
-        ApplicationDirectory = 2
+        Domain = 1
     }
 
-    [Flags]
     public enum ContextOptions
     {
-        Negotiate = 1,
-        SimpleBind = 2,
-        SecureSocketLayer = 4,
-        Signing = 8,
-        Sealing = 16,
-        ServerBind = 32
+        Negotiate = 1
     }
 
-    public class PrincipalContext : IDisposable
+    public class PrincipalContext
     {
         readonly ContextType contextType;
         readonly string name;
@@ -44,7 +37,5 @@ namespace System.DirectoryServices.AccountManagement
         {
             throw new InvalidOperationException("The server could not be contacted: no " + (contextType == ContextType.Machine ? "machine account store" : "directory " + name) + " is reachable from this host.");
         }
-
-        public void Dispose() { }
     }
 }

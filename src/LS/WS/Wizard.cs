@@ -3,6 +3,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data;
+using ActiveDatabaseSoftware.ActiveQueryBuilder.Web.Server;
 using System.DirectoryServices;
 using log4net;
 
