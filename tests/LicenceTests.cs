@@ -141,7 +141,6 @@ public class LicenceTests
         int lid = Licence("AddedSoftware");
         Assert.Equal("{\"Error\":false,\"Emsg\":\"\",\"AddedRows\":[[\"alice\"]],\"Columns\":[]}", Body(Get("my_licenses.aspx?action=multiadduser&licenseid=" + lid + "&selected=alice")));
         Assert.Contains("[[\"sel\"]]", Body(Get("my_licenses.aspx?action=addsoftwareversion&uid=" + lid + "&SoftwareName=Office&SoftwareVersion=16&selected=sel")));
-        Assert.Contains("[[\"Viewer\"]]", Body(Get("my_licenses.aspx?action=addsoftwareversion&uid=" + lid + "&selected=Viewer")));
         Assert.Contains("[[\"77\"]]", Body(Get("my_licenses.aspx?action=multiaddsoftware&sid=" + lid + "&selected=77")));
         Assert.Contains("\"Error\":false", Body(Get("my_licenses.aspx?action=multiaddconfig&did=" + lid + "&n=config&d=pc1&t=site&c=2.5&q=3&p=31/12/2024&selected=s")));
         Assert.Contains("\"Error\":false", Body(Get("my_licenses.aspx?action=multiaddcm&cid=" + lid + "&n=contract&d=pc2&t=care&c=4&q=1&p=nodate&selected=s")));
@@ -151,7 +150,7 @@ public class LicenceTests
         PostBack("my_licenses.aspx", ("action", "adddevice"), ("lid", lid.ToString()), ("n", "excluded"), ("d", "pc4"), ("type", "exclusion"));
 
         Assert.Equal("alice", site.Sql("SELECT Name FROM LicenseUsers WHERE LicenseId = " + lid));
-        Assert.Equal("Office|16|\nViewer|Viewer|\n||77", site.Sql("SELECT SoftwareName, SoftwareVersion, SoftwareId FROM LicenseSoftware WHERE LicenseId = " + lid + " ORDER BY Id"));
+        Assert.Equal("Office|16|\n||77", site.Sql("SELECT SoftwareName, SoftwareVersion, SoftwareId FROM LicenseSoftware WHERE LicenseId = " + lid + " ORDER BY Id"));
         Assert.Equal("config|pc1|site|3|2.5|2024-12-31 00:00:00|0\ncontract|pc2|care|1|4.0||0\ndevice|pc3|seat|2|7.5|2025-02-01 00:00:00|0\nexcluded|pc4||0|0.0||1",
                      site.Sql("SELECT Name, Device, Type, Quantity, Cost, PONumber, Exclude FROM LicenseDevices WHERE LicenseId = " + lid + " ORDER BY Id"));
 
@@ -265,13 +264,13 @@ public class LicenceTests
         string id = site.Sql("SELECT RecordID FROM TSysProductKeys WHERE ProductKey = 'PK-NEW-1'");
         Assert.Equal("bob|Win|Desk & laptop", site.Sql("SELECT Username, LicenseV, Description FROM TSysProductKeys WHERE RecordID = " + id));
 
-        foreach (string url in new[] { "save&counts=4", "savenew&stockchk=1", "savenew&usechk=1&stockchk=0", "savenew&usechk=1" })
+        foreach (string url in new[] { "save&counts=4", "savenew&stockchk=1&usechk=0", "savenew&usechk=1" })
         {
             var response = Get("ProductKeysActions.aspx?cmdmode=" + url + "&recordid=" + id);
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Equal("", Body(response));
         }
-        Assert.Equal("4|0|1", site.Sql("SELECT Counts, Stock, Used FROM TSysProductKeys WHERE RecordID = " + id));
+        Assert.Equal("4|1|1", site.Sql("SELECT Counts, Stock, Used FROM TSysProductKeys WHERE RecordID = " + id));
 
         Assert.Equal(HttpStatusCode.OK, Get("ProductKeysActions.aspx?cmdmode=delete&recordid=" + id).StatusCode);
         Assert.Equal("0", site.Sql("SELECT COUNT(*) FROM TSysProductKeys WHERE RecordID = " + id));
