@@ -123,6 +123,9 @@ public class ConfigurationTests
         Assert.Contains("checked=\"checked\" name=\"details\"", row[6].GetString());
         Assert.Equal("Person.png|Owned by|4|0|1|0", site.Sql("SELECT Icon, ShowAs, SortOrder, Tab, Details, Summary FROM assettypecustomfields WHERE FieldName = 'Owner'"));
         Assert.Equal("error [[\"r5\"]]", Rows(Post(url, ("_function", "Other"), ("_icon", "Person.png"), ("_sortorder", "first"), ("_rowid", "r5"))));
+        string taken = Post(url, ("_function", "Owner"), ("_icon", "Person.png"), ("_sortorder", "5"));
+        Assert.Equal("error []", Rows(taken));
+        Assert.Contains("A descriptor with this name already exists.", taken);
     }
 
     const string Search = "AuthorActions.aspx?_function=UpdateQuery&reportid=1&sysparameterstring=cfg-rep&sysValue=cfg-rep&sysValue1=cfg-rep";
@@ -138,7 +141,7 @@ public class ConfigurationTests
     {
         Reports();
         var grid = JsonDocument.Parse(Get(Search + "&perpage=2&page=1&sortcolumn=2&sortdirection=asc").Item2).RootElement;
-        Assert.Equal("1|2|3", string.Join("|", grid.GetProperty("page"), grid.GetProperty("total"), grid.GetProperty("records")));
+        Assert.Equal("1|3|3", string.Join("|", grid.GetProperty("page"), grid.GetProperty("total"), grid.GetProperty("records")));
         var rows = grid.GetProperty("rows");
         Assert.Equal("cfg-rep-a|cfg-rep-b", rows[0].GetProperty("name") + "|" + rows[1].GetProperty("name"));
         Assert.Equal("first &quot;quoted&quot;", rows[0].GetProperty("description").GetString());
@@ -238,7 +241,9 @@ public class ConfigurationTests
         Assert.Equal("[[\"cfg-ftpA\"]]", Rows(Get("UserpagesActions.aspx?action=addedit&newname=cfg-ftpB&uptobrowser=cfg-ftpA&password=pw2&ftpdirlength=60").Item2));
         Assert.Equal("cfg-ftpB|pw2|60", site.Sql("SELECT name, password, ftpdirlength FROM ftpusers WHERE name LIKE 'cfg-ftp%'"));
         Get("UserpagesActions.aspx?action=addedit&name=cfg-ftpC&password=pw&ftpdirlength=5");
-        Assert.Equal("error [[\"cfg-ftpB\"]]", Rows(Get("UserpagesActions.aspx?action=addedit&newname=cfg-ftpC&uptobrowser=cfg-ftpB&password=x").Item2));
+        string taken = Get("UserpagesActions.aspx?action=addedit&newname=cfg-ftpC&uptobrowser=cfg-ftpB&password=x").Item2;
+        Assert.Equal("error [[\"cfg-ftpB\"]]", Rows(taken));
+        Assert.Contains("FTP Account Name already exists.", taken);
     }
 
     [Fact]

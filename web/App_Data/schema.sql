@@ -384,7 +384,7 @@ CREATE TABLE tsysoptions (downloadsfolder nvarchar(1000));
 INSERT INTO tsysoptions (downloadsfolder) VALUES ('');
 -- Asset detail pages, custom descriptor fields, translations and the asset tables' settings
 CREATE TABLE assetpages (id INTEGER PRIMARY KEY AUTOINCREMENT, uniqueid nvarchar(255) UNIQUE, assetTypeID nvarchar(255), Label nvarchar(255), TableID int, spanmaster nvarchar(255), visible int NOT NULL DEFAULT 1, tab int NOT NULL DEFAULT 0, summary int NOT NULL DEFAULT 0, derived nvarchar(255));
-CREATE TABLE assettypecustomfields (id INTEGER PRIMARY KEY AUTOINCREMENT, Icon nvarchar(255), FieldName nvarchar(255), ShowAs nvarchar(255), SortOrder int, Tab bit, Details bit, Summary bit);
+CREATE TABLE assettypecustomfields (id INTEGER PRIMARY KEY AUTOINCREMENT, Icon nvarchar(255), FieldName nvarchar(255) UNIQUE, ShowAs nvarchar(255), SortOrder int, Tab bit, Details bit, Summary bit);
 CREATE TABLE customconnectors (id INTEGER PRIMARY KEY AUTOINCREMENT, name nvarchar(255), visible int NOT NULL DEFAULT 1);
 CREATE TABLE languages (token nvarchar(255), value nvarchar(4000));
 CREATE TABLE tables (tableid INTEGER PRIMARY KEY AUTOINCREMENT, db nvarchar(255), filter nvarchar(255), sortdesc bit NOT NULL DEFAULT 0, tableRelationShipSQL ntext);

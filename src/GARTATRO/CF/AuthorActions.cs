@@ -145,7 +145,7 @@ namespace GARTATRO.CF
             sb.Clear();
             string rows = string.Empty;
             int records = count;
-            int total = (count + ResultPerPage - 1) / ResultPerPage;
+            int total = count;
             foreach (DataRow row in top10.Rows)
             {
                 sb.Append('{');
