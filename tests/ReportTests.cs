@@ -140,12 +140,13 @@ public class ReportTests
     [Fact]
     public void AnExistingQueryOpensWithItsSqlAndIsSavedInPlace()
     {
-        site.Sql("INSERT INTO query (queryname, queryvalue, rptgroup, type) VALUES ('LSexisting', 'SELECT AssetID FROM tblAssets', 'LSexisting', 'sql')");
+        site.Sql("INSERT INTO query (queryname, queryvalue, rptgroup, type) VALUES ('LSexisting', 'SELECT TOP 5 AssetID FROM tblAssets', 'LSexisting', 'sql')");
         var session = site.Session();
-        Assert.Equal("SELECT AssetID FROM tblAssets", Builder(session.GetStringAsync("QuerybuilderReport.aspx?queryname=LSexisting").Result));
-        var response = Site.PostBack(session, "QuerybuilderReport.aspx?queryname=LSexisting", ("QueryBuilderControl1", "SELECT TOP 5 AssetName FROM tblAssets"), ("queryTitle", "Kept"), ("save", "Save"));
+        string sql = Builder(session.GetStringAsync("QuerybuilderReport.aspx?queryname=LSexisting").Result);
+        Assert.Equal("SELECT TOP 5 AssetID FROM tblAssets", sql);
+        var response = Site.PostBack(session, "QuerybuilderReport.aspx?queryname=LSexisting", ("QueryBuilderControl1", sql), ("queryTitle", "Kept"), ("save", "Save"));
         Assert.Equal("/query/custom_report.aspx?queryname=LSexisting&queryTitle=Kept", response.Headers.Location.OriginalString);
-        Assert.Equal("1|SELECT TOP 5 AssetName FROM tblAssets", site.Sql("SELECT COUNT(*), MAX(queryvalue) FROM query WHERE queryname = 'LSexisting'"));
+        Assert.Equal("1|SELECT TOP 5 AssetID FROM tblAssets", site.Sql("SELECT COUNT(*), MAX(queryvalue) FROM query WHERE queryname = 'LSexisting'"));
     }
 
     [Fact]

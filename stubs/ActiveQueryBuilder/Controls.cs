@@ -15,9 +15,9 @@ namespace ActiveDatabaseSoftware.ActiveQueryBuilder.Web.Control
         public bool LoadPostData(string postDataKey, NameValueCollection postCollection)
         {
             string posted = postCollection[postDataKey];
-            if (posted == null || posted == (string)ViewState["SQL"]) return false;
+            if (posted == null) return false;
             builder.SQL = posted;
-            return true;
+            return posted != (string)ViewState["SQL"];
         }
 
         public void RaisePostDataChangedEvent()
