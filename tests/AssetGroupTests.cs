@@ -53,11 +53,13 @@ public class AssetGroupTests
     }
 
     [Fact]
-    public void EditingAGroupNodeRenamesItAndSetsItsParent()
+    public void EditingAGroupNodeRenamesItAndSetsItsParentAndRefusesAParentThatIsNoNumber()
     {
         site.Sql("INSERT INTO tsysassetmappingnodes (computername, groupname) VALUES (1010, 'edit-me')");
         Assert.Equal("nv", Rows(Json(Mapping + "getassets&groupname=1010&rcrd=edited&ddlGroupNodes=1001&newrowvalue=nv")));
         Assert.Equal("edited|1001", site.Sql("SELECT groupname, ParentID FROM tsysassetmappingnodes WHERE computername = 1010"));
+        var refused = Json(Mapping + "getassets&groupname=1010&rcrd=again&ddlGroupNodes=top&newrowvalue=nv");
+        Assert.Equal("You cannot use \" or ' or ` as input in fields nv", Error(refused) + " " + Rows(refused));
     }
 
     [Fact]
@@ -168,11 +170,13 @@ public class AssetGroupTests
     }
 
     [Fact]
-    public void AnIpRangeGroupIsStoredWithItsRange()
+    public void AnIpRangeGroupIsStoredWithItsRangeAndOnlyOnce()
     {
         var reply = JsonDocument.Parse(Text(Post(Groups, ("action", "save"), ("ipfrom", "10.1.2.3"), ("ipto", "10.1.2.40"), ("groupname", "range-group")))).RootElement;
         Assert.Equal("10.1.2.3|10.1.2.40|range-group", Error(reply) + Rows(reply));
         Assert.Equal("10001002003|10001002040|10.1.2.3|10.1.2.40", site.Sql("SELECT ipFrom, ipTo, ipFromDisplay, ipToDisplay FROM AssetGroups WHERE AssetGroupName = 'range-group'"));
+        var again = JsonDocument.Parse(Text(Post(Groups, ("action", "save"), ("ipfrom", "10.1.2.3"), ("ipto", "10.1.2.40"), ("groupname", "range-again")))).RootElement;
+        Assert.Equal("Duplicate IP-Range!", Error(again) + Rows(again));
     }
 
     [Fact]

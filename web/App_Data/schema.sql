@@ -362,8 +362,11 @@ INSERT INTO objects VALUES ('LSCoreUpdateTSysProductKeysUsed', 'UPDATE TSysProdu
 -- Asset mapping and asset groups
 -- AssetGroups (above) in the order of the IP-range group's INSERT without a column list; the names of
 -- the columns it fills by position only (Column3, 6, 8, 9) are not in the code.
+-- A range is stored once: adding it again answers "Duplicate IP-Range!".
+CREATE UNIQUE INDEX AssetGroups_IPRange ON AssetGroups (ipFrom, ipTo);
 -- The asset-mapping tree: the software's own nodes lie below id 900, nodes added by hand from 900 up.
-CREATE TABLE tsysassetmappingnodes (computername INTEGER PRIMARY KEY, ParentID int, groupname nvarchar(255), warningRule ntext, warningRuleVars ntext, SQLrule ntext, rcrd nvarchar(255));
+-- ParentID refuses text that is no number, as SQL Server Compact's int column does.
+CREATE TABLE tsysassetmappingnodes (computername INTEGER PRIMARY KEY, ParentID int CHECK (ParentID IS NULL OR typeof(ParentID) = 'integer'), groupname nvarchar(255), warningRule ntext, warningRuleVars ntext, SQLrule ntext, rcrd nvarchar(255));
 CREATE TABLE tsysviews (computername int, tblmappingtable nvarchar(255));
 CREATE TABLE LOOKUP_IP_Scan_Ranges (IPScanRangeID INTEGER PRIMARY KEY AUTOINCREMENT, ScanRangeListName nvarchar(255));
 CREATE TABLE LOOKUP_IP_Countries (CountryCode nvarchar(10), CountryFullName nvarchar(255));
