@@ -117,6 +117,8 @@ public class ScanningTests
     [Fact]
     public void TheUpdateCheckInTheBrowserIsTurnedOnAndOff()
     {
+        // The start page needs a scanning service.
+        site.Sql("INSERT INTO tsysScanServers (servername) VALUES ('UPD1');");
         try
         {
             Assert.Equal(HttpStatusCode.OK, site.Session().GetAsync("UpdateConfig.aspx?action=upd&uptobrowser=true").Result.StatusCode);

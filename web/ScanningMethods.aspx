@@ -4,7 +4,7 @@
 <head><title>Scanning methods</title></head>
 <body>
 <form id="form1" runat="server">
-  <select name="scanserver"><% foreach (System.Data.DataRow r in servers.Rows) { %><option<%= r["servername"].ToString() == scanserver ? " selected" : "" %>><%: r["servername"] %></option><% } %></select>
+  <select name="scanserver" onchange="this.form.submit()"><% foreach (System.Data.DataRow r in servers.Rows) { %><option<%= r["servername"].ToString() == scanserver ? " selected" : "" %>><%: r["servername"] %></option><% } %></select>
   <h3>Server</h3><asp:GridView ID="serverDetailsGrid" runat="server" />
   <h3>Domains</h3><asp:GridView ID="domainsGrid" runat="server" />
   <h3>OU filter</h3><asp:GridView ID="oUfilterGrid" runat="server" />

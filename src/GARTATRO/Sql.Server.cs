@@ -15,7 +15,7 @@ namespace GARTATRO
                 "reset AS ResetPic, dscan AS DetailsPic, error AS ErrorPic, info AS InfoPic, nscan AS NetworkPic, debug AS DebugPic, ldapauth AS LdaCheck, ldapssl AS LdaLdaps, " +
                 "wins, instance AS sqlinstance, showwarn AS showwarning, scansabs AS scanabsent, deleteinactive AS delete_inactivecomptrigger, agentscan AS chkevery, agent AS chkagentscan, " +
                 "agentlog AS chkagentlog, agentupdate AS chkagentupdate, agentremove AS chkagentremove, ftpnotify AS ftp_notify, agent_days AS AgentDays, loaddbone AS LoadDBOne, loaddbtwo AS LoadDBTwo, " +
-                "ftpsite AS Ftp, ftpuser AS FtpUser, ftppass AS FtpPass, ftppwc AS FtpPwc FROM serverconfig WHERE id = @ID";
+                "ftpsite AS Ftp, ftpuser AS FtpUser, ftppwc AS FtpPwc FROM serverconfig WHERE id = @ID";
 
             /// <summary>How many other servers than @Server scan with the agent: only one may</summary>
             public readonly string Query = "SELECT COUNT(*) FROM serverconfig WHERE agent = 1 AND id <> @Server";
