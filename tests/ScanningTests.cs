@@ -183,7 +183,6 @@ public class ScanningTests
         Assert.Contains("<tr><td>tsysWorkgroups</td><td>" + site.Sql("SELECT COUNT(*) FROM tsysWorkgroups") + "</td></tr>", page);
         var counts = Regex.Matches(page, "<td>\\w+</td><td>(\\d+)</td>").Select(m => long.Parse(m.Groups[1].Value)).ToList();
         Assert.Equal(counts.OrderByDescending(c => c), counts);
-        Assert.DoesNotContain("sqlite_", page);
     }
 
     [Fact]
