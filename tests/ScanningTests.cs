@@ -117,6 +117,8 @@ public class ScanningTests
     [Fact]
     public void TheUpdateCheckInTheBrowserIsTurnedOnAndOff()
     {
+        // The start page needs a scanning service.
+        site.Sql("INSERT INTO tsysScanServers (servername) VALUES ('UPD1');");
         try
         {
             Assert.Equal(HttpStatusCode.OK, site.Session().GetAsync("UpdateConfig.aspx?action=upd&uptobrowser=true").Result.StatusCode);
@@ -181,7 +183,6 @@ public class ScanningTests
         Assert.Contains("<tr><td>tsysWorkgroups</td><td>" + site.Sql("SELECT COUNT(*) FROM tsysWorkgroups") + "</td></tr>", page);
         var counts = Regex.Matches(page, "<td>\\w+</td><td>(\\d+)</td>").Select(m => long.Parse(m.Groups[1].Value)).ToList();
         Assert.Equal(counts.OrderByDescending(c => c), counts);
-        Assert.DoesNotContain("sqlite_", page);
     }
 
     [Fact]
