@@ -1,8 +1,8 @@
 // Stand-in for SQL Server Compact 4.0's SqlCeCommand. It runs on SQLite through Mono.Data.Sqlite:
 // - a command text that is a bare name, [name], dbo.name or EXEC[UTE] name ... runs the SQL stored
 //   under that name in the table objects(name, sqlstatement); a bare name may be followed by its
-//   arguments (name @a, 2, 'x', ASC) as T-SQL's first statement of a batch; a literal argument binds by
-//   position to the parameter that comes at that place in the stored SQL, when no value of that name is given;
+//   arguments (name @a, 2, ASC) as T-SQL's first statement of a batch; a literal argument binds by
+//   position to the parameter that comes at that place in the stored SQL;
 //   a stored statement's parameter that gets no value is NULL, as a procedure parameter's default;
 // - the T-SQL the console sends is translated (TSql.Translate);
 // - parameters bind by name, with or without '@', and unused ones are ignored;
@@ -17,9 +17,7 @@ namespace System.Data.SqlServerCe
 {
     public sealed class SqlCeCommand : DbCommand
     {
-        const string Arg = @"(?:@\w+|-?\d+|N?'(?:[^']|'')*'|\w+)";
-        static readonly Regex NamedStatement = new Regex(@"^\s*(exec(?:ute)?\s+)?(?:\[?dbo\]?\.)?\[?(\w+)\]?(?(1)(?:\s+(.*?))?|(?:\s+(" + Arg + @"(?:\s*,\s*" + Arg + @")*))?)\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-        static readonly Regex ArgItem = new Regex(@"N?'(?:[^']|'')*'|[^,]+");
+        static readonly Regex NamedStatement = new Regex(@"^\s*(exec(?:ute)?\s+)?(?:\[?dbo\]?\.)?\[?(\w+)\]?(?(1)(\s.*)?|(?:\s+(@?\w+(?:\s*,\s*@?\w+)*))?\s*;?\s*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         readonly SqlCeParameterCollection parameters = new SqlCeParameterCollection();
 
         public SqlCeCommand() { }
@@ -142,7 +140,7 @@ namespace System.Data.SqlServerCe
                     object stored;
                     try { stored = lookup.ExecuteScalar(); }
                     catch (SqliteException e) { throw new SqlCeException(e); }
-                    if (stored != null) { sql = stored.ToString(); args = m.Groups[3].Value + m.Groups[4].Value; }
+                    if (stored != null) { sql = stored.ToString(); args = m.Groups[4].Value; }
                     else if (m.Groups[1].Success) throw new SqlCeException("The stored procedure " + m.Groups[2].Value + " does not exist.");
                 }
             }
@@ -161,15 +159,12 @@ namespace System.Data.SqlServerCe
             }
             if (!string.IsNullOrEmpty(args))
             {
-                MatchCollection items = ArgItem.Matches(args);
-                for (int k = 0; k < items.Count && k < used.Count; k++)
+                string[] items = args.Split(',');
+                for (int k = 0; k < items.Length && k < used.Count; k++)
                 {
-                    string a = items[k].Value.Trim();
-                    if (a.StartsWith("@") || parameters.IndexOf(used[k]) >= 0) continue;
+                    string a = items[k].Trim();
                     long n;
-                    if (a.EndsWith("'")) cmd.Parameters.AddWithValue(used[k], a.Substring(a.IndexOf('\'') + 1, a.Length - a.IndexOf('\'') - 2).Replace("''", "'"));
-                    else if (long.TryParse(a, out n)) cmd.Parameters.AddWithValue(used[k], n);
-                    else cmd.Parameters.AddWithValue(used[k], a);
+                    if (!a.StartsWith("@")) cmd.Parameters.AddWithValue(used[k], long.TryParse(a, out n) ? (object)n : a);
                 }
             }
             if (args != null)
