@@ -160,7 +160,7 @@ CREATE TABLE AssetCustomNames (Field nvarchar(255), Name nvarchar(255));
 CREATE TABLE WebOptions (AssetDashboard bit NOT NULL DEFAULT 0);
 INSERT INTO WebOptions VALUES (0);
 -- Rescan queue, first-run scan queues and the reports whose assets are rescanned.
-CREATE TABLE tblScanToProcess (ID INTEGER PRIMARY KEY AUTOINCREMENT, Placeinqueue int, tclient nvarchar(50), tempip nvarchar(255), processing int NOT NULL DEFAULT 0, error int NOT NULL DEFAULT 0, service nvarchar(255), scantype int, assetid int);
+CREATE TABLE tblScanToProcess (ID INTEGER PRIMARY KEY AUTOINCREMENT, tempip nvarchar(255), processing int NOT NULL DEFAULT 0, scantype int, assetid int);
 CREATE TABLE ScanQueuea (Uniqueid INTEGER PRIMARY KEY AUTOINCREMENT, AssetID int, LastUpdatedOn datetime, LoggedUserName nvarchar(255), Sessionid nvarchar(255));
 CREATE VIEW assets AS SELECT a.AssetID, a.AssetName, a.IPAddress, a.LastIPAddress, t.Type AS AssetType FROM tblAssets a LEFT JOIN AssetTypes t ON t.TypeID = a.AssetType;
 CREATE VIEW AssetsJson AS SELECT a.AssetID, a.Username AS assetUnique, a.AssetName AS assetName, a.Domain AS assetDomain, a.Username AS assetUserName, t.Icon AS assetTypeIcon, t.Type AS assetTypeName, a.vmFriendlyName, c.OS AS assetOS, a.IPAddress AS assetIPAddress, c.Manufacturer AS assetManufacturer, c.SystemModel AS assetModel, a.KEY_ AS assetSerial, a.State AS assetState, a.LastTried AS assetLastTried, a.FirstSeen AS assetFirstSeen, a.LastSeen AS assetLastSeen, a.Description AS assetDescription
@@ -219,7 +219,6 @@ INSERT INTO objects SELECT 'nAssetGetAssetsJson' || n, 'WITH o AS (SELECT @sorto
 INSERT INTO objects VALUES ('CustomReport_GetUser', 'SELECT Username AS userlogon, Userdomain AS userdomain, DisplayName FROM tblADusers WHERE Username = @userlogon AND Userdomain = @userdomain');
 INSERT INTO objects VALUES ('User_GetMachines', 'SELECT AssetID, AssetName, IPAddress FROM tblAssets WHERE Username = @userlogon AND Userdomain = @userdomain ORDER BY AssetName');
 -- Rescans and scan progress
-INSERT INTO objects VALUES ('Rescan_Insert', 'INSERT INTO tblScanToProcess (service, tclient, tempip) VALUES (@servicename, @tclient, @ip)');
 INSERT INTO objects VALUES ('Rescan_MassInsert', 'INSERT INTO tblScanToProcess (assetid, scantype, tempip, processing) VALUES (@assetid, @scantype, @ipaddress, @processing)');
 INSERT INTO objects VALUES ('Page_GetQuery', 'SELECT sqlstatement AS Query FROM newreports WHERE id = @reportid');
 INSERT INTO objects VALUES ('spGetActiveScanserver', 'SELECT TOP 1 sessionid AS ScanServer, TotalNrScans FROM scanservicesstats');
