@@ -33,6 +33,7 @@ public sealed class Site : IDisposable
         start.Environment["PORT"] = port.ToString();
         start.Environment["WEB"] = Web;
         start.Environment["NOBUILD"] = "1";
+        start.Environment["TMPDIR"] = Directory.CreateDirectory(Web + ".run").FullName;
         server = Process.Start(start);
         server.BeginOutputReadLine();
         server.BeginErrorReadLine();
@@ -81,6 +82,7 @@ public sealed class Site : IDisposable
         server.Kill(true);
         server.WaitForExit();
         Directory.Delete(Web, true);
+        Directory.Delete(Web + ".run", true);
     }
 }
 
