@@ -14,11 +14,7 @@ public class AssetGroupTests
     JsonElement Json(string url) => JsonDocument.Parse(Get(url)).RootElement;
 
     /// <summary>Posts the fields as a postback of a page without a form of its own.</summary>
-    HttpResponseMessage Post(string url, params (string, string)[] fields)
-    {
-        var form = fields.Append(("__EVENTTARGET", "")).Select(f => new KeyValuePair<string, string>(f.Item1, f.Item2));
-        return site.Session().PostAsync(url, new FormUrlEncodedContent(form)).Result;
-    }
+    HttpResponseMessage Post(string url, params (string, string)[] fields) => Site.Post(site.Session(), url, fields);
 
     static string Text(HttpResponseMessage response) => response.Content.ReadAsStringAsync().Result;
 

@@ -27,12 +27,7 @@ public class AssetTests
         return client.PostAsync(url, form).Result;
     }
 
-    HttpResponseMessage Action(string url, params (string, string)[] fields)
-    {
-        var form = new List<KeyValuePair<string, string>> { new("__EVENTTARGET", "") };
-        foreach (var (name, value) in fields) form.Add(new(name, value));
-        return site.Session().PostAsync(url, new FormUrlEncodedContent(form)).Result;
-    }
+    HttpResponseMessage Action(string url, params (string, string)[] fields) => Site.Post(site.Session(), url, fields);
 
     [Fact]
     public void DetailsOfAWindowsAssetShowItsSectionsButNotTheLicensedOnes()

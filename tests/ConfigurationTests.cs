@@ -15,12 +15,7 @@ public class ConfigurationTests
     }
 
     /// <summary>Posts the fields as a postback of the action page (no page to take the hidden fields from).</summary>
-    string Post(string url, params (string, string)[] fields)
-    {
-        var form = new Dictionary<string, string> { ["__EVENTTARGET"] = "" };
-        foreach (var (name, value) in fields) form[name] = value;
-        return site.Session().PostAsync(url, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
-    }
+    string Post(string url, params (string, string)[] fields) => Site.Post(site.Session(), url, fields).Content.ReadAsStringAsync().Result;
 
     static string Rows(string json)
     {

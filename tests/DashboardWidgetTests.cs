@@ -158,10 +158,10 @@ public class DashboardWidgetTests
         site.Sql("DELETE FROM cfwidget");
         Assert.Contains("<option value=\"standard.png\">standard.png</option>", Get("WidgetActions.aspx?act=new"));
         var session = site.Session();
-        string first = session.PostAsync("WidgetActions.aspx?act=new", new FormUrlEncodedContent(new Dictionary<string, string> { ["__EVENTTARGET"] = "", ["title"] = "Disks", ["category"] = "standard.png", ["content"] = "disks" })).Result.Content.ReadAsStringAsync().Result;
+        string first = Site.Post(session, "WidgetActions.aspx?act=new", ("title", "Disks"), ("category", "standard.png"), ("content", "disks")).Content.ReadAsStringAsync().Result;
         Assert.StartsWith("{\"Error\":false,\"Emsg\":\"\",\"AddedRows\":[[\"\\u003cimg src=\\\"/icons/standard.png\\\" /\\u003e\",\"custom\",\"Disks\",\"disks\",", first);
         Assert.EndsWith("\"1000\"]],\"Columns\":[]}", first);
-        session.PostAsync("WidgetActions.aspx?act=new", new FormUrlEncodedContent(new Dictionary<string, string> { ["__EVENTTARGET"] = "", ["title"] = "Printers", ["category"] = "standard.png", ["content"] = "printers" })).Wait();
+        Site.Post(session, "WidgetActions.aspx?act=new", ("title", "Printers"), ("category", "standard.png"), ("content", "printers"));
         Assert.Equal("{\"Error\":false,\"Emsg\":\"\",\"AddedRows\":[[\"1001\"]],\"Columns\":[]}", Get("WidgetActions.aspx?act=update&softwareId=5&widgetId=1001&elementId=toner&title=Toner"));
         Assert.Equal("1000|Disks|custom_disks|cf_standard.png 1001|Toner|custom_toner|cf_standard.png", site.Sql("SELECT group_concat(id || '|' || title || '|' || content || '|' || type, ' ') FROM cfwidget"));
         Assert.StartsWith("{\"Error\":true,", Get("WidgetActions.aspx?act=update&widgetId=1001"));
@@ -191,7 +191,7 @@ public class DashboardWidgetTests
     {
         site.Sql("DELETE FROM DashPages; DELETE FROM TabPagesDash");
         var session = site.Session();
-        string added = session.PostAsync("Dashboardactions.aspx?doaction=newitemdash&data1=Servers&data2=servers.aspx", new FormUrlEncodedContent(new Dictionary<string, string> { ["__EVENTTARGET"] = "" })).Result.Content.ReadAsStringAsync().Result;
+        string added = Site.Post(session, "Dashboardactions.aspx?doaction=newitemdash&data1=Servers&data2=servers.aspx").Content.ReadAsStringAsync().Result;
         Assert.Equal("{\"Error\":false,\"Emsg\":\"\",\"AddedRows\":[[\"\\u003ca href=\\u0027/dashboard/servers.aspx\\u0027\\u003eopen\\u003c/a\\u003e\",\"1\",\"Servers\",\"servers.aspx\",\"\\u003ca class=\\u0027edit\\u0027 href=\\u0027/dashboard.aspx?edit=1\\u0027\\u003e\\u003cimg src=\\u0027/images/edit.png\\u0027 /\\u003e\\u003c/a\\u003e\"]],\"Columns\":[]}", added);
         string id = site.Sql("SELECT DPid FROM DashPages WHERE DPName = 'Servers'");
         Assert.Equal("{\"Error\":false,\"Emsg\":\"\",\"AddedRows\":[[\"x\"]],\"Columns\":[]}", Get("Dashboardactions.aspx?doaction=saveitemdash&data1=" + id + "&namepage=Hosts&urlpage=hosts.aspx&data2=x"));
@@ -219,7 +219,7 @@ public class DashboardWidgetTests
         site.Sql("DELETE FROM ConfigScanRuleRVal");
         string listed = site.Session().PostAsync("Dashboardactions.aspx?doaction=getrulevalues&data1=rule110_2", new FormUrlEncodedContent(new Dictionary<string, string> { ["a"] = "111", ["b"] = "112" })).Result.Content.ReadAsStringAsync().Result;
         Assert.Equal("1 : 111<br>2 : 112<br>", listed.Trim());
-        string added = site.Session().PostAsync("Dashboardactions.aspx?doaction=geth1d", new FormUrlEncodedContent(new Dictionary<string, string> { ["__EVENTTARGET"] = "", ["data"] = "rule110_2", ["values"] = "[\"112\"]" })).Result.Content.ReadAsStringAsync().Result;
+        string added = Site.Post(site.Session(), "Dashboardactions.aspx?doaction=geth1d", ("data", "rule110_2"), ("values", "[\"112\"]")).Content.ReadAsStringAsync().Result;
         Assert.Equal("[[\"" + site.Sql("SELECT MAX(CSRVid) FROM ConfigScanRuleRVal") + "\",\"cpu\"]]", added.Trim());
         Assert.Equal("111|1| 112|2| 112|110|2", site.Sql("SELECT group_concat(csrid || '|' || rval || '|' || IFNULL(roperator, ''), ' ') FROM ConfigScanRuleRVal"));
     }

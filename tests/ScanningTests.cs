@@ -11,12 +11,7 @@ public class ScanningTests
     static string Flat(string page) => Regex.Replace(page, @"\s+", "");
 
     /// <summary>Posts the fields under their bare names, as the pages' scripts do, as a postback.</summary>
-    HttpResponseMessage Post(string url, params (string, string)[] fields)
-    {
-        var form = new Dictionary<string, string> { ["__EVENTTARGET"] = "" };
-        foreach (var (name, value) in fields) form[name] = value;
-        return site.Session().PostAsync(url, new FormUrlEncodedContent(form)).Result;
-    }
+    HttpResponseMessage Post(string url, params (string, string)[] fields) => Site.Post(site.Session(), url, fields);
 
     static string Error(HttpResponseMessage response)
     {

@@ -68,6 +68,14 @@ public sealed class Site : IDisposable
         return client.PostAsync(url, new FormUrlEncodedContent(form)).Result;
     }
 
+    /// <summary>Posts the fields as a postback (__EVENTTARGET given) of a page that has no form of its own.</summary>
+    public static HttpResponseMessage Post(HttpClient client, string url, params (string, string)[] fields)
+    {
+        var form = new List<KeyValuePair<string, string>> { new("__EVENTTARGET", "") };
+        foreach (var (name, value) in fields) form.Add(new(name, value));
+        return client.PostAsync(url, new FormUrlEncodedContent(form)).Result;
+    }
+
     /// <summary>Runs SQL on the site's database and answers what sqlite3 prints.</summary>
     public string Sql(string sql)
     {
