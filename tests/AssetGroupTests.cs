@@ -94,13 +94,14 @@ public class AssetGroupTests
     }
 
     [Theory]
-    [InlineData("5", "All static nodes are located below ID 900. Create a new node first.")]
-    [InlineData("1050", "The ID 1050 is already in use. Choose another root parent ID, or edit the node instead.")]
-    [InlineData("1999", "")]
-    public void ReParentingAsksForAFreeIdFrom900(string parentid, string error)
+    [InlineData("5", "All static nodes are located below ID 900. Create a new node first.", "")]
+    [InlineData("1050", "The ID 1050 is already in use. Choose another root parent ID, or edit the node instead.", "")]
+    [InlineData("1999", "", "1999")]
+    public void ReParentingAsksForAFreeIdFrom900AndMovesTheNode(string parentid, string error, string parent)
     {
-        site.Sql("INSERT OR IGNORE INTO tsysassetmappingnodes (computername, groupname) VALUES (1050, 'in-use')");
-        Assert.Equal(error, Error(Json(Mapping + "edit&parentid=" + parentid)));
+        site.Sql("INSERT OR REPLACE INTO tsysassetmappingnodes (computername, groupname) VALUES (1050, 'in-use')");
+        Assert.Equal(error, Error(Json(Mapping + "edit&computername=1050&parentid=" + parentid)));
+        Assert.Equal(parent, site.Sql("SELECT IFNULL(ParentID, '') FROM tsysassetmappingnodes WHERE computername = 1050"));
     }
 
     [Fact]

@@ -195,13 +195,13 @@ public class DashboardWidgetTests
         Assert.Equal("{\"Error\":false,\"Emsg\":\"\",\"AddedRows\":[[\"\\u003ca href=\\u0027/dashboard/servers.aspx\\u0027\\u003eopen\\u003c/a\\u003e\",\"1\",\"Servers\",\"servers.aspx\",\"\\u003ca class=\\u0027edit\\u0027 href=\\u0027/dashboard.aspx?edit=1\\u0027\\u003e\\u003cimg src=\\u0027/images/edit.png\\u0027 /\\u003e\\u003c/a\\u003e\"]],\"Columns\":[]}", added);
         string id = site.Sql("SELECT DPid FROM DashPages WHERE DPName = 'Servers'");
         Assert.Equal("{\"Error\":false,\"Emsg\":\"\",\"AddedRows\":[[\"x\"]],\"Columns\":[]}", Get("Dashboardactions.aspx?doaction=saveitemdash&data1=" + id + "&namepage=Hosts&urlpage=hosts.aspx&data2=x"));
-        site.Sql("INSERT INTO DashPages (DPid, DPName, pageUrl, DPPosition) VALUES (3, 'Fixed', 'f.aspx', 2), (8, 'Mine', 'm.aspx', 3); INSERT INTO TabPagesDash (TPDid, DPid) VALUES (1, 8), (2, 8), (3, 3), (4, 3);" +
+        site.Sql("INSERT INTO DashPages (DPid, DPName, pageUrl, DPPosition) VALUES (3, 'Fixed', 'f.aspx', 2); INSERT INTO TabPagesDash (TPDid, DPid) VALUES (1, " + id + "), (2, " + id + "), (3, 3), (4, 3);" +
                  "INSERT INTO dddash (dashitemid, name) VALUES (101, 'Disks'), (102, 'Printers')");
         Assert.Contains("<td>" + id + "</td><td>Hosts</td><td>hosts.aspx</td><td>1</td>", Get("dashboard.aspx"));
-        Get("Dashboardactions.aspx?doaction=delitemdash&data1=8");
+        Get("Dashboardactions.aspx?doaction=delitemdash&data1=" + id);
         Get("Dashboardactions.aspx?doaction=deltabdash&tabid=3");
         Assert.Equal("4", site.Sql("SELECT group_concat(TPDid) FROM TabPagesDash"));
-        Assert.Equal(id + ",3", site.Sql("SELECT group_concat(DPid) FROM DashPages"));
+        Assert.Equal("3", site.Sql("SELECT group_concat(DPid) FROM DashPages"));
         AssertError(site.Session().GetAsync("Dashboardactions.aspx?doaction=delitemdash&data1=3").Result, "This page cannot be deleted");
         Get("Dashboardactions.aspx?doaction=saveitemdashpos4&data1=101");
         Assert.Contains("<table id=\"Reportpages\"><tr><td>102</td><td>Printers</td></tr></table>", Get("dashboard.aspx"));

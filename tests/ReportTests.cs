@@ -29,7 +29,7 @@ public class ReportTests
         var session = site.Session();
         string page = session.GetStringAsync("Report.aspx?id=changelog").Result;
         Assert.Contains("<h2 id=\"title\">Change log for &#39;AssetChange&#39; report</h2>", page);
-        Assert.Matches("<a href=\"Report.aspx\\?id=changelog&amp;changetype=LogOther\">LogOther \\(1\\)</a>", page);
+        Assert.Matches("<div id=\"changetypes\"><a href=\"Report.aspx\\?id=changelog&amp;changetype=AssetChange\">AssetChange \\(\\d+\\)</a> </div>", page);
         Assert.Matches("<th scope=\"col\">IPAddress</th><th scope=\"col\">AssetID</th>.*<td>10.5.0.1</td><td>501</td><td>log-pc</td><td>Memory added</td>", Regex.Replace(page, "\\s+", " "));
         Assert.DoesNotContain("Other change", page);
         Assert.Contains("data-assetid=\"True\"", page);

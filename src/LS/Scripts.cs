@@ -16,9 +16,9 @@ namespace LS
         public const string CMD_CREDACNT_INSERTCREDENTIAL = "INSERT INTO tblCredentials (Login, Name, CredentialStatus, CredentialType) VALUES (@username, @addexclude, @CredentialStatus, @typecred)";
         public const string CMD_CREDACNT_INSERTCREDENTIALWITHPASSWORD = "INSERT INTO tblCredentials (Login, Name, Password, CredentialStatus, CredentialType) VALUES (@username, @addexclude, @password, @CredentialStatus, @typecred)";
         public const string CMD_CREDACNT_UPDATECREDENTIAL = "UPDATE tblCredentials SET Login = @username, Name = @addexclude";
-        // A new password clears the empty-password status; an empty one sets it (the later assignment wins)
+        // A new password clears the empty-password status; an empty one is stored and sets it
         public const string CMD_CREDACNT_SETENCRYPTPASSWORD = ", Password = @password, CredentialStatus = 0";
-        public const string CMD_CREDACNT_SETEMPTYPASSWORD = ", CredentialStatus = 1";
+        public const string CMD_CREDACNT_SETEMPTYPASSWORD = ", Password = @password, CredentialStatus = 1";
         public const string CMD_CREDACNT_UPDATECREDENTIAL_Part2 = " WHERE ID = @credid";
 
         // The scan credentials, one row: addexclude = username, credaddid = encrypted password, sortorder = the row's id

@@ -4,7 +4,7 @@
 //   arguments (name @a, 2, ASC) as T-SQL's first statement of a batch; a literal argument binds by
 //   position to the parameter that comes at that place in the stored SQL;
 //   a stored statement's parameter that gets no value is NULL, as a procedure parameter's default;
-// - the T-SQL the console sends is translated (TSql.Translate);
+// - the T-SQL the console sends is translated (TSql.Translate); an UPDATE that sets a column twice is refused;
 // - parameters bind by name, with or without '@', and unused ones are ignored;
 // - results carry SQL Server's CLR types (int -> Int32, bit -> Boolean, datetime -> DateTime, COUNT(*) -> Int32).
 using System.Collections.Generic;
@@ -150,6 +150,7 @@ namespace System.Data.SqlServerCe
                     try { return test.ExecuteScalar() != null; }
                     catch (SqliteException e) { throw new SqlCeException(e); }
             });
+            TSql.SetOnce(sql);
             var used = new List<string>();
             var cmd = new SqliteCommand(TSql.Identity(TSql.Translate(sql, used), Connection.Inner), Connection.Inner);
             foreach (string name in used)

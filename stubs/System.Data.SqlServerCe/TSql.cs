@@ -17,6 +17,8 @@ namespace System.Data.SqlServerCe
         static readonly Regex PositionalInsert = new Regex(@"^\s*INSERT\s+INTO\s+""?(\w+)""?\s*(?=VALUES\b)", RegexOptions.IgnoreCase);
         static readonly Regex IfNotExists = new Regex(@"^\s*IF\s+NOT\s+EXISTS\s*\((.*?)\)\s*BEGIN\b(.*?)\bEND\b\s*;?", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         static readonly Regex SysColumns = new Regex(@"\bsys\.columns\s+WHERE\s+\[?name\]?\s*=\s*N?('[^']*')\s+AND\s+\[?object_id\]?\s*=\s*OBJECT_ID\s*\(\s*N?('[^']*')\s*\)", RegexOptions.IgnoreCase);
+        static readonly Regex UpdateSet = new Regex(@"\bUPDATE\s+\S+\s+SET\s+(.*?)(?=\bWHERE\b|\bFROM\b|;|$)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        static readonly Regex Assigned = new Regex(@"(?:^|,)\s*\[?(\w+)\]?\s*=");
         static readonly KeyValuePair<Regex, string>[] Rules =
         {
             Rule(@"\bWITH\s*\(\s*(NOLOCK|READUNCOMMITTED)\s*\)", ""),
@@ -79,6 +81,17 @@ namespace System.Data.SqlServerCe
                     else columns.Add("\"" + r["name"] + "\"");
                 }
             return identity ? sql.Substring(0, m.Length) + "(" + string.Join(",", columns) + ") " + sql.Substring(m.Length) : sql;
+        }
+
+        /// <summary>Refuses an UPDATE that sets one column twice, as SQL Server does.</summary>
+        public static void SetOnce(string sql)
+        {
+            foreach (Match update in UpdateSet.Matches(Literal.Replace(sql, "''")))
+            {
+                var names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                foreach (Match a in Assigned.Matches(update.Groups[1].Value))
+                    if (!names.Add(a.Groups[1].Value)) throw new SqlCeException("The column name '" + a.Groups[1].Value + "' is specified more than once in the SET clause.");
+            }
         }
 
         /// <summary>

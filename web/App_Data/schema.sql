@@ -110,6 +110,8 @@ CREATE TABLE dashboard_widgetsettings (widgetid int, softwareid int, datamodelID
 -- Configuration dashboard (dashboard.aspx, Dashboardactions.aspx): its pages, their tabs, the report items and
 -- advanced settings; the custom-scan tables belong to the custom scanning configuration.
 CREATE TABLE DashPages (DPid INTEGER PRIMARY KEY AUTOINCREMENT, DPName nvarchar(255), pageUrl nvarchar(1000), DPPosition int);
+-- Ids 1-7 belong to the built-in dashboard pages (not in this source); added pages start at 8.
+INSERT INTO sqlite_sequence (name, seq) VALUES ('DashPages', 7);
 CREATE TABLE TabPagesDash (TPDid INTEGER PRIMARY KEY AUTOINCREMENT, DPid int);
 CREATE TABLE dddash (dashitemid INTEGER PRIMARY KEY AUTOINCREMENT, name nvarchar(255), active bit NOT NULL DEFAULT 1);
 CREATE TABLE AdvancedSettings (Name nvarchar(255), Value nvarchar(4000));
@@ -237,7 +239,7 @@ INSERT INTO objects VALUES ('Page_ResetTotal', 'UPDATE newqueries SET total = NU
 INSERT INTO objects VALUES ('Report_UpdateTotal_hos', 'UPDATE newqueries SET modified = NULL WHERE id = @reportid');
 -- The change log of the assets, by change type; trends count its changes a day.
 CREATE TABLE tblChangeLog (ChangeID INTEGER PRIMARY KEY AUTOINCREMENT, AssetID int, ChangeType nvarchar(50), Description nvarchar(4000), Changed datetime);
-INSERT INTO objects VALUES ('change_overview', 'SELECT ChangeType, COUNT(*) AS Total FROM tblChangeLog GROUP BY ChangeType ORDER BY ChangeType');
+INSERT INTO objects VALUES ('change_overview', 'SELECT ChangeType, COUNT(*) AS Total FROM tblChangeLog WHERE ''GetChangeLog_'' || ChangeType IN (SELECT name FROM objects) GROUP BY ChangeType ORDER BY ChangeType');
 INSERT INTO objects VALUES ('GetChangeLog_AssetChange', 'SELECT c.AssetID, a.AssetName, a.IPAddress, c.Description, c.Changed FROM tblChangeLog c LEFT JOIN tblAssets a ON a.AssetID = c.AssetID WHERE c.ChangeType = ''AssetChange'' ORDER BY c.Changed DESC');
 INSERT INTO objects VALUES ('getTrendsData', 'SELECT date(Changed) AS Day, ChangeType, COUNT(*) AS Changes FROM tblChangeLog GROUP BY date(Changed), ChangeType ORDER BY Day, ChangeType');
 

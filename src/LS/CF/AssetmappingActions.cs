@@ -94,7 +94,7 @@ namespace LS.CF
                     throw new Exception("The ID " + ParentID + " is already in use. Choose another root parent ID, or edit the node instead.");
                 }
 
-                DB.ExecuteNonQuery("UPDATE tsysassetmappingnodes SET ParentID = @parentid WHERE computername = @ID", DB.NewDBParameter("@ID", ParentID), DB.NewDBParameter("@parentid", ParentID));
+                DB.ExecuteNonQuery("UPDATE tsysassetmappingnodes SET ParentID = @parentid WHERE computername = @ID", DB.NewDBParameter("@ID", h.Request["computername"]), DB.NewDBParameter("@parentid", ParentID));
             }
             catch (Exception ex)
             {

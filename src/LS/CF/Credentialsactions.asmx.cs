@@ -369,7 +369,7 @@ namespace LS.CF
             var credpassword = context.Request["password"];
             var sql = Scripts.CMD_CREDACNT_UPDATECREDENTIAL;
 
-            if (credpassword != Constants.CLIENT_HIDDEN_VALUE) { sql += Scripts.CMD_CREDACNT_SETENCRYPTPASSWORD; }
+            if (credpassword != Constants.CLIENT_HIDDEN_VALUE && credpassword != string.Empty) { sql += Scripts.CMD_CREDACNT_SETENCRYPTPASSWORD; }
             if (credpassword == string.Empty) { sql += Scripts.CMD_CREDACNT_SETEMPTYPASSWORD; }
             sql += Scripts.CMD_CREDACNT_UPDATECREDENTIAL_Part2;
 
