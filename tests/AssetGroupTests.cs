@@ -52,9 +52,9 @@ public class AssetGroupTests
     public void EditingAGroupNodeRenamesItAndSetsItsParentAndRefusesAParentThatIsNoNumber()
     {
         site.Sql("INSERT INTO tsysassetmappingnodes (computername, groupname) VALUES (1010, 'edit-me')");
-        Assert.Equal("nv", Rows(Json(Mapping + "getassets&groupname=1010&rcrd=edited&ddlGroupNodes=1001&newrowvalue=nv")));
+        Assert.Equal("nv", Rows(Json(Mapping + "getassets&recnr=1010&groupname=edit-me&rcrd=edited&ddlGroupNodes=1001&newrowvalue=nv")));
         Assert.Equal("edited|1001", site.Sql("SELECT groupname, ParentID FROM tsysassetmappingnodes WHERE computername = 1010"));
-        var refused = Json(Mapping + "getassets&groupname=1010&rcrd=again&ddlGroupNodes=top&newrowvalue=nv");
+        var refused = Json(Mapping + "getassets&recnr=1010&groupname=edited&rcrd=again&ddlGroupNodes=top&newrowvalue=nv");
         Assert.Equal("You cannot use \" or ' or ` as input in fields nv", Error(refused) + " " + Rows(refused));
     }
 

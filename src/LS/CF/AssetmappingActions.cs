@@ -285,12 +285,12 @@ namespace LS.CF
             WS.Exclude.JsReturnObject jr = new WS.Exclude.JsReturnObject();
             try
             {
-                string nm = h.Request["groupname"];
+                string recnr = h.Request["recnr"];
                 string groupname = h.Request["rcrd"] == string.Empty ? h.Request["newrowvalue"] : h.Request["rcrd"];
                 string ParentID = h.Request["ddlGroupNodes"] == string.Empty ? h.Request["newrowvalue"] : h.Request["ddlGroupNodes"];
 
                 DB.ExecuteNonQuery("UPDATE tsysassetmappingnodes SET groupname=@groupname,ParentID=@parentid WHERE computername=@recnr",
-                    DB.NewDBParameter("@recnr", nm),
+                    DB.NewDBParameter("@recnr", recnr),
                     DB.NewDBParameter("@groupname", groupname),
                     DB.NewDBParameter("@parentid", ParentID));
 
