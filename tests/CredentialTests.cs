@@ -23,12 +23,14 @@ public class CredentialTests
         return Regex.Match(response.Content.ReadAsStringAsync().Result, "The error that caused this bug: \"([^\"]*)").Groups[1].Value;
     }
 
-    /// <summary>The stored form of an encrypted password: 9 bytes of prefix, then the XTEA blocks.</summary>
+    /// <summary>The stored form of an encrypted password: the decider and the eight salt characters of the key, then the XTEA blocks.</summary>
     static void AssertEncrypted(string stored, string password)
     {
         byte[] bytes = Convert.FromBase64String(stored);
-        Assert.Equal(9 + (password.Length + 7) / 8 * 8, bytes.Length);
-        Assert.StartsWith(password.Length % 2 == 0 ? "I*40da3!w" : "8er2gf3", Encoding.ASCII.GetString(bytes, 0, 9));
+        string decider = password.Length % 2 == 0 ? "I*40da3!wf" : "8er2gf3";
+        Assert.Equal(decider.Length + 8 + (password.Length + 7) / 8 * 8, bytes.Length);
+        Assert.StartsWith(decider, Encoding.ASCII.GetString(bytes, 0, decider.Length));
+        Assert.All(bytes.Skip(decider.Length).Take(8), b => Assert.InRange((int)b, 63, 125));
         Assert.DoesNotContain(password, Encoding.ASCII.GetString(bytes));
     }
 

@@ -41,9 +41,10 @@ namespace LS
                 decider = "8er2gf3";
             // Perform bytemagic so that XTea encrypted password is 'readable'
             byte[] pwdarray2 = ToAsciiBytes(decider + salt2);
-            Array.Resize(ref pwdarray2, encrypted.Length + 9);
+            int header = pwdarray2.Length;
+            Array.Resize(ref pwdarray2, encrypted.Length + header);
             for (int w = 0; w < encrypted.Length; w++)
-                pwdarray2[w + 9] = encrypted[w];
+                pwdarray2[w + header] = encrypted[w];
             // Free memory, although not really needed...
             textencryptor = null;
             return Convert.ToBase64String(pwdarray2);
