@@ -287,6 +287,9 @@ public class AssetTests
         Assert.Contains("<td>491</td><td>jdoe-pc</td>", page);
         Assert.Contains("id=\"actionpath\">actions/<", page);
         Assert.Contains("<td>nobody</td><td>CORP</td><td>&nbsp;</td>", Get("User.aspx?id=nobody&domain=CORP"));
+        site.Sql("UPDATE ActionsPath SET path = ''");
+        try { Assert.Contains("<td>jdoe</td><td>CORP</td><td>John Doe</td>", Get("User.aspx?id=jdoe&domain=CORP")); }
+        finally { site.Sql("UPDATE ActionsPath SET path = 'actions/'"); }
     }
 
     [Fact]

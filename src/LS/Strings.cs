@@ -92,6 +92,10 @@ namespace LS
         {
             if (param == null)
                 param = string.Empty;
+            // if the length is greater then or equal to the strings
+            // length then return the whole string
+            if (param.Length <= length)
+                return param;
             //start at the index based on the lenght of the sting minus
             //the specified lenght and assign it a variable
             string result = param.Substring(param.Length - length, length);
