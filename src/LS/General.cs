@@ -145,7 +145,7 @@ namespace LS
                 {
                     if (element.Substring(0, 1) == dg.aid(-900317137))
                     {
-                        param.Add(DB.NewDBParameter(element, HttpUtility.UrlEncode(HttpContext.Current.Request.QueryString[element])));
+                        param.Add(DB.NewDBParameter(element, HttpContext.Current.Request.QueryString[element]));
                     }
                 }
                 catch (Exception)
@@ -219,6 +219,10 @@ namespace LS
                 {
                     foreach (DataColumn dc2 in dtresult.Columns)
                     {
+                        if (dc2.ColumnName.ToLower() == dg.aid(-900242432) || dc2.ColumnName.ToLower() == dg.aid(-900314475))
+                        {
+                            continue;
+                        }
                         if (dc2.DataType == Type.GetType(dg.aid(-900314447)))
                         {
                             try
