@@ -180,7 +180,7 @@ namespace LS.Widgets {
                 sb.Append('[');
                 foreach (DataRow dr in table.Rows) {
                     try {
-                        sb.Append("[" + Int32.Parse(dr[j].ToString()) + "," + (k + 1) + "],");
+                        sb.Append("[" + Convert.ToDouble(dr[j]).ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + (k + 1) + "],");
                     } catch (Exception) {
                         sb.Append("[0," + (k + 1) + "],");
                     }
@@ -246,10 +246,10 @@ namespace LS.Widgets {
             chartData = new List<String>();
             for (int j = 1; j < table.Columns.Count; j++) {
                 var k = 0;
-                var values = new Int32[table.Rows.Count];
+                var values = new Double[table.Rows.Count];
                 foreach (DataRow dr in table.Rows) {
                     try {
-                        values[k] = Int32.Parse(dr[j].ToString());
+                        values[k] = Convert.ToDouble(dr[j]);
                     } catch (Exception) {
                         values[k] = 0;
                     }

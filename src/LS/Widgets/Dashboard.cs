@@ -37,11 +37,13 @@ namespace LS.Widgets {
                 MyWidget.State = new XElement("lswidget", string.Empty);
                 MyWidget.State.Add(new XElement("page", "0"));
             }
-            dspages = DB.ExecuteObject("SELECT PAGE_NAME, PAGE_ID FROM AssetReportPages WHERE PAGE_TYPE = 'reports/dashboard' ORDER BY PAGE_NAME");
+            dspages = DB.ExecuteDataset("SELECT PAGE_NAME, PAGE_ID FROM AssetReportPages WHERE PAGE_TYPE = 'reports/dashboard' ORDER BY PAGE_NAME");
             SelectPage.DataSource = dspages;
             // SelectedValue is set before DataBind, so it is applied when the list items are
-            // created; a saved page id no longer in the list makes DataBind throw.
-            SelectPage.SelectedValue = MyWidget.State.Element("page").Value;
+            // created; it is set only to a listed page id, as any other id makes DataBind throw.
+            foreach (DataRow page in dspages.Rows)
+                if (page["PAGE_ID"].ToString() == MyWidget.State.Element("page").Value)
+                    SelectPage.SelectedValue = MyWidget.State.Element("page").Value;
             SelectPage.DataBind();
             // The page id is passed as a parameter, not concatenated into the SQL. DISTINCT lists
             // a report once even if it appears on the page several times.

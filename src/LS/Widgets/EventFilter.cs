@@ -23,9 +23,10 @@ namespace LS.Widgets {
 
             if (dashboard.IsSaveState()) {
                 dashboard.State = new XElement("Widget", string.Empty);
-                dashboard.State.Add(new XElement("Days", txtdays.Text));
+                Int32 tempnumber = 0;
+                dashboard.State.Add(Int32.TryParse(txtdays.Text, out tempnumber) ? new XElement("Days", txtdays.Text) : new XElement("Days", "7"));
                 dashboard.State.Add(new XElement("Title", txttitle.Text));
-                dashboard.State.Add(new XElement("Top", txttop.Text));
+                dashboard.State.Add(Int32.TryParse(txttop.Text, out tempnumber) ? new XElement("Top", txttop.Text) : new XElement("Top", "25"));
 
                 Int32 tempheight = 0;
                 dashboard.State.Add(Int32.TryParse(txtheight.Text, out tempheight) ? new XElement("Height", txtheight.Text) : new XElement("Height", "175"));

@@ -19,7 +19,8 @@ namespace LS.Widgets {
                 dashboard.State = new XElement("Widget", string.Empty);                
                 dashboard.State.Add(new XElement("Domain", txtdomain.Text));
                 dashboard.State.Add(new XElement("DomainRoleID", domainrole.SelectedValue));
-                dashboard.State.Add(new XElement("Days", int.Parse(days.Text).ToString()));
+                int tempdays;
+                dashboard.State.Add(new XElement("Days", int.TryParse(days.Text, out tempdays) ? tempdays.ToString() : "7"));
                 dashboard.SaveState();
 
                 filloutmembers(ref dayss, ref displaydomainrole, ref domain, ref result, ref thedomainrole, ref txtdomain, ref days, ref domainrole);

@@ -52,7 +52,9 @@ namespace LS.Widgets {
                 } catch {
                 }
                 height = dashboard.State.Element("Height").Value;
-                report.SelectedValue = dashboard.State.Element("ReportID").Value;
+                foreach (DataRow row in dt.Rows)
+                    if (row["ReportID"].ToString() == dashboard.State.Element("ReportID").Value)
+                        report.SelectedValue = dashboard.State.Element("ReportID").Value;
                 result = DB.ExecuteReport(dashboard.State.Element("ReportID").Value, out errormessage);
                 title = dashboard.State.Element("Title").Value;
             }
