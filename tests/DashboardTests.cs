@@ -49,6 +49,19 @@ public class DashboardTests
         Assert.Equal("1|1 1|2 2|1 2|2", site.Sql("SELECT group_concat(Row || '|' || Position, ' ') FROM (SELECT * FROM Events_Accounts WHERE Tab_ID = 30 ORDER BY Account_ID)"));
     }
 
+    [Fact]
+    public void SuppressedActionsSendANewSessionToTheFirstTabOnce()
+    {
+        site.Sql("UPDATE Events_Path SET SuppressActions = 1");
+        try
+        {
+            var session = site.Session();
+            Assert.Equal("/default.aspx?id=1", session.GetAsync("Default.aspx?id=1").Result.Headers.Location.OriginalString);
+            Assert.Equal(HttpStatusCode.OK, session.GetAsync("Default.aspx?id=1").Result.StatusCode);
+        }
+        finally { site.Sql("UPDATE Events_Path SET SuppressActions = 0"); }
+    }
+
     [Theory]
     [InlineData("Default.aspx?id=99", "Invalid tab ID.")]
     [InlineData("Default.aspx?id=2", "You don&#39;t have permissions to view this page.")]

@@ -41,7 +41,7 @@ public class DashboardWidgetTests
     [Fact]
     public void TheHandlerAddsAWidgetFromTheCatalogueWhenItsPageExists()
     {
-        site.Sql("INSERT INTO Ajaxdashboard_widget VALUES (50, 'Gone', 'Gone', 'images/gone.png', 'ls.modules/Gone.aspx')");
+        site.Sql("INSERT INTO Ajaxdashboard_widget VALUES (50, 'Gone', 'Gone', 'images/gone.png', 'ls.modules/Gone.aspx'); INSERT INTO Ajaxdashboard_tab (ajaxdashboard_tab_id, UserId) VALUES (51, " + PageId() + ")");
         string answer = Get("WidgetHandler.ashx?action=GetWidgets&widget_id=2&ajaxdb_tab=51&loadpos=3");
         string id = answer.Split('|')[0];
         Assert.Equal(id + "|Chart|/images/widgets/chart.png|chart|/ls.modules/Chart.aspx", answer);
@@ -56,14 +56,19 @@ public class DashboardWidgetTests
     [Fact]
     public void TheHandlerMovesAWidgetAndSetsATabsTemplate()
     {
-        site.Sql("INSERT INTO Ajaxdashboard_tab (ajaxdashboard_tab_id, UserId) VALUES (60, 999), (61, 999);" +
-                 "INSERT INTO Ajaxdashboard_column (ajaxdashboard_column_id, ajaxdashboard_tab_id, ajaxdashboard_widget_id, ajaxdashboard_widget_loadpos) VALUES (60, 60, 3, 1), (61, 60, 7, 2), (62, 60, 8, 3), (63, 60, 5, 4), (64, 61, 3, 1)");
+        int pageId = PageId();
+        site.Sql($"INSERT INTO Ajaxdashboard_tab (ajaxdashboard_tab_id, UserId) VALUES (60, {pageId}), (61, {pageId}), (62, {pageId + 1});" +
+                 "INSERT INTO Ajaxdashboard_column (ajaxdashboard_column_id, ajaxdashboard_tab_id, ajaxdashboard_widget_id, ajaxdashboard_widget_loadpos) VALUES (60, 60, 3, 1), (61, 60, 7, 2), (62, 60, 8, 3), (63, 60, 5, 4), (64, 61, 3, 1), (65, 62, 3, 1), (66, 62, 5, 2)");
         Assert.Equal("", Get("WidgetHandler.ashx?action=Sort&widget_id=63&columnnr=4&loadpos=9"));
         Assert.Equal("4|9", site.Sql("SELECT ajaxdashboard_widget_columnnr, ajaxdashboard_widget_loadpos FROM Ajaxdashboard_column WHERE ajaxdashboard_column_id = 63"));
         Get("WidgetHandler.ashx?action=SaveTemplate&ajaxdb_tab=60&template=1");
         Assert.Equal("1|2,3,3,4,1", site.Sql("SELECT t.ajaxdashboard_widget_columnnr, group_concat(c.ajaxdashboard_widget_columnnr) FROM Ajaxdashboard_tab t, (SELECT * FROM Ajaxdashboard_column ORDER BY ajaxdashboard_column_id) c WHERE t.ajaxdashboard_tab_id = 60 AND c.ajaxdashboard_column_id BETWEEN 60 AND 64"));
         Get("WidgetHandler.ashx?action=SaveTemplate&ajaxdb_tab=61&template=6");
         Assert.Equal("6|1", site.Sql("SELECT t.ajaxdashboard_widget_columnnr, c.ajaxdashboard_widget_columnnr FROM Ajaxdashboard_tab t, Ajaxdashboard_column c WHERE t.ajaxdashboard_tab_id = 61 AND c.ajaxdashboard_column_id = 64"));
+        Get("WidgetHandler.ashx?action=Sort&widget_id=65&columnnr=4&loadpos=9");
+        Get("WidgetHandler.ashx?action=SaveTemplate&ajaxdb_tab=62&template=1");
+        Get("WidgetHandler.ashx?action=DeleteWidgets&widget_id=66");
+        Assert.Equal("1|1:1 1:2", site.Sql("SELECT t.ajaxdashboard_widget_columnnr, group_concat(c.ajaxdashboard_widget_columnnr || ':' || c.ajaxdashboard_widget_loadpos, ' ') FROM Ajaxdashboard_tab t, Ajaxdashboard_column c WHERE t.ajaxdashboard_tab_id = 62 AND c.ajaxdashboard_tab_id = 62"));
     }
 
     [Fact]

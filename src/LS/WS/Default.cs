@@ -18,7 +18,7 @@ namespace LS.WS
             var page = (Page) HttpContext.Current.Handler;
             var context = HttpContext.Current;
             // The first request in a session reads the events path row; when actions are
-            // suppressed, the response redirects to tab 1 and the session value stays unset.
+            // suppressed, the session value is set empty and the response redirects to tab 1 once.
             if (context.Session["ActionsPath"] == null)
             {
                 var dbActionPath = DB.ExecuteDataset("select * from Events_Path");
@@ -26,6 +26,7 @@ namespace LS.WS
                 bool.TryParse(dbActionPath.Rows[0]["SuppressActions"].ToString(), out suppressActions);
                 if (suppressActions)
                 {
+                    context.Session["ActionsPath"] = string.Empty;
                     context.Response.Redirect("default.aspx?id=1");
                 }
                 else

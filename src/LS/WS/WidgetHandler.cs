@@ -57,7 +57,8 @@ namespace LS.WS
         public static void DeleteWidgets(HttpContext context)
         {
             string theWidget = context.Request.QueryString["widget_id"];
-            DB.ExecuteNonQuery("Tabs_Delete_widget_id", DB.NewDBParameter("@ajaxdashboard_widget_pageview_id", theWidget));
+            string userid = User.Current().PageID.ToString(CultureInfo.InvariantCulture);
+            DB.ExecuteNonQuery("Tabs_Delete_widget_id", DB.NewDBParameter("@ajaxdashboard_widget_pageview_id", theWidget), DB.NewDBParameter("@UserId", userid));
         }
 
         /// <summary>
@@ -72,19 +73,20 @@ namespace LS.WS
 
             string currentTab = context.Request.QueryString["ajaxdb_tab"];
             string template = context.Request.QueryString["template"];
+            string userid = User.Current().PageID.ToString(CultureInfo.InvariantCulture);
 
 
             if (template.Equals("1"))
             {
-                sb2.Append("UPDATE Ajaxdashboard_column SET ajaxdashboard_widget_columnnr = 2 WHERE ajaxdashboard_tab_id = @ajaxdashboard_tab_id AND ajaxdashboard_widget_id = 3");
-                DB.ExecuteNonQuery(sb2.ToString(), DB.NewDBParameter("@ajaxdashboard_tab_id", currentTab));
+                sb2.Append("UPDATE Ajaxdashboard_column SET ajaxdashboard_widget_columnnr = 2 WHERE ajaxdashboard_tab_id = @ajaxdashboard_tab_id AND ajaxdashboard_widget_id = 3 AND ajaxdashboard_tab_id IN (SELECT ajaxdashboard_tab_id FROM Ajaxdashboard_tab WHERE UserId = @UserId)");
+                DB.ExecuteNonQuery(sb2.ToString(), DB.NewDBParameter("@ajaxdashboard_tab_id", currentTab), DB.NewDBParameter("@UserId", userid));
 
-                sb3.Append("UPDATE Ajaxdashboard_column SET ajaxdashboard_widget_columnnr = 3 WHERE ajaxdashboard_tab_id = @ajaxdashboard_tab_id AND (ajaxdashboard_widget_id = 7 OR ajaxdashboard_widget_id = 8)");
-                DB.ExecuteNonQuery(sb3.ToString(), DB.NewDBParameter("@ajaxdashboard_tab_id", currentTab));
+                sb3.Append("UPDATE Ajaxdashboard_column SET ajaxdashboard_widget_columnnr = 3 WHERE ajaxdashboard_tab_id = @ajaxdashboard_tab_id AND (ajaxdashboard_widget_id = 7 OR ajaxdashboard_widget_id = 8) AND ajaxdashboard_tab_id IN (SELECT ajaxdashboard_tab_id FROM Ajaxdashboard_tab WHERE UserId = @UserId)");
+                DB.ExecuteNonQuery(sb3.ToString(), DB.NewDBParameter("@ajaxdashboard_tab_id", currentTab), DB.NewDBParameter("@UserId", userid));
             }
 
-            sb.Append("UPDATE Ajaxdashboard_tab SET ajaxdashboard_widget_columnnr = @ajaxdashboard_widget_columnnr WHERE ajaxdashboard_tab_id = @ajaxdashboard_tab_id");
-            DB.ExecuteNonQuery(sb.ToString(), DB.NewDBParameter("@ajaxdashboard_widget_columnnr", template), DB.NewDBParameter("@ajaxdashboard_tab_id", currentTab));
+            sb.Append("UPDATE Ajaxdashboard_tab SET ajaxdashboard_widget_columnnr = @ajaxdashboard_widget_columnnr WHERE ajaxdashboard_tab_id = @ajaxdashboard_tab_id AND UserId = @UserId");
+            DB.ExecuteNonQuery(sb.ToString(), DB.NewDBParameter("@ajaxdashboard_widget_columnnr", template), DB.NewDBParameter("@ajaxdashboard_tab_id", currentTab), DB.NewDBParameter("@UserId", userid));
         }
 
         /// <summary>
@@ -97,10 +99,11 @@ namespace LS.WS
             string idNumber = context.Request.QueryString["widget_id"];
             string columnNumber = context.Request.QueryString["columnnr"];
             string loadPos = context.Request.QueryString["loadpos"];
+            string userid = User.Current().PageID.ToString(CultureInfo.InvariantCulture);
 
-            sb.Append("UPDATE Ajaxdashboard_column SET ajaxdashboard_widget_columnnr = @ajaxdashboard_widget_columnnr, ajaxdashboard_widget_loadpos = @ajaxdashboard_widget_loadpos WHERE ajaxdashboard_column_id = @ajaxdashboard_column_id");
+            sb.Append("UPDATE Ajaxdashboard_column SET ajaxdashboard_widget_columnnr = @ajaxdashboard_widget_columnnr, ajaxdashboard_widget_loadpos = @ajaxdashboard_widget_loadpos WHERE ajaxdashboard_column_id = @ajaxdashboard_column_id AND ajaxdashboard_tab_id IN (SELECT ajaxdashboard_tab_id FROM Ajaxdashboard_tab WHERE UserId = @UserId)");
 
-            DB.ExecuteNonQuery(sb.ToString(), DB.NewDBParameter("@ajaxdashboard_widget_columnnr", columnNumber), DB.NewDBParameter("@ajaxdashboard_widget_loadpos", loadPos), DB.NewDBParameter("@ajaxdashboard_column_id", idNumber));
+            DB.ExecuteNonQuery(sb.ToString(), DB.NewDBParameter("@ajaxdashboard_widget_columnnr", columnNumber), DB.NewDBParameter("@ajaxdashboard_widget_loadpos", loadPos), DB.NewDBParameter("@ajaxdashboard_column_id", idNumber), DB.NewDBParameter("@UserId", userid));
         }
 
         /// <summary>

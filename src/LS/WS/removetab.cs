@@ -12,7 +12,7 @@ namespace LS.WS
             if (context.Request.HttpMethod == "POST") {
                 int tabgroup = Convert.ToInt32(context.Request.Form["tabgroup"]);
                 context.Response.Write("{\"message\":\"\"");
-                DB.ExecuteNonQuery("DELETE FROM pagestabs WITH (READUNCOMMITTED) WHERE tabgroup=@tabid AND userid=@userid", DB.NewDBParameter("@tabid", tabgroup), DB.NewDBParameter("@userid", User.Current().PageID));
+                DB.ExecuteNonQuery("DELETE FROM pagestabs WHERE tabgroup=@tabid AND userid=@userid", DB.NewDBParameter("@tabid", tabgroup), DB.NewDBParameter("@userid", User.Current().PageID));
                 context.Response.Write("}");
             }
         }
