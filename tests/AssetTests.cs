@@ -252,14 +252,26 @@ public class AssetTests
         site.Sql("INSERT INTO tblAssets (AssetID, AssetName, AssetType) VALUES (471, 'oldname', 16); INSERT INTO AssetCustom (AssetID, Manufacturer, WLANSSID) VALUES (471, 'Old', 'wifi');" +
                  "INSERT INTO tblADGroups (id, name, isgroup, PATH) VALUES (471, 'Saved group', 1, 'CORP');");
         var response = Site.PostBack(site.Session(), "EditAsset.aspx?ASSETID=471", ("ASSETNAME", "newname"), ("IPADDRESS", "10.4.7.1"), ("assettype", "other"),
-            ("Serial number", "S9"), ("Asset tag", "T9"), ("Manufacturer", "Canon"), ("mappings", "471,0"), ("PASSETMAP", "401"));
+            ("Serial number", "S9"), ("Asset tag", "T9"), ("Manufacturer", "Canon"), ("System type", "x64"), ("mappings", "471,0"), ("PASSETMAP", "401"));
         Assert.Equal(HttpStatusCode.Found, response.StatusCode);
         Assert.Equal("/EditAsset.aspx?ASSETID=471", response.Headers.Location.OriginalString);
         Assert.Equal("newname|10.4.7.1|other|S9_T9_other", site.Sql("SELECT AssetName || '|' || IPAddress || '|' || CUSTOMTYPEID || '|' || Username FROM tblAssets WHERE AssetID = 471"));
-        Assert.Equal("Canon|", site.Sql("SELECT Manufacturer || '|' || WLANSSID FROM AssetCustom WHERE AssetID = 471"));
+        Assert.Equal("Canon||x64", site.Sql("SELECT Manufacturer || '|' || WLANSSID || '|' || SystemType FROM AssetCustom WHERE AssetID = 471"));
         Assert.Equal("401", site.Sql("SELECT group_concat(parentassetid) FROM tblAssetRelations WHERE assetid = 471"));
         Assert.Matches("(?s)id=\"ctl00_assethead_assetgroups\".*<td>Saved group</td>", Get("EditAsset.aspx?ASSETID=471"));
         Assert.Matches("(?s)id=\"ctl00_assethead_groups\".*<td>Saved group</td>", Get("AssetDetails.aspx?AssetID=471&id=471"));
+    }
+
+    [Theory]
+    [InlineData("dd/MM/yy", "dd/mm/y")]
+    [InlineData("yyyy/MM/dd", "yy/mm/dd")]
+    public void TheDatePickerWritesDatesInTheUsersFormat(string format, string picker)
+    {
+        Get("EditAsset.aspx?ACTION=NEW");
+        string before = site.Sql("SELECT DateFormat FROM uws_preferences WHERE UserLogin = 'Anonymous\\Anonymous'");
+        site.Sql("UPDATE uws_preferences SET DateFormat = '" + format + "'");
+        try { Assert.Contains("<span id=\"dateformat\">" + picker + "</span>", Get("EditAsset.aspx?ACTION=NEW")); }
+        finally { site.Sql("UPDATE uws_preferences SET DateFormat = '" + before + "'"); }
     }
 
     [Fact]

@@ -54,14 +54,12 @@ namespace LS.WS
 
             if (current.Request["ACTION"] != "NEW")
             {
-                // Only the first query uses @assetid. The second query is given the same parameter
-                // but does not reference it.
                 dsGroups = DB.ExecuteDataset("SELECT p.name FROM tblAssetgroups a, tblADGroups p WHERE p.id = a.groupid AND p.isgroup = 1 AND AssetID = @assetid AND PATH <> '' AND p.Name <> 'Ralvorix Servers' ORDER BY p.name",
                     DB.NewDBParameter("@assetid", current.Request["ASSETID"]));
                 // A group with a non-empty displayname gets 1000 added to isgroup. This makes it
-                // sort ahead of plain groups under "isgroup desc", for example 1 becomes 1001. The
-                // raw value is kept in act.
-                dsAllGroups = DB.ExecuteDataset("SELECT id, name, spath, description, case when displayname is null or displayname = '' then isgroup else isgroup + 1000 end as isgroup, isgroup as act FROM tblAdGroups p where name <> '' AND IsGroup = 1 ORDER BY isgroup desc, spath",
+                // sort ahead of plain groups under "isgroup desc", for example 1 becomes 1001. act
+                // is 1 for the groups the asset is in.
+                dsAllGroups = DB.ExecuteDataset("SELECT id, name, spath, description, case when displayname is null or displayname = '' then isgroup else isgroup + 1000 end as isgroup, case when exists (SELECT 1 FROM tblAssetgroups a WHERE a.groupid = p.id AND a.assetid = @assetid) then 1 else 0 end as act FROM tblAdGroups p where name <> '' AND IsGroup = 1 ORDER BY isgroup desc, spath",
                     DB.NewDBParameter("@assetid", current.Request["ASSETID"]));
             }
             else
@@ -77,9 +75,9 @@ namespace LS.WS
             {
                 case "dd/MM/yyyy": dateformat4Jquery = "dd/mm/yy"; break;
                 case "MM/dd/yyyy": dateformat4Jquery = "mm/dd/yy"; break;
-                // The two-digit-year .NET format maps to the same picker pattern as dd/MM/yyyy,
-                // because the picker's "yy" already means a four-digit year.
-                case "dd/MM/yy": dateformat4Jquery = "dd/mm/yy"; break;
+                // The picker's "yy" is a four-digit year and its "y" a two-digit one.
+                case "dd/MM/yy": dateformat4Jquery = "dd/mm/y"; break;
+                case "yyyy/MM/dd": dateformat4Jquery = "yy/mm/dd"; break;
             }
 
 
@@ -313,7 +311,7 @@ namespace LS.WS
 
             // The fields set to empty strings, and LastBootUpTime set to a fixed date, are
             // overwritten on every manual save whatever they held before.
-            DB.ExecuteNonQuery("UPDATE AssetCustom SET ADName = @ADName, Fqdn = @Fqdn, SystemModel = @SystemModel, Processortype = @Processortype, Processorspeed = @Processorspeed, Processorcount = @Processorcount, Domainrole = @Domainrole, Bootconfiguration = @Bootconfiguration, scanservice = '', WLANSSID = '', WLANRadioType = '', ChannelSet = '', PhysicalLocation = '', Site = @Site, OS = @OS, SystemFamily = @SystemFamily, SystemVersion = @SystemVersion, SystemSKUNumber = @SystemSKUNumber, Macaddresses = @Macaddresses, TotalRAM = @totalram, LicenseStatus = @LicenseStatus, ServicePack = @ServicePack, BIOSManufacturer = @BIOSManufacturer, BIOSDescription = @BIOSDescription, BIOSReleaseDate = @BIOSReleaseDate, BIOSVersion = @BIOSVersion, PrimaryUser = @PrimaryUser, LocalAdministratorsGroup = @LocalAdministratorsGroup, AdapterVendor = @AdapterVendor, VRamAmount = @VRamAmount, VideomodeDescription = @VideomodeDescription, DriverDate = @DriverDate, DriverVersion = @DriverVersion, DedicatedGraphicsMemory = @DedicatedGraphicsMemory, VideomodeResolution = @VideomodeResolution, BiosUpdated = @BiosUpdated, BiosSign = @BiosSign, BiosReconfirmed = @BiosReconfirmed, Manufacturer = @Manufacturer, Scanserver = @scanserver, AgentVersion = '', AssetScriptVersion = '', ScanExecutable = '', InstallDate = @InstallDate, LastBootUpTime = '1/1/2000', OSComment = @OSComment, Servernumber = @Servernumber WHERE AssetID = @ASSETID",
+            DB.ExecuteNonQuery("UPDATE AssetCustom SET ADName = @ADName, Fqdn = @Fqdn, SystemModel = @SystemModel, Processortype = @Processortype, Processorspeed = @Processorspeed, Processorcount = @Processorcount, Domainrole = @Domainrole, Bootconfiguration = @Bootconfiguration, SystemType = @SystemType, scanservice = '', WLANSSID = '', WLANRadioType = '', ChannelSet = '', PhysicalLocation = '', Site = @Site, OS = @OS, SystemFamily = @SystemFamily, SystemVersion = @SystemVersion, SystemSKUNumber = @SystemSKUNumber, Macaddresses = @Macaddresses, TotalRAM = @totalram, LicenseStatus = @LicenseStatus, ServicePack = @ServicePack, BIOSManufacturer = @BIOSManufacturer, BIOSDescription = @BIOSDescription, BIOSReleaseDate = @BIOSReleaseDate, BIOSVersion = @BIOSVersion, PrimaryUser = @PrimaryUser, LocalAdministratorsGroup = @LocalAdministratorsGroup, AdapterVendor = @AdapterVendor, VRamAmount = @VRamAmount, VideomodeDescription = @VideomodeDescription, DriverDate = @DriverDate, DriverVersion = @DriverVersion, DedicatedGraphicsMemory = @DedicatedGraphicsMemory, VideomodeResolution = @VideomodeResolution, BiosUpdated = @BiosUpdated, BiosSign = @BiosSign, BiosReconfirmed = @BiosReconfirmed, Manufacturer = @Manufacturer, Scanserver = @scanserver, AgentVersion = '', AssetScriptVersion = '', ScanExecutable = '', InstallDate = @InstallDate, LastBootUpTime = '1/1/2000', OSComment = @OSComment, Servernumber = @Servernumber WHERE AssetID = @ASSETID",
                 DB.NewDBParameter("@ASSETID", int.Parse(current.Request["ASSETID"])),
                     DB.NewDBParameter("@ADName", current.Request["ADName"]),
                     DB.NewDBParameter("@Fqdn", current.Server.HtmlDecode(current.Request["FDQN"])),

@@ -27,7 +27,7 @@ namespace LS.WS
 
                     if (General.ServiceDown(context.Request["service"]))
                     {
-                        returnObj.Emsg = "Service is down or not responding.<br>Rescan can't be added to database.";
+                        throw new Exception("Service is down or not responding.<br>Rescan can't be added to database.");
                     }
 
                     
