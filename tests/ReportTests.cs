@@ -76,6 +76,12 @@ public class ReportTests
     }
 
     [Fact]
+    public void AReportPageWithoutAnIdShowsNoRows()
+    {
+        Assert.Contains("data-count=\"0\"", Get("Report.aspx"));
+    }
+
+    [Fact]
     public void TheReportEditorSendsTheFreeEditionBackToTheReportSetup()
     {
         var response = site.Session().GetAsync("EditReport.aspx?ReportID=adhoc_adp1&ReportTitle=T").Result;

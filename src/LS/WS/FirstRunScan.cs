@@ -23,7 +23,7 @@ namespace LS.WS
                             inprogress = true;
                             return;
                         }
-                        dt = DB.ExecuteDataset("SELECT COUNT(*) FROM ScanQueue" + type.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " WITH (READUNCOMMITTED) WHERE Assetid=@assetid AND Scanserver=@scanserver", DB.NewDBParameter("@assetid", context.Request["assetid"]), DB.NewDBParameter("@scanserver", context.Request["destination"]));
+                        dt = DB.ExecuteDataset("SELECT Operatorid, IsActiveScan FROM ScanQueue" + type.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " WITH (READUNCOMMITTED) WHERE Assetid=@assetid AND Scanserver=@scanserver", DB.NewDBParameter("@assetid", context.Request["assetid"]), DB.NewDBParameter("@scanserver", context.Request["destination"]));
                         if (dt.Rows.Count > 0) {
                             string operatorid = dt.Rows[0]["Operatorid"].ToString();
                             string scantype = "NMAPWMI";
@@ -31,7 +31,7 @@ namespace LS.WS
                                 scantype = "Active";
                             }
                             if (scantype == "NMAPWMI") {
-                                o = DB.ExecuteScalar("select COUNT(*) from scanqueue" + type.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " WITH (READUNCOMMITTED) WHERE Operatorid=@operatorid AND RecordID < (select RECordID from scanqueue" + type.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " WITH (READUNCOMMITTED) WHERE assetid=@assetid AND Scanserver=@scanserver)", DB.NewDBParameter("@operatorid", operatorid), DB.NewDBParameter("@scanserver", context.Request["destination"]));
+                                o = DB.ExecuteScalar("select COUNT(*) from scanqueue" + type.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " WITH (READUNCOMMITTED) WHERE Operatorid=@operatorid AND RecordID < (select RECordID from scanqueue" + type.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " WITH (READUNCOMMITTED) WHERE assetid=@assetid AND Scanserver=@scanserver)", DB.NewDBParameter("@operatorid", operatorid), DB.NewDBParameter("@assetid", context.Request["assetid"]), DB.NewDBParameter("@scanserver", context.Request["destination"]));
                             } else {
                                 o = DB.ExecuteScalar("select COUNT(*) from scanqueue" + type.ToString(global::System.Globalization.CultureInfo.InvariantCulture), DB.NewDBParameter("@operatorid", operatorid), DB.NewDBParameter("@scanserver", context.Request["destination"]));
                             }
@@ -53,7 +53,7 @@ namespace LS.WS
         {
             DataRow dr = DB.ExecuteDataset("exec dbo.spGetActiveScanserver", new object[0]).Rows[0];
             int totalscanproc = (int)DB.ExecuteDataset("Select Count(*) from scanqueuea WITH (READUNCOMMITTED) where LastUpdatedOn IS NOT NULL", new object[0]).Rows[0][0];
-            int totalscanqueue = (int)DB.ExecuteDataset("Select Count(u.Uniqueid) From ScanQueuea u WITH (READUNCOMMITTED)  WHERE u.LoggedUserName='RalvorixAPI' and u.Sessionid = null", new object[0]).Rows[0][0];
+            int totalscanqueue = (int)DB.ExecuteDataset("Select Count(u.Uniqueid) From ScanQueuea u WITH (READUNCOMMITTED)  WHERE u.LoggedUserName='RalvorixAPI' and u.Sessionid IS NULL", new object[0]).Rows[0][0];
             DataTable dtlastscans = DB.ExecuteDataset("exec dbo.spGetActiveAssetScans", new object[0]);
             LS.WS.Exclude.Scanserverinfo info = new LS.WS.Exclude.Scanserverinfo();
             info.Scanserver = (string)dr["ScanServer"];

@@ -21,7 +21,7 @@ namespace LS.WS
             url = context.Request.ServerVariables["PATH_INFO"];
 
 
-            reportname = Regex.Replace(context.Request["id"], @"[^'@._a-zA-Z0-9\-]", string.Empty);
+            reportname = Regex.Replace(context.Request["id"] ?? string.Empty, @"[^'@._a-zA-Z0-9\-]", string.Empty);
 
 
             if (context.Request["id"] == (string)"trends")

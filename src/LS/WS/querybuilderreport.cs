@@ -67,7 +67,7 @@ namespace LS.WS
             if (ok) {
                 string sDisplayName = User.Current().Displayname;
 
-                ScriptManager.RegisterStartupScript(page.Page, thetype, "javascriptstatements", "var query_result = { end_time : \"" + DateTime.Now.ToString(User.Current().DateFormatTime) + "\", displayname : \"" + sDisplayName + "\" }; document.getElementById(\'resultbox\').value = JSON.stringify(query_result);", false);
+                ScriptManager.RegisterStartupScript(page.Page, thetype, "javascriptstatements", "var query_result = { end_time : \"" + DateTime.Now.ToString(User.Current().DateFormatTime) + "\", displayname : " + JSONHelper.ToJSON(sDisplayName) + " }; document.getElementById(\'resultbox\').value = JSON.stringify(query_result);", false);
             } else {
                 ScriptManager.RegisterStartupScript(page.Page, thetype, "javascriptstatements", "var query_result = { end_time : \"\", error : " + JSONHelper.ToJSON(currenterror) + ", displayname : \"" + "\" }; document.getElementById(\'resultbox\').value = JSON.stringify(query_result);", false);
             }
