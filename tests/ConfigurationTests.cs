@@ -111,14 +111,14 @@ public class ConfigurationTests
     public void ADescriptorFieldTakesItsNameFromThePostedFormAndABadSortOrderIsAnError()
     {
         string url = "AssetpagesActions.aspx?_function=AssetCustomDescriptorLabelsPage";
-        var row = JsonDocument.Parse(Post(url, ("_function", "Owner"), ("_icon", "Person.png"), ("_showAs", "Owned by"), ("_sortorder", "4"), ("details", "on")))
+        var row = JsonDocument.Parse(Post(url, ("_fieldName", "Owner"), ("_icon", "Person.png"), ("_showAs", "Owned by"), ("_sortorder", "4"), ("details", "on")))
             .RootElement.GetProperty("AddedRows")[0];
         Assert.Equal("<img src=\"/WS/Img/assettypes/Person.png\" />|Owned by|Owner|4", string.Join("|", row[0], row[1], row[2], row[4]));
         Assert.Contains("<option value=\"Person.png\" selected=\"selected\">", row[3].GetString());
         Assert.Contains("checked=\"checked\" name=\"details\"", row[6].GetString());
         Assert.Equal("Person.png|Owned by|4|0|1|0", site.Sql("SELECT Icon, ShowAs, SortOrder, Tab, Details, Summary FROM assettypecustomfields WHERE FieldName = 'Owner'"));
-        Assert.Equal("error [[\"r5\"]]", Rows(Post(url, ("_function", "Other"), ("_icon", "Person.png"), ("_sortorder", "first"), ("_rowid", "r5"))));
-        string taken = Post(url, ("_function", "Owner"), ("_icon", "Person.png"), ("_sortorder", "5"));
+        Assert.Equal("error [[\"r5\"]]", Rows(Post(url, ("_fieldName", "Other"), ("_icon", "Person.png"), ("_sortorder", "first"), ("_rowid", "r5"))));
+        string taken = Post(url, ("_fieldName", "Owner"), ("_icon", "Person.png"), ("_sortorder", "5"));
         Assert.Equal("error []", Rows(taken));
         Assert.Contains("A descriptor with this name already exists.", taken);
     }
@@ -152,6 +152,7 @@ public class ConfigurationTests
         Reports();
         var grid = JsonDocument.Parse(Get(Search + "&perpage=10&page=1&folder=standard&type=asset").Item2).RootElement;
         Assert.Equal("cfg-rep-b", Assert.Single(grid.GetProperty("rows").EnumerateArray()).GetProperty("name").GetString());
+        Assert.Equal("cfg-rep-a", Assert.Single(JsonDocument.Parse(Get(Search + "&perpage=10&page=1&folder=final").Item2).RootElement.GetProperty("rows").EnumerateArray()).GetProperty("name").GetString());
         Assert.Equal("cfg-rep-a|1 cfg-rep-b|1 cfg-rep-c|0", site.Sql("SELECT group_concat(display || '|' || types, ' ') FROM (SELECT * FROM reports WHERE display LIKE 'cfg-rep%' ORDER BY display)"));
     }
 
@@ -185,7 +186,7 @@ public class ConfigurationTests
     [InlineData("delitemuserg&data=41", "", "SELECT activeu FROM ConfigScanRuleRe WHERE CSRid = 41", "0", "Exclusion rules changed")]
     [InlineData("setremoteactiondependency&data1=41&data2=1", "", "SELECT TOEnable FROM ConfigScanRemoteActionTO WHERE CSTOid = 41", "1", "Exclusion rules changed")]
     [InlineData("editrepo&data8=41&data9=/srv/repo", "", "SELECT repositoryPath FROM ConfigScanProject WHERE CSFid = 41", "/srv/repo", "Exclusion rules changed")]
-    [InlineData("editnote&data=41&subject=S2&valueApply=M2&data2=d2", "[[\"d2\"]]", "SELECT subject || message FROM Messages WHERE MId = 41", "S2M2", "Notes changed")]
+    [InlineData("editnote&data=41&subject=S2&valueApply=M2&data2=d%3C2%3E", "[[\"d&lt;2&gt;\"]]", "SELECT subject || message FROM Messages WHERE MId = 41", "S2M2", "Notes changed")]
     [InlineData("removenote&data=41", "", "SELECT COUNT(*) FROM Messages WHERE MId = 41", "0", "Notes changed")]
     public void ACustomScanningSettingIsSavedAndLogged(string action, string rows, string sql, string value, string log)
     {
@@ -224,8 +225,8 @@ public class ConfigurationTests
     [Fact]
     public void ASharedNoteAnswersItsNewId()
     {
-        string rows = Rows(Post("CustomScanningActions.aspx", ("doaction", "sharenote"), ("task", "6"), ("valueApply", "cfg-note")));
-        Assert.Equal(site.Sql("SELECT '[[\"' || MId || '\",\"cfg-note\",\"6\"]]' FROM Messages WHERE message = 'cfg-note' AND Task = 6"), rows);
+        string rows = Rows(Post("CustomScanningActions.aspx", ("doaction", "sharenote"), ("task", "6"), ("valueApply", "cfg-note <1>")));
+        Assert.Equal(site.Sql("SELECT '[[\"' || MId || '\",\"cfg-note &lt;1&gt;\",\"6\"]]' FROM Messages WHERE message = 'cfg-note <1>' AND Task = 6"), rows);
         Assert.Equal("Notes changed", site.Sql("SELECT changelog FROM tsystemlog ORDER BY id DESC LIMIT 1"));
     }
 

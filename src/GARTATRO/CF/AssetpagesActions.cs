@@ -128,7 +128,7 @@ namespace GARTATRO.CF
 			try
 			{
 				string icon = context.Request["_icon"];
-				string fieldName = context.Request.Form["_function"];
+				string fieldName = context.Request.Form["_fieldName"];
 				string showAs = context.Request["_showAs"];
 				int sortOrder = Int32.Parse(context.Request["_sortorder"]);
 				int tab = context.Request["tab"] == "on" ? 1 : 0;

@@ -103,7 +103,7 @@ namespace GARTATRO.CF
 
             switch (context.Request["folder"])
             {
-                case "final": filter = " and folder = 1"; break;
+                case "final": filter = " and folder = 0"; break;
                 case "standard": filter = " and folder = 2"; break;
                 case "false": filter = " and folder = 0"; break;
             }

@@ -153,7 +153,7 @@ namespace GARTATRO.CF
 
                 DB.ExecuteNonQuery("update ConfigScanRuleRe set keyword = @bbb, selectors = @selectors where CSRid = @aaa", DB.NewDBParameter("@aaa", ruleId), DB.NewDBParameter("@bbb", updateInfo), DB.NewDBParameter("@selectors", sources));
                 DB.ExecuteNonQuery("insert into tsystemlog (timea,changelog,logtype) values (GETUTCDATE(),'Exclusion rules changed','User')");
-                clshyper_jso.AddedRows.Add(new string[] { clshyper_context.Request["nochecked"] });
+                clshyper_jso.AddedRows.Add(new string[] { HttpUtility.HtmlEncode(clshyper_context.Request["nochecked"]) });
             }
             catch (Exception ex)
             {
@@ -178,7 +178,7 @@ namespace GARTATRO.CF
 
                 DB.ExecuteNonQuery("update lsuserscf set Language = @bbb where assetusername=@aaa", DB.NewDBParameter("@aaa", userId), DB.NewDBParameter("@bbb", language));
                 DB.ExecuteNonQuery("insert into tsystemlog (timea,changelog,logtype) values (GETUTCDATE(),'Settings changed','User')");
-                clshyper_jso.AddedRows.Add(new string[] { clshyper_context.Request["data2"] });
+                clshyper_jso.AddedRows.Add(new string[] { HttpUtility.HtmlEncode(clshyper_context.Request["data2"]) });
 
 
             }
@@ -210,7 +210,7 @@ namespace GARTATRO.CF
                 string[] downLine =
                 {
                                     logid.ToString()
-                                     , message
+                                     , HttpUtility.HtmlEncode(message)
                                     , Task.ToString()
                                 };
                 clshyper_jso.AddedRows.Add(downLine);
@@ -254,7 +254,7 @@ namespace GARTATRO.CF
                                                 , DB.NewDBParameter("@subject", subject)
                                                 , DB.NewDBParameter("@message", message));
                 DB.ExecuteNonQuery("insert into tsystemlog (timea,changelog,logtype) values (GETUTCDATE(),'Notes changed','User')");
-                clshyper_jso.AddedRows.Add(new string[] { clshyper_context.Request["data2"] });
+                clshyper_jso.AddedRows.Add(new string[] { HttpUtility.HtmlEncode(clshyper_context.Request["data2"]) });
             }
             catch (Exception ex)
             {
