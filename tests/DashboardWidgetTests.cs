@@ -191,6 +191,7 @@ public class DashboardWidgetTests
     {
         site.Sql("DELETE FROM DashPages; DELETE FROM TabPagesDash");
         var session = site.Session();
+        Assert.Equal("", Get("Dashboardactions.aspx").Trim());
         string added = Site.Post(session, "Dashboardactions.aspx?doaction=newitemdash&data1=Servers&data2=servers.aspx").Content.ReadAsStringAsync().Result;
         Assert.Equal("{\"Error\":false,\"Emsg\":\"\",\"AddedRows\":[[\"\\u003ca href=\\u0027/dashboard/servers.aspx\\u0027\\u003eopen\\u003c/a\\u003e\",\"1\",\"Servers\",\"servers.aspx\",\"\\u003ca class=\\u0027edit\\u0027 href=\\u0027/dashboard.aspx?edit=1\\u0027\\u003e\\u003cimg src=\\u0027/images/edit.png\\u0027 /\\u003e\\u003c/a\\u003e\"]],\"Columns\":[]}", added);
         string id = site.Sql("SELECT DPid FROM DashPages WHERE DPName = 'Servers'");
@@ -214,7 +215,7 @@ public class DashboardWidgetTests
         Get("Dashboardactions.aspx?doaction=skipboot&data1=110&data2=true");
         Assert.Contains("<tr><td>110</td><td>True</td></tr>", Get("Dashboardactions.aspx?doaction=getH1D"));
         Assert.Contains("<table id=\"results\"><tr><td>111</td><td>disk</td></tr><tr><td>112</td><td>cpu</td></tr></table>", Get("Dashboardactions.aspx?doaction=getH2D&data1=110"));
-        Assert.Equal("{\"Error\":false,\"Emsg\":\"\",\"AddedRows\":[],\"Columns\":[]}", Get("Dashboardactions.aspx?doaction=getwsexceptionsrules&data1=113_1"));
+        Assert.Equal("{\"Error\":false,\"Emsg\":\"\",\"AddedRows\":[[\"113\",\"svc\"]],\"Columns\":[]}", Get("Dashboardactions.aspx?doaction=getwsexceptionsrules&data1=113_1"));
         Assert.StartsWith("{\"Error\":true,\"Emsg\":\"Input string was not in a correct format.\"", Get("Dashboardactions.aspx?doaction=getwsexceptionsrules&data1=rule113_1"));
         site.Sql("DELETE FROM ConfigScanRuleRVal");
         string listed = site.Session().PostAsync("Dashboardactions.aspx?doaction=getrulevalues&data1=rule110_2", new FormUrlEncodedContent(new Dictionary<string, string> { ["a"] = "111", ["b"] = "112" })).Result.Content.ReadAsStringAsync().Result;

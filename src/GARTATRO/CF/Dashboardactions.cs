@@ -31,7 +31,7 @@ namespace GARTATRO.CF
             if (!clshyper_controlpage.IsPostBack)
             {
 
-                switch (clshyper_context.Request["doaction"].ToLower())
+                switch (clshyper_context.Request["doaction"]?.ToLower())
                 {
                     case "getwsexceptionsrules":
                         GetWsExceptionsRules();
@@ -64,7 +64,7 @@ namespace GARTATRO.CF
             }
             else
             {
-                switch (clshyper_context.Request["doaction"].ToLower())
+                switch (clshyper_context.Request["doaction"]?.ToLower())
                 {
                     case "geth1d":
                         AddRuleValues();
@@ -118,7 +118,7 @@ namespace GARTATRO.CF
                 string[] downLine =
                     {        
                         
-                        clshyper_context.Request["data2"]
+                        HttpUtility.HtmlEncode(clshyper_context.Request["data2"])
                         
                     };
                 clshyper_jso.AddedRows.Add(downLine);
@@ -280,6 +280,10 @@ namespace GARTATRO.CF
 
                 DataTable dd = DB.ExecuteDataset("exec SortCSRWS @exceptionId",
                         DB.NewDBParameter("@exceptionId", projectId));
+                foreach (DataRow dr in dd.Rows)
+                {
+                    clshyper_jso.AddedRows.Add(Array.ConvertAll(dr.ItemArray, v => HttpUtility.HtmlEncode(v.ToString())));
+                }
             }
             catch (Exception ex)
             {
