@@ -129,14 +129,14 @@ public class ScanningTests
     [Fact]
     public void TheDatabaseServerPageLoadsAServerAndHidesItsFtpPassword()
     {
-        site.Sql("INSERT INTO serverconfig (id, domain, ldapserver, info, agent_days, ftpsite, ftppass, instance) VALUES ('DBS1', 'CORP', 'ldap.corp', 1, 5, 'ftp.corp', 'c3RvcmVk', 'True');" +
+        site.Sql("INSERT INTO serverconfig (id, domain, ldapserver, info, agent_days, ftpsite, ftppass, instance) VALUES ('DBS1', 'CORP', 'ldap.corp', 1, 5, 'ftp.corp', 'c3RvcmVk', 'SQLEXPRESS');" +
                  "INSERT INTO serverconfig (id, agent) VALUES ('DBS2', 1);");
         string page = site.Session().GetStringAsync("DatabaseServer.aspx?scanserver=DBS1").Result;
         string Input(string id) => Regex.Match(page, "<input[^>]*ContentPlaceHolder1\\$" + id + "\"[^>]*>").Value;
         Assert.Contains("value=\"DBS1\"", Input("Name"));
         Assert.Contains("value=\"ldap.corp\"", Input("LdaSrv"));
         Assert.Contains("checked", Input("InfoPic"));
-        Assert.Contains("checked", Input("txt_sqlinstance"));
+        Assert.Contains("value=\"SQLEXPRESS\"", Input("txt_sqlinstance"));
         Assert.DoesNotContain("checked", Input("DebugPic"));
         Assert.Contains("value=\"5\"", Input("AgentDays"));
         Assert.Contains("value=\"********\"", Input("FtpPass"));
@@ -150,10 +150,10 @@ public class ScanningTests
     public void SavingADatabaseServerKeepsOrEncryptsTheFtpPassword()
     {
         site.Sql("INSERT INTO serverconfig (id, ftppass) VALUES ('DBS3', 'c3RvcmVk');");
-        var fields = new List<(string, string)> { ("Name", "DBS3"), ("ErrorPic", "true"), ("Domain", "LAB"), ("txt_sqlinstance", "false"), ("show_warning", "true"),
+        var fields = new List<(string, string)> { ("Name", "DBS3"), ("ErrorPic", "true"), ("Domain", "LAB"), ("txt_sqlinstance", "SQL2"), ("show_warning", "true"),
             ("chkagentscan", "true"), ("AgentDays", "7"), ("Ftp", "ftp.lab"), ("FtpPass", "********") };
         Assert.Equal(HttpStatusCode.OK, Post("DatabaseServer.aspx", fields.ToArray()).StatusCode);
-        Assert.Equal("1|0|LAB|false|true|1|7|ftp.lab|c3RvcmVk", site.Sql("SELECT error, info, domain, instance, showwarn, agent, agent_days, ftpsite, ftppass FROM serverconfig WHERE id = 'DBS3'"));
+        Assert.Equal("1|0|LAB|SQL2|true|1|7|ftp.lab|c3RvcmVk", site.Sql("SELECT error, info, domain, instance, showwarn, agent, agent_days, ftpsite, ftppass FROM serverconfig WHERE id = 'DBS3'"));
 
         fields[fields.Count - 1] = ("FtpPass", "s3cret");
         Post("DatabaseServer.aspx", fields.ToArray());
@@ -191,6 +191,7 @@ public class ScanningTests
         string page = response.Content.ReadAsStringAsync().Result.Replace("\r", "");
         Assert.Matches("^Command success.<br>Error in command: [^<]*no such table: nosuchtable<br>Command success.<br><", page);
         Assert.Equal("Utrecht", site.Sql("SELECT Site FROM tsysADSites WHERE servername = 'SCR'"));
+        Assert.Equal(HttpStatusCode.OK, site.Session().GetAsync("Databaseoptions.aspx?datasource=sqldbce").Result.StatusCode);
     }
 
     [Fact]

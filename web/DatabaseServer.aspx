@@ -7,7 +7,7 @@
   <asp:CheckBox ID="InfoPic" runat="server" /> <asp:CheckBox ID="NetworkPic" runat="server" /> <asp:CheckBox ID="DebugPic" runat="server" />
   <asp:TextBox ID="LdaSrv" runat="server" /> <asp:TextBox ID="LdaDir" runat="server" /> <asp:TextBox ID="LdaUsr" runat="server" />
   <asp:TextBox ID="LdaPwd" runat="server" TextMode="Password" /> <asp:CheckBox ID="LdaCheck" runat="server" /> <asp:CheckBox ID="LdaLdaps" runat="server" />
-  <asp:CheckBox ID="chkWins" runat="server" /> <asp:CheckBox ID="txt_sqlinstance" runat="server" /> <asp:CheckBox ID="show_warning" runat="server" />
+  <asp:CheckBox ID="chkWins" runat="server" /> <asp:TextBox ID="txt_sqlinstance" runat="server" /> <asp:CheckBox ID="show_warning" runat="server" />
   <asp:CheckBox ID="scan_absent" runat="server" /> <asp:CheckBox ID="delete_inactivecomptrigger" runat="server" />
   <asp:CheckBox ID="chkwmi" runat="server" /> <asp:CheckBox ID="chkssh" runat="server" />
   <asp:CheckBox ID="chkagentscan" runat="server" /> <asp:TextBox ID="AgentDays" runat="server" />

@@ -17,14 +17,14 @@ namespace GARTATRO.CF
             servers = DB.ExecuteDataset(Sql.Server.Servers);
             scanserver = context.Request[Akey.SCANSERVER];
 
+            if (servers == null || servers.Rows.Count == 0)
+            {
+                throw new ArgumentNullException("No servers in database");
+            }
+
             if (scanserver == null)
             {
                 scanserver = servers.Rows[0][jKey.name].ToString();
-            }
-
-            if (servers == null)
-            {
-                throw new ArgumentNullException("No servers in database");
             }
 
             if (page.IsPostBack)
@@ -194,7 +194,7 @@ namespace GARTATRO.CF
             ((CheckBox)cph.FindControl(Akey.LdaCheck)).Checked = Boolean.Parse(server.Rows[0][Akey.LdaCheck].ToString());
             ((CheckBox)cph.FindControl(Akey.LdaLdaps)).Checked = Boolean.Parse(server.Rows[0][Akey.LdaLdaps].ToString());
             ((CheckBox)cph.FindControl(Akey.chkWins)).Checked = Boolean.Parse(server.Rows[0][jKey.wins].ToString());
-            ((CheckBox)cph.FindControl(Akey.txt_sqlinstance)).Checked = Boolean.Parse(server.Rows[0][jKey.sqlinstance].ToString());
+            ((TextBox)cph.FindControl(Akey.txt_sqlinstance)).Text = server.Rows[0][jKey.sqlinstance].ToString();
             ((CheckBox)cph.FindControl(Akey.show_warning)).Checked = Boolean.Parse(server.Rows[0][jKey.showwarning].ToString());
             ((CheckBox)cph.FindControl(Akey.scan_absent)).Checked = Boolean.Parse(server.Rows[0][jKey.scanabsent].ToString());
             ((CheckBox)cph.FindControl(Akey.delete_inactivecomptrigger)).Checked = Boolean.Parse(server.Rows[0][Akey.delete_inactivecomptrigger].ToString());

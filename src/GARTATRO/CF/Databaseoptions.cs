@@ -64,7 +64,7 @@ namespace GARTATRO.CF
             Page page = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
 
-            string sqlstring = context.Request[Akey.SQLSTRING];
+            string sqlstring = context.Request[Akey.SQLSTRING] ?? string.Empty;
             string strResult = ExecuteSQL(sqlstring);
             page.Response.Write(strResult);
         }
