@@ -59,15 +59,17 @@ public class DashboardTests
         Assert.Contains("The error that caused this bug: \"" + error, response.Content.ReadAsStringAsync().Result);
     }
 
-    [Fact]
-    public void AnOutdatedDatabaseIsNamedOnTheErrorPage()
+    [Theory]
+    [InlineData("dbversion = 19")]
+    [InlineData("type = 2")]
+    public void AnOutdatedDatabaseIsNamedOnTheErrorPage(string change)
     {
-        site.Sql("UPDATE dbstruct SET dbversion = 19");
+        site.Sql("UPDATE dbstruct SET " + change);
         try
         {
             string page = site.Session().GetAsync("Default.aspx?id=99").Result.Content.ReadAsStringAsync().Result;
             Assert.Contains("Please update to the latest consoleversion.", page);
         }
-        finally { site.Sql("UPDATE dbstruct SET dbversion = 50"); }
+        finally { site.Sql("UPDATE dbstruct SET dbversion = 50, type = 3"); }
     }
 }

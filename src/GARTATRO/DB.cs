@@ -66,6 +66,7 @@ namespace GARTATRO
                 SqlCommand sqlcm = default(SqlCommand);
                 sqlcm = new SqlCommand(strCommandText, (SqlConnection)theConnection);
                 sqlcm.CommandTimeout = 6000;
+                sqlcm.CommandType = commandType;
                 return sqlcm;
             }
             else
@@ -73,6 +74,7 @@ namespace GARTATRO
                 SqlCeCommand sqlcm = default(SqlCeCommand);
                 sqlcm = new SqlCeCommand(strCommandText, (SqlCeConnection)theConnection);
                 sqlcm.CommandTimeout = 0;
+                sqlcm.CommandType = commandType;
                 return sqlcm;
             }
         }
@@ -857,7 +859,7 @@ namespace GARTATRO
             if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
             {
 
-                commandText = "exec " + objName;
+                commandText = objName;
 
             }
             else
@@ -879,7 +881,7 @@ namespace GARTATRO
             if (errorText == string.Empty)
             {
 
-                sqlda.SelectCommand = (DbCommand)NewDbCommand(commandText, sqlConn);
+                sqlda.SelectCommand = (DbCommand)NewDbCommand(commandText, sqlConn, (bool)(HttpContext.Current.Application[Ls1.Osoid]) ? CommandType.StoredProcedure : CommandType.Text);
 
                 foreach (DbParameter p in parameterValues)
                 {
@@ -968,10 +970,17 @@ namespace GARTATRO
 
                 if (errorText == string.Empty)
                 {
-                    commandText = "SELECT COUNT(*) FROM " + "(" + commandText + ") c";
                     try
                     {
-                        total = ExecuteScalar(sqlConn, commandText);
+                        if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+                        {
+                            total = ExecuteDataset(sqlConn, commandText).Rows.Count;
+                        }
+                        else
+                        {
+                            commandText = "SELECT COUNT(*) FROM " + "(" + commandText + ") c";
+                            total = ExecuteScalar(sqlConn, commandText);
+                        }
                     }
                     catch (Exception e)
                     {
@@ -1003,9 +1012,11 @@ namespace GARTATRO
             {
                 sqlCmd.ExecuteNonQuery();
             }
-            catch { }
-            sqlCmd.Dispose();
-            sqlCmd = null;
+            finally
+            {
+                sqlCmd.Dispose();
+                sqlCmd = null;
+            }
         }
 
         public static object ExecuteScalar(IDbConnection sqlConn, string commandText, ref int errorcode, params object[] parameterValues)
@@ -1153,7 +1164,7 @@ namespace GARTATRO
 
             if (dt.Rows.Count > 0)
             {
-                if (dt.Rows[0]["VER"] != null)
+                if (dt.Rows[0]["VER"] != DBNull.Value)
                 {
                     if (System.Convert.ToInt32(dt.Rows[0]["VER"]) >= 20)
                     {

@@ -20,7 +20,7 @@ namespace LS.WS
         public static void Application_Start(object sender, EventArgs e)
         {
             HttpContext context = HttpContext.Current;
-            context.Application["objects"] = new System.Collections.Hashtable();
+            context.Application["objects"] = System.Collections.Hashtable.Synchronized(new System.Collections.Hashtable());
             context.Application["UseQueue"] = false;
             context.Application["Constring"] = System.Configuration.ConfigurationManager.ConnectionStrings["WEBDBConnectionString"].ConnectionString;
             string strActivationlicensekeyProductpath = context.Server.MapPath("secretdata/") + "Activationlicensekey.txt";
