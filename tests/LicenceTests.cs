@@ -294,6 +294,7 @@ public class LicenceTests
         Assert.Equal("{\"Error\":true,\"Emsg\":\"Already exist record with the same value!\",\"AddedRows\":[[\"frank\"]],\"Columns\":[]}",
                      Body(Get("ProductKeysActions.aspx?cmdmode=new&newitems=frank&serialnumber1=PK-DUP-1&snun=second")));
         Assert.Equal("first", site.Sql("SELECT group_concat(Description) FROM TSysProductKeys WHERE ProductKey = 'PK-DUP-1'"));
+        Assert.Contains("NOT NULL constraint failed: TSysProductKeys.ProductKey", Body(Get("ProductKeysActions.aspx?cmdmode=new&recordid=erin&licensev1=Win")));
 
         string id = site.Sql("SELECT RecordID FROM TSysProductKeys WHERE ProductKey = 'PK-DUP-1'");
         var count = Get("ProductKeysActions.aspx?cmdmode=save&recordid=" + id + "&counts=many");

@@ -43,9 +43,15 @@ namespace System.Data.SqlServerCe
 
     public sealed class SqlCeException : DbException
     {
-        // SQL Server Compact reports its engine errors with the HRESULT E_FAIL (0x80004005).
-        internal SqlCeException(SqliteException e) : base(e.Message, unchecked((int)0x80004005)) { }
+        // SQL Server Compact reports its engine errors with the HRESULT E_FAIL (0x80004005); its native error
+        // 25016 tells a duplicate value in a unique index (SQLite's UNIQUE or PRIMARY KEY constraint) from the rest.
+        internal SqlCeException(SqliteException e) : base(e.Message, unchecked((int)0x80004005))
+        {
+            if (e.Message.Contains("UNIQUE constraint failed")) NativeError = 25016;
+        }
         internal SqlCeException(string message) : base(message) { }
+
+        public int NativeError { get; private set; }
     }
 
     public sealed class SqlCeDataAdapter : DbDataAdapter

@@ -71,7 +71,7 @@ namespace LS.CF
             {
                 resp.AddedRows.Add(new string[] { context.Request[dg.aid(-900243991)] });
                 resp.Error = true;
-                if (e.ErrorCode == -2146232060)
+                if (e.Number == 2627 || e.Number == 2601)
                 {
                     resp.Emsg = dg.aid(-900250671);
                 }
@@ -84,7 +84,7 @@ namespace LS.CF
             {
                 resp.AddedRows.Add(new string[] { context.Request[dg.aid(-900243991)] });
                 resp.Error = true;
-                if (e.ErrorCode == -2147467259)
+                if (e.NativeError == 25016)
                 {
                     resp.Emsg = dg.aid(-900250671);
                 }
@@ -155,7 +155,7 @@ namespace LS.CF
                 resp.AddedRows.Add(new string[] { context.Request[dg.aid(-900243991)] });
                 resp.Error = true;
 
-                if (e.ErrorCode == -2146232060)
+                if (e.Number == 2627 || e.Number == 2601)
                 {
                     resp.Emsg = dg.aid(-900250671);
                 }
@@ -169,7 +169,7 @@ namespace LS.CF
                 resp.AddedRows.Add(new string[] { context.Request[dg.aid(-900243991)] });
                 resp.Error = true;
 
-                if (e.ErrorCode == -2147467259)
+                if (e.NativeError == 25016)
                 {
                     resp.Emsg = dg.aid(-900250671);
                 }

@@ -55,7 +55,7 @@ namespace LS.CF
                 {
                     DoneObj.AddedRows.Add(new string[] { "0" });
                     DoneObj.Error = true;
-                    if (SqlErr.ErrorCode == -2146232060)
+                    if (SqlErr.Number == 2627 || SqlErr.Number == 2601)
                     {
                         DoneObj.Emsg = Resources.strings.CredActnDataAlreadyExists;
                     }
@@ -70,7 +70,7 @@ namespace LS.CF
                 {
                     DoneObj.AddedRows.Add(new string[] { "0" });
                     DoneObj.Error = true;
-                    if (SqlErr.ErrorCode == -2147467259)
+                    if (SqlErr.NativeError == 25016)
                     {
                         DoneObj.Emsg = Resources.strings.CredActnDataAlreadyExists;
                     }
@@ -309,7 +309,7 @@ namespace LS.CF
             catch (SqlException SqlErr)
             {
                 doneObj.Error = true;
-                if (SqlErr.ErrorCode == -2146232060)
+                if (SqlErr.Number == 2627 || SqlErr.Number == 2601)
                 {
                     doneObj.Emsg = Resources.strings.CredActnUserPassAlreadyExists;
                 }
@@ -321,7 +321,7 @@ namespace LS.CF
             catch (SqlCeException SqlErr)
             {
                 doneObj.Error = true;
-                if (SqlErr.ErrorCode == -2147467259)
+                if (SqlErr.NativeError == 25016)
                 {
                     doneObj.Emsg = Resources.strings.CredActnUserPassAlreadyExists;
                 }
@@ -590,7 +590,7 @@ namespace LS.CF
                             target = Resources.strings.CredActnSpecificIP;
                         }
                         doneObj.Error = true;
-                        if (SqlErr.ErrorCode == -2146232060)
+                        if (SqlErr.Number == 2627 || SqlErr.Number == 2601)
                         {
                             doneObj.Emsg = Resources.strings.CredActnExampleOf + target + Resources.strings.CredActnAlreadyExists1 + target + Resources.strings.CredActnAlreadyExists2;
                         }
@@ -617,7 +617,7 @@ namespace LS.CF
                             target = Resources.strings.CredActnSpecificIP;
                         }
                         doneObj.Error = true;
-                        if (SqlErr.ErrorCode == -2147467259)
+                        if (SqlErr.NativeError == 25016)
                         {
                             doneObj.Emsg = Resources.strings.CredActnExampleOf + target + Resources.strings.CredActnAlreadyExists1 + target + Resources.strings.CredActnAlreadyExists2;
                         }
@@ -717,7 +717,7 @@ namespace LS.CF
                     target = Resources.strings.CredActnSpecificIP;
                 }
                 doneObj.Error = true;
-                if (SqlErr.ErrorCode == -2146232060)
+                if (SqlErr.Number == 2627 || SqlErr.Number == 2601)
                 {
                     doneObj.Emsg = Resources.strings.CredActnExampleOf + target + Resources.strings.CredActnAlreadyExists1 + target + Resources.strings.CredActnAlreadyExists2;
                 }
@@ -739,7 +739,7 @@ namespace LS.CF
                     target = Resources.strings.CredActnSpecificIP;
                 }
                 doneObj.Error = true;
-                if (SqlErr.ErrorCode == -2147467259)
+                if (SqlErr.NativeError == 25016)
                 {
                     doneObj.Emsg = Resources.strings.CredActnExampleOf + target + Resources.strings.CredActnAlreadyExists1 + target + Resources.strings.CredActnAlreadyExists2;
                 }

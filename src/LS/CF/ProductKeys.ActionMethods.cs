@@ -159,7 +159,7 @@ namespace LS.CF
                 rj.AddedRows.Add(r);
                 rj.Error = true;
 
-                if (e.ErrorCode == -2146232060) rj.Emsg = "Already exist record with the same value!";
+                if (e.Number == 2627 || e.Number == 2601) rj.Emsg = "Already exist record with the same value!";
                 else rj.Emsg = e.ErrorCode + " : " + e.Message;
             }
             catch (SqlCeException e)
@@ -167,7 +167,7 @@ namespace LS.CF
                 string[] r = { HttpUtility.HtmlEncode(context.Request["newitems"]) };
                 rj.AddedRows.Add(r);
                 rj.Error = true;
-                if (e.ErrorCode == -2147467259) rj.Emsg = "Already exist record with the same value!";
+                if (e.NativeError == 25016) rj.Emsg = "Already exist record with the same value!";
                 else rj.Emsg = e.ErrorCode + " : " + e.Message;
             }
             catch (Exception ecx)
@@ -242,7 +242,7 @@ namespace LS.CF
                 rj.AddedRows.Add(r);
                 rj.Error = true;
 
-                if (e.ErrorCode == -2146232060) rj.Emsg = "Already exist record with the same value!";
+                if (e.Number == 2627 || e.Number == 2601) rj.Emsg = "Already exist record with the same value!";
                 else rj.Emsg = e.ErrorCode + " : " + e.Message;
             }
             catch (SqlCeException e)
@@ -250,7 +250,7 @@ namespace LS.CF
                 string[] r = { "Counters error" };
                 rj.AddedRows.Add(r);
                 rj.Error = true;
-                if (e.ErrorCode == -2147467259) rj.Emsg = "Already exist record with the same value!";
+                if (e.NativeError == 25016) rj.Emsg = "Already exist record with the same value!";
                 else rj.Emsg = e.ErrorCode + " : " + e.Message;
             }
             catch (Exception ecx)

@@ -363,7 +363,7 @@ namespace LS.CF
             catch (SqlException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex.ErrorCode == -2146232060)
+                if (ex.Number == 2627 || ex.Number == 2601)
                 {
                     jsReturnObject.Emsg = dg.aid(-900220618);
                 }
@@ -375,7 +375,7 @@ namespace LS.CF
             catch (SqlCeException ex2)
             {
                 jsReturnObject.Error = true;
-                if (ex2.ErrorCode == -2147467259)
+                if (ex2.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900220618);
                 }
@@ -875,7 +875,7 @@ namespace LS.CF
             catch (SqlException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex.ErrorCode == -2146232060)
+                if (ex.Number == 2627 || ex.Number == 2601)
                 {
                     jsReturnObject.Emsg = dg.aid(-900225246);
                 }
@@ -887,7 +887,7 @@ namespace LS.CF
             catch (SqlCeException ex2)
             {
                 jsReturnObject.Error = true;
-                if (ex2.ErrorCode == -2147467259)
+                if (ex2.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900225246);
                 }
@@ -1016,7 +1016,7 @@ namespace LS.CF
             catch (SqlException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex.ErrorCode == -2146232060)
+                if (ex.Number == 2627 || ex.Number == 2601)
                 {
                     jsReturnObject.Emsg = dg.aid(-900224442);
                 }
@@ -1028,7 +1028,7 @@ namespace LS.CF
             catch (SqlCeException ex2)
             {
                 jsReturnObject.Error = true;
-                if (ex2.ErrorCode == -2147467259)
+                if (ex2.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900224442);
                 }
@@ -1245,7 +1245,7 @@ namespace LS.CF
             catch (SqlException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex.ErrorCode == -2146232060)
+                if (ex.Number == 2627 || ex.Number == 2601)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223350);
                 }
@@ -1257,7 +1257,7 @@ namespace LS.CF
             catch (SqlCeException ex2)
             {
                 jsReturnObject.Error = true;
-                if (ex2.ErrorCode == -2147467259)
+                if (ex2.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223350);
                 }
@@ -1305,7 +1305,7 @@ namespace LS.CF
             catch (SqlException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex.ErrorCode == -2146232060)
+                if (ex.Number == 2627 || ex.Number == 2601)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223029);
                 }
@@ -1317,7 +1317,7 @@ namespace LS.CF
             catch (SqlCeException ex2)
             {
                 jsReturnObject.Error = true;
-                if (ex2.ErrorCode == -2147467259)
+                if (ex2.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223029);
                 }
@@ -1362,7 +1362,7 @@ namespace LS.CF
             catch (SqlException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex.ErrorCode == -2146232060)
+                if (ex.Number == 2627 || ex.Number == 2601)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223984);
                 }
@@ -1374,7 +1374,7 @@ namespace LS.CF
             catch (SqlCeException ex2)
             {
                 jsReturnObject.Error = true;
-                if (ex2.ErrorCode == -2147467259)
+                if (ex2.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223984);
                 }
@@ -1422,7 +1422,7 @@ namespace LS.CF
             catch (SqlException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex.ErrorCode == -2146232060)
+                if (ex.Number == 2627 || ex.Number == 2601)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223664);
                 }
@@ -1434,7 +1434,7 @@ namespace LS.CF
             catch (SqlCeException ex2)
             {
                 jsReturnObject.Error = true;
-                if (ex2.ErrorCode == -2147467259)
+                if (ex2.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223664);
                 }

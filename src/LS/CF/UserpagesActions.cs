@@ -129,7 +129,7 @@ namespace LS.CF
             {
                 jsObj.AddedRows.Add(new string[] { c.Request["uptobrowser"] });
                 jsObj.Error = true;
-                if (sqlex.ErrorCode == -2146232060)
+                if (sqlex.Number == 2627 || sqlex.Number == 2601)
                 {
                     jsObj.Emsg = "FTP Account Name already exists. Please try another name.";
                 }
@@ -142,7 +142,7 @@ namespace LS.CF
             {
                 jsObj.AddedRows.Add(new string[] { c.Request["uptobrowser"] });
                 jsObj.Error = true;
-                if (sqlce.ErrorCode == -2147467259)
+                if (sqlce.NativeError == 25016)
                 {
                     jsObj.Emsg = "FTP Account Name already exists. Please try another name.";
                 }
@@ -214,7 +214,7 @@ namespace LS.CF
             {
                 jsObj.AddedRows.Add(new string[] { "ftpname" });
                 jsObj.Error = true;
-                if (sqlex.ErrorCode == -2146232060)
+                if (sqlex.Number == 2627 || sqlex.Number == 2601)
                 {
                     jsObj.Emsg = "FTP Account Name already exists. Please try another name.";
                 }
@@ -227,7 +227,7 @@ namespace LS.CF
             {
                 jsObj.AddedRows.Add(new string[] { "ftpname" });
                 jsObj.Error = true;
-                if (sqlce.ErrorCode == -2147467259)
+                if (sqlce.NativeError == 25016)
                 {
                     jsObj.Emsg = "FTP Account Name already exists. Please try another name.";
                 }
