@@ -263,6 +263,8 @@ public class ConfigurationTests
         Assert.Contains("checked name=\"allow_dirs_custom\"", row[6].GetString());
         Assert.Equal("secret|edit.png|70|0|1|0", site.Sql("SELECT password, icon, ftpdirlength, allow_ftp, allow_dirs_custom, usesnmplookups FROM ftpusers WHERE name = 'cfg-rem'"));
         Assert.Equal("error [[null]]", Rows(Post("UserpagesActions.aspx", ("action", "remedit"), ("name", "cfg-rem"), ("ftpdirlength", "many"))));
+        row = JsonDocument.Parse(Post("UserpagesActions.aspx", ("action", "remedit"), ("name", "R&D"), ("password", "p&q"), ("servername", "r&d.png"), ("ftpdirlength", "1"))).RootElement.GetProperty("AddedRows")[0];
+        Assert.Equal("<img src=\"/images/r&amp;d.png\" />|R&amp;D|p&amp;q", string.Join("|", row[0], row[1], row[2]));
     }
 
     [Fact]
@@ -329,7 +331,7 @@ public class ConfigurationTests
         site.Sql("INSERT OR REPLACE INTO _itemwaittime VALUES (52, 0); INSERT INTO _info VALUES ('psupdates')");
         var (status, body) = Get("ItemwaitTimeActions.aspx?action=getnew&itemwaittimeident=52&newcommentident=-3");
         Assert.Equal(HttpStatusCode.InternalServerError, status);
-        Assert.StartsWith("Invalid comment id{", body);
+        Assert.Equal("error []", Rows(body));
         Assert.Equal("0|0", site.Sql("SELECT _itemwaittimecommentident, (SELECT COUNT(*) FROM _info WHERE _name = 'psupdates') FROM _itemwaittime WHERE _itemwaittimeident = 52"));
         Assert.Equal("[[\"12\"]]", Rows(Get("ItemwaitTimeActions.aspx?action=getnew&itemwaittimeident=52&newcommentident=12").Item2));
         Assert.Equal("12", site.Sql("SELECT _itemwaittimecommentident FROM _itemwaittime WHERE _itemwaittimeident = 52"));

@@ -90,7 +90,8 @@ namespace LS.CF
                     if (newcommentident < 0)
                     {
                         thePage.Response.StatusCode = 500;
-                        thePage.Response.Write("Invalid comment id");
+                        js.Error = true;
+                        js.Emsg = "Invalid comment id";
                     }
                     else
                     {
@@ -116,8 +117,7 @@ namespace LS.CF
                 js.AddedRows.Add(new String[] { context.Request["savedrows"] });
             }
         
-            // This is written after any 500 status and error text, so the JSON follows them in the
-            // same response body.
+            // This is written after any 500 status, so a refused id answers its error in the JSON.
             thePage.Response.Write(js.GetJson());
             return;
           

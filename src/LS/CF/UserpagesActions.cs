@@ -201,9 +201,9 @@ namespace LS.CF
                 }
                 options += "</select>";
 
-                string strImage = "<img src=\"" + General.PathPrefix() + "images/" + servername + "\" />";
+                string strImage = "<img src=\"" + General.PathPrefix() + "images/" + HttpUtility.HtmlEncode(servername) + "\" />";
 
-                jsObj.AddedRows.Add(new string[] { strImage, ftpname, password, options, ftpdirlength.ToString(),
+                jsObj.AddedRows.Add(new string[] { strImage, HttpUtility.HtmlEncode(ftpname), HttpUtility.HtmlEncode(password), options, ftpdirlength.ToString(),
                     "<input type=\"checkbox\" disabled=\"disabled\" " + ChkBoxAux(sameasftproot) + " name=\"sameasftproot\" />",
                     "<input type=\"checkbox\" disabled=\"disabled\" " + ChkBoxAux(allow_dirs_custom) + " name=\"allow_dirs_custom\" />",
                     "<input type=\"checkbox\" disabled=\"disabled\" " + ChkBoxAux(allow_ftp) + " name=\"allow_ftp\" />" });
