@@ -177,6 +177,10 @@ public class LicenceTests
         string newLicence = site.Sql("SELECT Id FROM SoftwareLicenses WHERE ColumnSoftwareName = 'MadeByList'");
         Assert.Contains("[[\"MadeByList\",\"" + newLicence + "\"]]", made);
         Assert.Equal("MadeByList|pc8|1", site.Sql("SELECT Name, Device, Exclude FROM LicenseDevices WHERE LicenseId = " + newLicence));
+        made = Body(PostBack("my_licenses.aspx", ("action", "exj"), ("lid", "-1"), ("pstr2", "[\"MadeByName\"]")));
+        newLicence = site.Sql("SELECT Id FROM SoftwareLicenses WHERE ColumnSoftwareName = 'MadeByName'");
+        Assert.Contains("[[\"MadeByName\",\"" + newLicence + "\"]]", made);
+        Assert.Equal("MadeByName|1", site.Sql("SELECT Name, Exclude FROM LicenseDevices WHERE LicenseId = " + newLicence));
 
         Assert.Contains("\"Error\":true", Body(PostBack("my_licenses.aspx", ("action", "exj"), ("lid", lid.ToString()), ("pstr2", "not a list"))));
     }

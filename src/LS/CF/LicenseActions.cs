@@ -1064,7 +1064,7 @@ namespace LS.CF
 					var tmp = t.TrimEnd();
 					if (intLicenseId == -1)
 					{
-						DB.ExecuteInsert(@"insert into LicenseDevices(name, exclude) values(@n, 1)", out var newLicenseId, DB.NewDBParameter("@n", tmp));
+						DB.ExecuteInsert(@"insert into SoftwareLicenses(ColumnSoftwareName) values(@n)", out var newLicenseId, DB.NewDBParameter("@n", tmp));
 						DB.ExecuteNonQuery(@"insert into LicenseDevices(licenseid, name, exclude) values(@lid, @n, 1)", DB.NewDBParameter("@lid", newLicenseId), DB.NewDBParameter("@n", tmp));
 						returnobject.AddedRows.Add(new[] { tmp, newLicenseId.ToString() });
 					}
