@@ -165,7 +165,9 @@ public class DashboardWidgetTests
         Assert.Equal("{\"Error\":false,\"Emsg\":\"\",\"AddedRows\":[[\"1001\"]],\"Columns\":[]}", Get("WidgetActions.aspx?act=update&softwareId=5&widgetId=1001&elementId=toner&title=Toner"));
         Assert.Equal("1000|Disks|custom_disks|cf_standard.png 1001|Toner|custom_toner|cf_standard.png", site.Sql("SELECT group_concat(id || '|' || title || '|' || content || '|' || type, ' ') FROM cfwidget"));
         Assert.StartsWith("{\"Error\":true,", Get("WidgetActions.aspx?act=update&widgetId=1001"));
+        site.Sql("INSERT INTO cfwidget (id, title, type) VALUES (1, 'Standard', 'cf_standard')");
         string list = Get("Widgets.aspx");
+        Assert.Contains("<table id=\"standardWidgets\"><tr><td>1</td><td>Standard</td><td></td><td>cf_standard</td><td></td><td></td></tr></table>", list);
         Assert.Contains("<td>1001</td><td>Toner</td><td>custom_toner</td><td>cf_standard.png</td>", list);
         Assert.Contains("<img src=\"icons/standard.png\" alt=\"standard.png\" />", list);
     }

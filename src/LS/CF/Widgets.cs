@@ -17,7 +17,7 @@ namespace LS.CF
                 throw new ArgumentNullException("icons");
 
             widgets = DB.ExecuteDataset("select * from cfWidget", new object[0]);
-            standardWidgets = DB.ExecuteDataset("select * from cfWidget where type <> 'cf_standard'", new object[0]);
+            standardWidgets = DB.ExecuteDataset("select * from cfWidget where type = 'cf_standard'", new object[0]);
 
             //Create a list of icons (string collection). This is used to rotate between icons that are assigned to custom widgets
             icons = new List<string>();
