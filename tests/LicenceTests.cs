@@ -177,6 +177,10 @@ public class LicenceTests
         string newLicence = site.Sql("SELECT Id FROM SoftwareLicenses WHERE ColumnSoftwareName = 'MadeByList'");
         Assert.Contains("[[\"MadeByList\",\"" + newLicence + "\"]]", made);
         Assert.Equal("MadeByList|pc8|1", site.Sql("SELECT Name, Device, Exclude FROM LicenseDevices WHERE LicenseId = " + newLicence));
+        made = Body(PostBack("my_licenses.aspx", ("action", "exj"), ("lid", "-1"), ("pstr2", "[\"MadeByName\"]")));
+        newLicence = site.Sql("SELECT Id FROM SoftwareLicenses WHERE ColumnSoftwareName = 'MadeByName'");
+        Assert.Contains("[[\"MadeByName\",\"" + newLicence + "\"]]", made);
+        Assert.Equal("MadeByName|1", site.Sql("SELECT Name, Exclude FROM LicenseDevices WHERE LicenseId = " + newLicence));
 
         Assert.Contains("\"Error\":true", Body(PostBack("my_licenses.aspx", ("action", "exj"), ("lid", lid.ToString()), ("pstr2", "not a list"))));
     }
@@ -294,6 +298,7 @@ public class LicenceTests
         Assert.Equal("{\"Error\":true,\"Emsg\":\"Already exist record with the same value!\",\"AddedRows\":[[\"frank\"]],\"Columns\":[]}",
                      Body(Get("ProductKeysActions.aspx?cmdmode=new&newitems=frank&serialnumber1=PK-DUP-1&snun=second")));
         Assert.Equal("first", site.Sql("SELECT group_concat(Description) FROM TSysProductKeys WHERE ProductKey = 'PK-DUP-1'"));
+        Assert.Contains("NOT NULL constraint failed: TSysProductKeys.ProductKey", Body(Get("ProductKeysActions.aspx?cmdmode=new&recordid=erin&licensev1=Win")));
 
         string id = site.Sql("SELECT RecordID FROM TSysProductKeys WHERE ProductKey = 'PK-DUP-1'");
         var count = Get("ProductKeysActions.aspx?cmdmode=save&recordid=" + id + "&counts=many");

@@ -129,7 +129,7 @@ namespace LS.CF
             {
                 jsObj.AddedRows.Add(new string[] { c.Request["uptobrowser"] });
                 jsObj.Error = true;
-                if (sqlex.ErrorCode == -2146232060)
+                if (sqlex.Number == 2627 || sqlex.Number == 2601)
                 {
                     jsObj.Emsg = "FTP Account Name already exists. Please try another name.";
                 }
@@ -142,7 +142,7 @@ namespace LS.CF
             {
                 jsObj.AddedRows.Add(new string[] { c.Request["uptobrowser"] });
                 jsObj.Error = true;
-                if (sqlce.ErrorCode == -2147467259)
+                if (sqlce.NativeError == 25016)
                 {
                     jsObj.Emsg = "FTP Account Name already exists. Please try another name.";
                 }
@@ -201,9 +201,9 @@ namespace LS.CF
                 }
                 options += "</select>";
 
-                string strImage = "<img src=\"" + General.PathPrefix() + "images/" + servername + "\" />";
+                string strImage = "<img src=\"" + General.PathPrefix() + "images/" + HttpUtility.HtmlEncode(servername) + "\" />";
 
-                jsObj.AddedRows.Add(new string[] { strImage, ftpname, password, options, ftpdirlength.ToString(),
+                jsObj.AddedRows.Add(new string[] { strImage, HttpUtility.HtmlEncode(ftpname), HttpUtility.HtmlEncode(password), options, ftpdirlength.ToString(),
                     "<input type=\"checkbox\" disabled=\"disabled\" " + ChkBoxAux(sameasftproot) + " name=\"sameasftproot\" />",
                     "<input type=\"checkbox\" disabled=\"disabled\" " + ChkBoxAux(allow_dirs_custom) + " name=\"allow_dirs_custom\" />",
                     "<input type=\"checkbox\" disabled=\"disabled\" " + ChkBoxAux(allow_ftp) + " name=\"allow_ftp\" />" });
@@ -214,7 +214,7 @@ namespace LS.CF
             {
                 jsObj.AddedRows.Add(new string[] { "ftpname" });
                 jsObj.Error = true;
-                if (sqlex.ErrorCode == -2146232060)
+                if (sqlex.Number == 2627 || sqlex.Number == 2601)
                 {
                     jsObj.Emsg = "FTP Account Name already exists. Please try another name.";
                 }
@@ -227,7 +227,7 @@ namespace LS.CF
             {
                 jsObj.AddedRows.Add(new string[] { "ftpname" });
                 jsObj.Error = true;
-                if (sqlce.ErrorCode == -2147467259)
+                if (sqlce.NativeError == 25016)
                 {
                     jsObj.Emsg = "FTP Account Name already exists. Please try another name.";
                 }
