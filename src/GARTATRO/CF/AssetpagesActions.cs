@@ -87,7 +87,7 @@ namespace GARTATRO.CF
 			catch (SqlException e)
 			{
 				returnValue.Error = true;
-                if (e.ErrorCode == -2146232060)
+                if (e.Number == 2627 || e.Number == 2601)
                 {
                     returnValue.Emsg = "This detail page already exists.";
                 }
@@ -99,7 +99,7 @@ namespace GARTATRO.CF
 			catch (SqlCeException e)
 			{
 				returnValue.Error = true;
-                if (e.ErrorCode == unchecked((int)0x80004005))
+                if (e.NativeError == 25016)
                 {
                     returnValue.Emsg = "This detail page already exists.";
                 }
@@ -174,7 +174,7 @@ namespace GARTATRO.CF
 			catch (SqlException e)
 			{
 				returnValue.Error = true;
-                                if (e.ErrorCode == -2146232060)
+                                if (e.Number == 2627 || e.Number == 2601)
                                 {
                                     returnValue.Emsg = "A descriptor with this name already exists.";
                                 }
@@ -186,7 +186,7 @@ namespace GARTATRO.CF
 			catch (SqlCeException e)
 			{
 				returnValue.Error = true;
-              if (e.ErrorCode == unchecked((int)0x80004005))
+              if (e.NativeError == 25016)
               {
                   returnValue.Emsg = "A descriptor with this name already exists.";
               }
@@ -225,7 +225,7 @@ namespace GARTATRO.CF
 			{
 				returnValue.AddedRows.Add(new string[] { context.Request["rowid"] });
 				returnValue.Error = true;
-				if (e.ErrorCode == -2146232060)
+				if (e.Number == 2627 || e.Number == 2601)
 				{
 					returnValue.Emsg = "This detail page already exists.";
 				}
@@ -238,7 +238,7 @@ namespace GARTATRO.CF
 			{
 				returnValue.AddedRows.Add(new string[] { context.Request["rowid"] });
 				returnValue.Error = true;
-				if (e.ErrorCode == unchecked((int)0x80004005))
+				if (e.NativeError == 25016)
 				{
 					returnValue.Emsg = "This detail page already exists.";
 				}
@@ -402,7 +402,7 @@ namespace GARTATRO.CF
 			{
 				returnValue.Error = true;
 				returnValue.AddedRows.Add(new string[] { context.Request["rowid"] });
-                if (e.ErrorCode == -2146232060)
+                if (e.Number == 2627 || e.Number == 2601)
                 {
                     returnValue.Emsg = "A page with this name already exists.";
                 }
@@ -415,7 +415,7 @@ namespace GARTATRO.CF
 			{
 				returnValue.Error = true;
 				returnValue.AddedRows.Add(new string[] { context.Request["rowid"] });
-                if (e.ErrorCode == unchecked((int)0x80004005))
+                if (e.NativeError == 25016)
                 {
                     returnValue.Emsg = "A page with this name already exists.";
                 }

@@ -189,7 +189,7 @@ namespace LS.CF
             catch (SqlException ex)
 			{
 				data.Error = true;
-			    if (ex.ErrorCode == -2146232060)
+			    if (ex.Number == 2627 || ex.Number == 2601)
 			    {
 			        data.Emsg = "Duplicate IP-Range!";
 			    }
@@ -201,7 +201,7 @@ namespace LS.CF
             catch (SqlCeException ex)
             {
                 data.Error = true;
-                if (ex.ErrorCode == -2147467259)
+                if (ex.NativeError == 25016)
                 {
                     data.Emsg = "Duplicate IP-Range!";
                 }
