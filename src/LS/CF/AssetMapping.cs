@@ -38,10 +38,10 @@ namespace LS.CF
             ctx.Response.Write(BuildJsonScanDetails(iprangeCountryR, iprangeLocationsR));
         }
 
-        private static string BuildJsonScanDetails(DataTable iprangeLocations, DataTable iprangeLocationsCount)
+        private static string BuildJsonScanDetails(DataTable countries, DataTable scanRanges)
         {
             var sb = new StringBuilder();
-            string count = iprangeLocations.Rows.Count.ToString();
+            string count = countries.Rows.Count.ToString();
 
             sb.Append('{');
             sb.Append("\"iTotalRecords\":");
@@ -52,10 +52,10 @@ namespace LS.CF
             sb.Append(',');
             sb.Append("\"aaData\":[");
 
-            foreach (DataRow row in iprangeLocations.Rows)
+            foreach (DataRow row in countries.Rows)
             {
                 sb.Append('[');
-                foreach (DataColumn column in iprangeLocations.Columns)
+                foreach (DataColumn column in countries.Columns)
                 {
                     if (column.ColumnName.ToLower() == "countryfullname")
                     {
@@ -71,20 +71,20 @@ namespace LS.CF
                 sb.Append("],");
             }
 
-            if (iprangeLocations.Rows.Count > 0) sb.Remove(sb.Length - 1, 1);
+            if (countries.Rows.Count > 0) sb.Remove(sb.Length - 1, 1);
             sb.Append("],");
             sb.Append("\"scanranges\":[");
 
-            foreach (DataRow row in iprangeLocationsCount.Rows)
+            foreach (DataRow row in scanRanges.Rows)
             {
                 sb.AppendFormat("[\"{0}\",\"{1}\"],", row["ScanRangeListName"], row["ScanRangeListName"]);
             }
 
-            if (iprangeLocationsCount.Rows.Count > 0) sb.Remove(sb.Length - 1, 1);
+            if (scanRanges.Rows.Count > 0) sb.Remove(sb.Length - 1, 1);
             sb.Append("],");
             sb.Append("\"aoColumns\":[");
 
-            foreach (DataColumn column in iprangeLocations.Columns)
+            foreach (DataColumn column in countries.Columns)
             {
                 sb.Append("{\"sTitle\":\"" + column.ColumnName + "\"},");
             }
