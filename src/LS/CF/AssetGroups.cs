@@ -91,7 +91,7 @@ namespace LS.CF
 			JsReturnObject data = new JsReturnObject();
 			try
 			{
-                var computername = ctx.Request["computername"] ?? ctx.Request["name"];
+                var groupname = ctx.Request["computername"] ?? ctx.Request["name"];
                 var groupipFrom = IPAddress.Parse(ctx.Request["ipfrom"] ?? ctx.Request["name"]);
                 var groupipTo = IPAddress.Parse(ctx.Request["ipto"] ?? ctx.Request["name"]);
 
@@ -109,7 +109,7 @@ namespace LS.CF
                     DB.NewDBParameter("@c_ipTo", c_ipTo),
                     DB.NewDBParameter("@groupfrom", groupfrom),
                     DB.NewDBParameter("@groupto", groupto),
-                    DB.NewDBParameter("@groupname", computername),
+                    DB.NewDBParameter("@groupname", groupname),
                     DB.NewDBParameter("@groupipFrom", groupipFrom.ToString()),
                     DB.NewDBParameter("@groupipTo", groupipTo.ToString()),
                     DB.NewDBParameter("@id", ctx.Request["id"]));
@@ -135,11 +135,11 @@ namespace LS.CF
 			try
 			{
 				int id = int.Parse(ctx.Request["id"]);
-			    string computername = ctx.Request["name"];
+			    string groupname = ctx.Request["name"];
 				const string sql = @"UPDATE AssetGroups SET AssetGroupName=@groupname WHERE AssetGroupsID=@id";
 				DB.ExecuteNonQuery(sql, DB.NewDBParameter("@id", id), 
-                    DB.NewDBParameter("@groupname", computername));
-                data.AddedRows.Add(new string[] { computername });
+                    DB.NewDBParameter("@groupname", groupname));
+                data.AddedRows.Add(new string[] { groupname });
 			}
 			catch (Exception ex)
 			{
