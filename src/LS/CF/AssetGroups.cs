@@ -261,7 +261,7 @@ namespace LS.CF
             {
                 try
                 {
-                    ipNumArray = ipAddress.Split(Convert.ToChar(".").ToString().ToCharArray());
+                    ipNumArray = ipAddress.Split('.');
                     ipNumNumber = ipNumArray[0];
                     for (int i = 1; i <= 3; i++)
                     {
