@@ -360,47 +360,47 @@ namespace LS.CF
             Page p = (Page)HttpContext.Current.Handler;
             HttpContext h = HttpContext.Current;
 
-            string node = string.Empty;
-            int _start = Int32.Parse(h.Request.Params["start"]);
-            int _page = Int32.Parse(h.Request.Params["limit"]);
+            string where = string.Empty;
+            int start = Int32.Parse(h.Request.Params["start"]);
+            int limit = Int32.Parse(h.Request.Params["limit"]);
 
             //check other params
             int _ParentID = Int32.Parse(h.Request.Params["root"]);
 
             string searchvalue = "%" + h.Request.Params["query"] + "%";
-            string sorttype = "%" + h.Request["groupname"] + "%";
-            string sortfield = "%" + h.Request["computername"] + "%";
+            string groupnamesearch = "%" + h.Request["groupname"] + "%";
+            string computernamesearch = "%" + h.Request["computername"] + "%";
             string filter = "%" + h.Request["filter"] + "%";
 
-            string where = "groupname";
+            string column = "groupname";
             switch (h.Request["type"])
             {
                 case "warningrule":
-                    where = "warningRule";
+                    column = "warningRule";
                     break;
                 case "warningrulevars":
-                    where = "warningRuleVars";
+                    column = "warningRuleVars";
                     break;
                 case "sqlrule":
-                    where = "SQLrule";
+                    column = "SQLrule";
                     break;
                 default:
-                    where = "warningRule";
+                    column = "warningRule";
                     break;
             }
 
             StringBuilder sb = new StringBuilder();
             sb.Clear();
-            node += "groupname LIKE @sqlquery";
-            node = "WHERE " + node;
-            node += (h.Request["limitnodes"] == "True") ? " AND "+where+" IS NOT NULL" :  " AND "+where+" IS NULL";
+            where += "groupname LIKE @sqlquery";
+            where = "WHERE " + where;
+            where += (h.Request["limitnodes"] == "True") ? " AND "+column+" IS NOT NULL" :  " AND "+column+" IS NULL";
 
-            string sql = "SELECT * FROM tsysassetmappingnodes " + node;
+            string sql = "SELECT * FROM tsysassetmappingnodes " + where;
 
-            DataTable ds = DB.ExecuteDataset(sql, _start, _page, DB.NewDBParameter("@sqlquery", searchvalue), DB.NewDBParameter("@parentid", sorttype), DB.NewDBParameter("@searchtext", sortfield), DB.NewDBParameter("@groupname", filter));
-            int totalrows = DB.ExecuteDataset(sql, DB.NewDBParameter("@sqlquery", searchvalue), DB.NewDBParameter("@parentid", sorttype), DB.NewDBParameter("@searchtext", sortfield), DB.NewDBParameter("@groupname", filter)).Rows.Count;
+            DataTable nodes = DB.ExecuteDataset(sql, start, limit, DB.NewDBParameter("@sqlquery", searchvalue), DB.NewDBParameter("@parentid", groupnamesearch), DB.NewDBParameter("@searchtext", computernamesearch), DB.NewDBParameter("@groupname", filter));
+            int totalrows = DB.ExecuteDataset(sql, DB.NewDBParameter("@sqlquery", searchvalue), DB.NewDBParameter("@parentid", groupnamesearch), DB.NewDBParameter("@searchtext", computernamesearch), DB.NewDBParameter("@groupname", filter)).Rows.Count;
 
-            DataTable cds = DB.ExecuteDataset("SELECT computername, tblmappingtable from tsysviews");
+            DataTable views = DB.ExecuteDataset("SELECT computername, tblmappingtable from tsysviews");
 
             sb.Clear();
 
@@ -408,7 +408,7 @@ namespace LS.CF
             int actualcount = totalrows;
 
             //format objects as json
-            foreach (DataRow dr in ds.Rows)
+            foreach (DataRow dr in nodes.Rows)
             {
 
                 sb.Append('{');
@@ -437,7 +437,7 @@ namespace LS.CF
 
             //groups
             sb.Clear();
-            foreach (DataRow dr in cds.Rows)
+            foreach (DataRow dr in views.Rows)
             {
                 sb.Append("{");
                 sb.Append("\"view\":");
@@ -458,7 +458,7 @@ namespace LS.CF
             //build obj
             sb.Append('{');
             sb.Append("\"resultstart\":");
-            sb.Append(_start);
+            sb.Append(start);
             sb.Append(',');
             sb.Append("\"totalrows\":");
             sb.Append(actualcount);
