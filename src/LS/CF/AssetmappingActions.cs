@@ -87,8 +87,7 @@ namespace LS.CF
                 if (ParentID < 900)
                 { throw new Exception("All static nodes are located below ID 900. Create a new node first."); }
 
-                object result = DB.ExecuteScalar("SELECT COUNT(*) FROM tsysassetmappingnodes WHERE computername = @ID", DB.NewDBParameter("@ID", ParentID));
-                int count = (Int32)result;
+                int count = (Int32)DB.ExecuteScalar("SELECT COUNT(*) FROM tsysassetmappingnodes WHERE computername = @ID", DB.NewDBParameter("@ID", ParentID));
                 if (count != 0)
                 {
                     throw new Exception("The ID " + ParentID + " is already in use. Choose another root parent ID, or edit the node instead.");
@@ -236,8 +235,7 @@ namespace LS.CF
                         DB.NewDBParameter("@rcrd", rcrd));
 
                     //add empty id to added rows
-                    string[] sr = new string[] { string.Empty };
-                    jr.AddedRows.Add(sr);
+                    jr.AddedRows.Add(new string[] { string.Empty });
                 }
                 catch (SqlException sqlex)//mssql
                 {
@@ -390,7 +388,6 @@ namespace LS.CF
             }
 
             StringBuilder sb = new StringBuilder();
-            sb.Clear();
             where += "groupname LIKE @sqlquery";
             where = "WHERE " + where;
             where += (h.Request["limitnodes"] == "True") ? " AND "+column+" IS NOT NULL" :  " AND "+column+" IS NULL";
@@ -403,9 +400,6 @@ namespace LS.CF
             DataTable views = DB.ExecuteDataset("SELECT computername, tblmappingtable from tsysviews");
 
             sb.Clear();
-
-            int objrowcount = totalrows;
-            int actualcount = totalrows;
 
             //format objects as json
             foreach (DataRow dr in nodes.Rows)
@@ -461,10 +455,10 @@ namespace LS.CF
             sb.Append(start);
             sb.Append(',');
             sb.Append("\"totalrows\":");
-            sb.Append(actualcount);
+            sb.Append(totalrows);
             sb.Append(',');
             sb.Append("\"rowcount\":");
-            sb.Append(objrowcount);
+            sb.Append(totalrows);
             sb.Append(',');
             sb.Append("\"objects\":");
             sb.Append('[');
