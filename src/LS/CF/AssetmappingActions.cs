@@ -115,16 +115,16 @@ namespace LS.CF
                 string warningrulevars = h.Request["warningRuleVars"];
                 string SQLrule = h.Request["sqlrule"];
 
-                Int32 id_ = Convert.ToInt32(DB.ExecuteScalar("SELECT TOP 1 computername FROM tsysassetmappingnodes ORDER BY computername DESC"));
-                if (id_ < 900)
-                { id_ = 900; }
+                Int32 id = Convert.ToInt32(DB.ExecuteScalar("SELECT TOP 1 computername FROM tsysassetmappingnodes ORDER BY computername DESC"));
+                if (id < 900)
+                { id = 900; }
                 else
-                { id_++; }
+                { id++; }
 
                 DB.ExecuteNonQuery("INSERT INTO tsysassetmappingnodes " +
                                 "(computername,ParentID,groupname,warningRule,warningRuleVars,SQLrule) " +
                                 "VALUES (@computername,@newparentid,@groupname,@warningRule,@warningRuleVars,@SQLrule)",
-                                DB.NewDBParameter("@computername", id_),
+                                DB.NewDBParameter("@computername", id),
                                 DB.NewDBParameter("@newparentid", DBNull.Value),
                                 DB.NewDBParameter("@SQLrule", SQLrule),
                                 DB.NewDBParameter("@groupname", gname),
@@ -135,7 +135,7 @@ namespace LS.CF
                     {
                         "<img  border=0 src='"+General.PathPrefix()+"scripts/extjs4/resources/themes/images/default/tree/folder.gif' title='"+HttpUtility.HtmlAttributeEncode(warningrule)+"'/>",
                         SQLrule,
-                        id_.ToString(),
+                        id.ToString(),
                         gname,
                         warningrule,
                         warningrulevars
@@ -223,15 +223,15 @@ namespace LS.CF
                 WS.Exclude.JsReturnObject jr = new WS.Exclude.JsReturnObject();
                 try
                 {
-                    string nm = h.Request["groupname"];
-                    Int32 grp = Int32.Parse(h.Request["ddlGroupNodes"]);
+                    string groupname = h.Request["groupname"];
+                    Int32 parentid = Int32.Parse(h.Request["ddlGroupNodes"]);
                     string rcrd = h.Request["rcrd"];
 
                     string isql = "INSERT INTO [tsysassetmappingnodes] (groupname,ParentID,rcrd) VALUES (@groupname,@parentid,@rcrd)";
 
                     DB.ExecuteNonQuery(isql,
-                        DB.NewDBParameter("@groupname", nm),
-                        DB.NewDBParameter("@parentid", grp),
+                        DB.NewDBParameter("@groupname", groupname),
+                        DB.NewDBParameter("@parentid", parentid),
                         DB.NewDBParameter("@rcrd", rcrd));
 
                     //add empty id to added rows
