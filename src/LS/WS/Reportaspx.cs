@@ -24,14 +24,14 @@ namespace LS.WS
             reportname = Regex.Replace(context.Request["id"] ?? string.Empty, @"[^'@._a-zA-Z0-9\-]", string.Empty);
 
 
-            if (context.Request["id"] == (string)"trends")
+            if (context.Request["id"] == "trends")
             {
                 result = DB.ExecuteDataset("getTrendsData");
                 title = "Trends";
                 readonlyrep = true;
                 
             }
-            else if (context.Request["id"] == (string)"changelog")
+            else if (context.Request["id"] == "changelog")
             {
                 dschanges = DB.ExecuteDataset("change_overview");
                 if (context.Request["changetype"] == null)
