@@ -46,8 +46,7 @@ namespace LS.WS
                 //Refresh
                 builder.RefreshMetadata();
             } catch (Exception ex) {
-                string test = "Please update LsWeb_5 to get the latest information";
-                Logger.Log.Error(test, ex);
+                Logger.Log.Error("Please update LsWeb_5 to get the latest information", ex);
             }
         }
 
