@@ -44,10 +44,10 @@ namespace LS.WS
         {
             string userid = User.Current().PageID.ToString(CultureInfo.InvariantCulture);
             string tabstring = context.Request.QueryString["the_tab_string"];
-            int test = 0;
-            DB.ExecuteInsert("Tabs_Insert_tabdata", out test, DB.NewDBParameter("@dataAr_Tab", tabstring), DB.NewDBParameter("@UserId", userid));
+            int newTabId = 0;
+            DB.ExecuteInsert("Tabs_Insert_tabdata", out newTabId, DB.NewDBParameter("@dataAr_Tab", tabstring), DB.NewDBParameter("@UserId", userid));
 
-            context.Response.Write(test.ToString(CultureInfo.InvariantCulture));
+            context.Response.Write(newTabId.ToString(CultureInfo.InvariantCulture));
         }      
 
         /// <summary>
@@ -112,11 +112,11 @@ namespace LS.WS
         /// <param name="context">The context.</param>
         public static void GetWidgets(HttpContext context)
         {
-            string columnNumber = context.Request.QueryString["widget_id"];
-            string userid = context.Request.QueryString["ajaxdb_tab"];
+            string widgetId = context.Request.QueryString["widget_id"];
+            string tabId = context.Request.QueryString["ajaxdb_tab"];
             string loadpos = context.Request.QueryString["loadpos"];
 
-            DataTable dt = DB.ExecuteDataset("Tabs_GetWidgets",DB.NewDBParameter("@ajaxdashboard_pageview_id",columnNumber));
+            DataTable dt = DB.ExecuteDataset("Tabs_GetWidgets",DB.NewDBParameter("@ajaxdashboard_pageview_id",widgetId));
 
             if (dt.Rows.Count > 0)
             {
@@ -124,7 +124,7 @@ namespace LS.WS
                 if (File.Exists(context.Server.MapPath(controlPath)))
                 {
                     int newWidget = 0;
-                    DB.ExecuteInsert("Tabs_Insert_tabdata_u", out newWidget, DB.NewDBParameter("@tabid", userid), DB.NewDBParameter("@ajaxdashboard_widget_id", columnNumber), DB.NewDBParameter("@ajaxdashboard_widget_loadpos", loadpos));
+                    DB.ExecuteInsert("Tabs_Insert_tabdata_u", out newWidget, DB.NewDBParameter("@tabid", tabId), DB.NewDBParameter("@ajaxdashboard_widget_id", widgetId), DB.NewDBParameter("@ajaxdashboard_widget_loadpos", loadpos));
 
                     context.Response.Write(newWidget.ToString(CultureInfo.InvariantCulture) + "|" + dt.Rows[0]["name"] + "|" + General.PathPrefix() + Strings.StripLeftSlash(dt.Rows[0]["thumb"].ToString()) + "|" + dt.Rows[0]["header"].ToString().ToLower() + "|" + General.PathPrefix() + Strings.StripLeftSlash(dt.Rows[0]["page"].ToString()));
                 }
