@@ -52,10 +52,10 @@ namespace LS.WS
                 switch (context.Request["__requesttype__"])
                 {
                     case "SaveTabs":
-                        var arr_pos = System.Convert.ToInt32(context.Request.QueryString["tabstoragearr"]);
-                        var data_tid = System.Convert.ToInt32(context.Request.QueryString["tabdata_widget_id"]);
+                        var tabId = System.Convert.ToInt32(context.Request.QueryString["tabstoragearr"]);
+                        var templateId = System.Convert.ToInt32(context.Request.QueryString["tabdata_widget_id"]);
 
-                        SaveTabs(arr_pos, data_tid);
+                        SaveTabs(tabId, templateId);
                         break;
 
                     case "DeceivingPageClose":
@@ -79,18 +79,18 @@ namespace LS.WS
 
         }
 
-        private static void SaveTabs(int arr_pos, int data_tid)
+        private static void SaveTabs(int tabId, int templateId)
         {
 
-            string PW_TW_array = arr_pos.ToString();
-            string data_tid_List = data_tid.ToString();
+            string tabIdText = tabId.ToString();
+            string templateIdText = templateId.ToString();
 
             int columnCount = 1; int webmodlCount = 0;
             int newModsPerColumn = 1;
 
-            DataTable dtabletabwlist = DB.ExecuteDataset("GetTabdata_arr_Tabs", DB.NewDBParameter("@ajaxdashboard_tab_id", arr_pos));
+            DataTable dtabletabwlist = DB.ExecuteDataset("GetTabdata_arr_Tabs", DB.NewDBParameter("@ajaxdashboard_tab_id", tabId));
 
-            switch (data_tid)
+            switch (templateId)
             {
                 case 1:
 
@@ -133,7 +133,7 @@ namespace LS.WS
 
             }
 
-            DB.ExecuteNonQuery("Tabs_UpdateColumnNrs", DB.NewDBParameter("@ajaxdashboard_widget_columnnr", data_tid_List), DB.NewDBParameter("@ajaxdashboard_tab_id", PW_TW_array));
+            DB.ExecuteNonQuery("Tabs_UpdateColumnNrs", DB.NewDBParameter("@ajaxdashboard_widget_columnnr", templateIdText), DB.NewDBParameter("@ajaxdashboard_tab_id", tabIdText));
 
         }
     }
