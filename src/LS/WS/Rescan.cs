@@ -49,11 +49,11 @@ namespace LS.WS
 
                 string query = string.Empty;
                 DataTable dt = null;
-                string servicename = string.Empty;
+                string reporttitle = string.Empty;
 
                 if (General.IsReport(context.Request["report"]))
                 {
-                    query = DB.GetReportSQL(context.Request["report"], out servicename);
+                    query = DB.GetReportSQL(context.Request["report"], out reporttitle);
                 }
                 else
                 {
