@@ -128,10 +128,10 @@ namespace LS.WS
                     context.Response.Clear();
                     context.Response.Write(JSONHelper.ToJSON(jsonarray));
                 }
-                catch (Exception moo)
+                catch (Exception ex)
                 {
                     context.Response.StatusCode = 500;
-                    context.Response.Write(moo.Message);
+                    context.Response.Write(ex.Message);
                 }
             }
             else if (context.Request["action"] == "DeleteComment")
@@ -311,10 +311,10 @@ namespace LS.WS
                     int idDetails = int.Parse(context.Request["idDetails"]);
                     DB.ExecuteNonQuery("nDetailsSaveContent", DB.NewDBParameter("@idAsset", idDetails));
                 }
-                catch (Exception moo)
+                catch (Exception ex)
                 {
                     context.Response.StatusCode = 500;
-                    context.Response.Write(moo.Message);
+                    context.Response.Write(ex.Message);
                 }
             }
             else if (context.Request["action"] == "DetailGetData")
@@ -346,10 +346,10 @@ namespace LS.WS
                         }
                     }
                 }
-                catch (Exception moo)
+                catch (Exception ex)
                 {
                     context.Response.StatusCode = 500;
-                    context.Response.Write(moo.Message);
+                    context.Response.Write(ex.Message);
                 }
             }
         }
