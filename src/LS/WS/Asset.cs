@@ -356,8 +356,8 @@ namespace LS.WS
 
         /// <summary>Asks for Json data.</summary>
         /// <param name="context">The context.</param>
-        /// <param name="p">The p.</param>
-        private static void GetAssetJsonData(HttpContext context, Page p)
+        /// <param name="page">The page.</param>
+        private static void GetAssetJsonData(HttpContext context, Page page)
         {
             //Fetch the request params
 
@@ -491,7 +491,7 @@ namespace LS.WS
             }
 
             //Write the result to the client
-            p.Response.Write(webJson.GetJson());
+            page.Response.Write(webJson.GetJson());
         }
 
         /// <summary>Suppress Assets.</summary>
