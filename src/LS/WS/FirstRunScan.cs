@@ -9,17 +9,17 @@ namespace LS.WS
         {
             HttpContext context = HttpContext.Current;
             if (context.Request["marktchecked"] != "all") {
-                object obj = null;
+                object inProgressServer = null;
                 DataTable dt;
-                object o = null;
+                object queueCount = null;
                 if (context.Request["type"] != null) {
                     int type = 3;
                     if (context.Request["type"] == "perform") {
                         type = 1;
                     }
                     if (!General.ServiceDown(context.Request["destination"])) {
-                        obj = DB.ExecuteScalar("SELECT Scanserver FROM ScanQueue" + (type + 1).ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " WITH (READUNCOMMITTED) WHERE Assetid=@assetid AND Scanserver=@scanserver", DB.NewDBParameter("@assetid", context.Request["assetid"]), DB.NewDBParameter("@scanserver", context.Request["destination"]));
-                        if (obj != null) {
+                        inProgressServer = DB.ExecuteScalar("SELECT Scanserver FROM ScanQueue" + (type + 1).ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " WITH (READUNCOMMITTED) WHERE Assetid=@assetid AND Scanserver=@scanserver", DB.NewDBParameter("@assetid", context.Request["assetid"]), DB.NewDBParameter("@scanserver", context.Request["destination"]));
+                        if (inProgressServer != null) {
                             inprogress = true;
                             return;
                         }
@@ -31,12 +31,12 @@ namespace LS.WS
                                 scantype = "Active";
                             }
                             if (scantype == "NMAPWMI") {
-                                o = DB.ExecuteScalar("select COUNT(*) from scanqueue" + type.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " WITH (READUNCOMMITTED) WHERE Operatorid=@operatorid AND RecordID < (select RECordID from scanqueue" + type.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " WITH (READUNCOMMITTED) WHERE assetid=@assetid AND Scanserver=@scanserver)", DB.NewDBParameter("@operatorid", operatorid), DB.NewDBParameter("@assetid", context.Request["assetid"]), DB.NewDBParameter("@scanserver", context.Request["destination"]));
+                                queueCount = DB.ExecuteScalar("select COUNT(*) from scanqueue" + type.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " WITH (READUNCOMMITTED) WHERE Operatorid=@operatorid AND RecordID < (select RECordID from scanqueue" + type.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " WITH (READUNCOMMITTED) WHERE assetid=@assetid AND Scanserver=@scanserver)", DB.NewDBParameter("@operatorid", operatorid), DB.NewDBParameter("@assetid", context.Request["assetid"]), DB.NewDBParameter("@scanserver", context.Request["destination"]));
                             } else {
-                                o = DB.ExecuteScalar("select COUNT(*) from scanqueue" + type.ToString(global::System.Globalization.CultureInfo.InvariantCulture), DB.NewDBParameter("@operatorid", operatorid), DB.NewDBParameter("@scanserver", context.Request["destination"]));
+                                queueCount = DB.ExecuteScalar("select COUNT(*) from scanqueue" + type.ToString(global::System.Globalization.CultureInfo.InvariantCulture), DB.NewDBParameter("@operatorid", operatorid), DB.NewDBParameter("@scanserver", context.Request["destination"]));
                             }
-                            if (o != null) {
-                                placeinqueue = Convert.ToInt32(o.ToString());
+                            if (queueCount != null) {
+                                placeinqueue = Convert.ToInt32(queueCount.ToString());
                                 return;
                             }
                         }
