@@ -10,9 +10,9 @@ namespace LS.WS
             HttpContext context = HttpContext.Current;
             context.Response.Clear();
             context.Response.ContentType = "application/json";
-            LS.WS.Exclude.JsonPing m_stJson = new LS.WS.Exclude.JsonPing();
+            LS.WS.Exclude.JsonPing pingStatus = new LS.WS.Exclude.JsonPing();
             System.Data.DataTable tblData = null;
-            m_stJson.Status = 0;
+            pingStatus.Status = 0;
             string strIPadres = string.Empty;
             if (context.Request["ip"] != null) {
                 System.Net.NetworkInformation.Ping pingSender = new System.Net.NetworkInformation.Ping();
@@ -29,17 +29,17 @@ namespace LS.WS
                 try {
                     System.Net.NetworkInformation.PingReply pingReply = pingSender.Send(strIPadres, 4000);
                     if (pingReply.Status.ToString() == "Success") {
-                        m_stJson.Status = 1;
+                        pingStatus.Status = 1;
                     } else {
-                        m_stJson.Status = 0;
+                        pingStatus.Status = 0;
                     }
                 } catch {
-                    m_stJson.Status = 0;
+                    pingStatus.Status = 0;
                 }
                 pingSender.Dispose();
             }
             tblData = null;
-            context.Response.Write(JSONHelper.ToJSON(m_stJson));
+            context.Response.Write(JSONHelper.ToJSON(pingStatus));
             context.Response.End();
         }
     }
