@@ -25,7 +25,7 @@ namespace LS.WS
             TextBox IPstart, TextBox IPend, Label lblscanningmethod, Label lblDomain, CheckBox ScanSSH,
             CheckBox ScanIP, CheckBox ScanVMware, CheckBox ScanDom, CheckBox ScanUsers, CheckBox doUpdate, CheckBox enablewarranty)
         {
-            Page wC = (Page)HttpContext.Current.Handler;
+            Page page = (Page)HttpContext.Current.Handler;
             HttpContext c = HttpContext.Current;
 
             // At least one row is required, because Rows[0] throws when the result is empty.
@@ -41,7 +41,7 @@ namespace LS.WS
 
             // Defaults are written only on the first load, so a postback keeps what the user typed
             // into the boxes.
-            if (!wC.IsPostBack)
+            if (!page.IsPostBack)
             {
                 IPstart.Text = iPRangeMin;
                 IPend.Text = iPRangeMax;
@@ -58,7 +58,7 @@ namespace LS.WS
 
                 // A stored format that matches none of the three cases leaves the list on its
                 // default item.
-                var ddlDateFormat = (DropDownList)wC.FindControl("ddlDateFormat");
+                var ddlDateFormat = (DropDownList)page.FindControl("ddlDateFormat");
 
                 // This mapping is the reverse of the one applied on postback, so the two switches
                 // must list the same pairs.
