@@ -133,11 +133,11 @@ namespace LS.WS
         /// </summary>
         private static void LoadWidgets(int id, out int numberOfWidgets, HtmlGenericControl control, ref string loadertext, Page page)
         {
-            var dsIDForID = DB.ExecuteDataset("SELECT * FROM Events_Pagename Where Pagename_ID=@Pagename_ID", DB.NewDBParameter("@Pagename_ID", id));
+            var dsTab = DB.ExecuteDataset("SELECT * FROM Events_Pagename Where Pagename_ID=@Pagename_ID", DB.NewDBParameter("@Pagename_ID", id));
             // Reads Rows[0] without checking the count, so the tab must exist; Load has already
             // confirmed this for the same id.
-            page.Header.Title = dsIDForID.Rows[0]["Name"] + " - Dashboard";
-            var templateIndex = Convert.ToInt32(dsIDForID.Rows[0]["Template"]);
+            page.Header.Title = dsTab.Rows[0]["Name"] + " - Dashboard";
+            var templateIndex = Convert.ToInt32(dsTab.Rows[0]["Template"]);
             var appsDataSet = DB.ExecuteDataset("SELECT * FROM Events_Accounts Where Tab_ID=@Tab_ID ORDER BY Row,Position", DB.NewDBParameter("@Tab_ID", id));
             numberOfWidgets = appsDataSet.Rows.Count;
             // All four columns are always created, but only the ones used by the template are
