@@ -332,7 +332,7 @@ namespace LS.WS
                 User.Current().CheckRoleRedirect(WebRole.EditData);
                 try
                 {
-                    string[] IDGroup = context.Request["selectedGroup"].ToString(CultureInfo.InvariantCulture).Split(',');
+                    string[] IDGroup = context.Request["selectedGroup"].Split(',');
 
                     JavaScriptSerializer serializer = new JavaScriptSerializer();
                     Dictionary<string, string> dict = serializer.Deserialize<Dictionary<string, string>>(context.Request["data"]);

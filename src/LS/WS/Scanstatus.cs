@@ -24,7 +24,7 @@ namespace LS.WS
             if (context.Request["utype"] != null)
             {
                 int utype = 3;
-                if (context.Request["utype"].ToString() == "ips")
+                if (context.Request["utype"] == "ips")
                 {
                     utype = 1;
                 }
