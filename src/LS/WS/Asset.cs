@@ -128,10 +128,10 @@ namespace LS.WS
                     context.Response.Clear();
                     context.Response.Write(JSONHelper.ToJSON(jsonarray));
                 }
-                catch (Exception moo)
+                catch (Exception ex)
                 {
                     context.Response.StatusCode = 500;
-                    context.Response.Write(moo.Message);
+                    context.Response.Write(ex.Message);
                 }
             }
             else if (context.Request["action"] == "DeleteComment")
@@ -311,10 +311,10 @@ namespace LS.WS
                     int idDetails = int.Parse(context.Request["idDetails"]);
                     DB.ExecuteNonQuery("nDetailsSaveContent", DB.NewDBParameter("@idAsset", idDetails));
                 }
-                catch (Exception moo)
+                catch (Exception ex)
                 {
                     context.Response.StatusCode = 500;
-                    context.Response.Write(moo.Message);
+                    context.Response.Write(ex.Message);
                 }
             }
             else if (context.Request["action"] == "DetailGetData")
@@ -332,7 +332,7 @@ namespace LS.WS
                 User.Current().CheckRoleRedirect(WebRole.EditData);
                 try
                 {
-                    string[] IDGroup = context.Request["selectedGroup"].ToString(CultureInfo.InvariantCulture).Split(',');
+                    string[] IDGroup = context.Request["selectedGroup"].Split(',');
 
                     JavaScriptSerializer serializer = new JavaScriptSerializer();
                     Dictionary<string, string> dict = serializer.Deserialize<Dictionary<string, string>>(context.Request["data"]);
@@ -346,18 +346,18 @@ namespace LS.WS
                         }
                     }
                 }
-                catch (Exception moo)
+                catch (Exception ex)
                 {
                     context.Response.StatusCode = 500;
-                    context.Response.Write(moo.Message);
+                    context.Response.Write(ex.Message);
                 }
             }
         }
 
         /// <summary>Asks for Json data.</summary>
         /// <param name="context">The context.</param>
-        /// <param name="p">The p.</param>
-        private static void GetAssetJsonData(HttpContext context, Page p)
+        /// <param name="page">The page.</param>
+        private static void GetAssetJsonData(HttpContext context, Page page)
         {
             //Fetch the request params
 
@@ -491,7 +491,7 @@ namespace LS.WS
             }
 
             //Write the result to the client
-            p.Response.Write(webJson.GetJson());
+            page.Response.Write(webJson.GetJson());
         }
 
         /// <summary>Suppress Assets.</summary>
