@@ -21,7 +21,7 @@ namespace GARTATRO
         public const string WmiWindows = "images/credentials/wmi.png";
         public const string WmiLabel = "Windows (WMI)";
         /// <summary>Application key of the flag that is true when the database is a SQL Server, false for the local Compact file; Global sets it</summary>
-        public const string isCloudDatabase = Ls1.Osoid;
+        public const string isCloudDatabase = Ls1.IsSqlServer;
         /// <summary>Application key of the console's version, read by Global from updatecheck.php</summary>
         public const string WebVersion = "updatecheck";
         /// <summary>The value a checked box posts</summary>

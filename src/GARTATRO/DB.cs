@@ -20,7 +20,7 @@ namespace GARTATRO
         /// <returns></returns>
         public static IDbCommand NewDbCommand()
         {
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
                 return new SqlCommand();
             else
                 return new SqlCeCommand();
@@ -35,7 +35,7 @@ namespace GARTATRO
         public static IDbCommand NewDbCommand(string strCommandText, IDbConnection theConnection)
         {
 
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
             {
                 SqlCommand sqlcm = default(SqlCommand);
                 sqlcm = new SqlCommand(strCommandText, (SqlConnection)theConnection);
@@ -61,7 +61,7 @@ namespace GARTATRO
         /// <returns></returns>
         public static IDbCommand NewDbCommand(string strCommandText, IDbConnection theConnection, CommandType commandType)
         {
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
             {
                 SqlCommand sqlcm = default(SqlCommand);
                 sqlcm = new SqlCommand(strCommandText, (SqlConnection)theConnection);
@@ -86,7 +86,7 @@ namespace GARTATRO
         /// <returns></returns>
         public static IDbCommand NewDbCommand(string strCommandText)
         {
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
             {
                 SqlCommand sqlcm = default(SqlCommand);
                 sqlcm = new SqlCommand(strCommandText);
@@ -109,7 +109,7 @@ namespace GARTATRO
         /// <returns></returns>
         public static IDbConnection NewDbConnection(string strConnection)
         {
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
                 return new SqlConnection(strConnection);
             else
                 return new SqlCeConnection(strConnection);
@@ -123,7 +123,7 @@ namespace GARTATRO
         /// <returns></returns>
         public static IDbDataParameter NewDBParameter(string name, string value)
         {
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
                 return new SqlParameter(name, value);
             else
                 return new SqlCeParameter(name, value);
@@ -137,7 +137,7 @@ namespace GARTATRO
         /// <returns></returns>
         public static IDbDataParameter NewDBParameter(string name, int value)
         {
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
                 return new SqlParameter(name, value);
             else
                 return new SqlCeParameter(name, value);
@@ -151,7 +151,7 @@ namespace GARTATRO
         /// <returns></returns>
         public static IDbDataParameter NewDBParameter(string name, object value)
         {
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
                 return new SqlParameter(name, value);
             else
                 return new SqlCeParameter(name, value);
@@ -163,7 +163,7 @@ namespace GARTATRO
         /// <returns></returns>
         public static IDbConnection NewDbConnection()
         {
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
                 return new SqlConnection();
             else
                 return new SqlCeConnection();
@@ -175,7 +175,7 @@ namespace GARTATRO
         /// <returns></returns>
         public static DbDataAdapter NewDbDataAdapter()
         {
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
                 return new SqlDataAdapter();
             else
                 return new SqlCeDataAdapter();
@@ -189,7 +189,7 @@ namespace GARTATRO
         /// <param name="parameterValue"></param>
         public static void AddParameterWithValue(DbCommand command, string parameterName, object parameterValue)
         {
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
             {
                 SqlParameter sqlparam = default(SqlParameter);
                 sqlparam = new SqlParameter(parameterName, parameterValue);
@@ -295,7 +295,7 @@ namespace GARTATRO
         public static string GetDataSource()
         {
             string db = string.Empty;
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
             {
                 SqlConnectionStringBuilder cString = new SqlConnectionStringBuilder(HttpContext.Current.Application[Ls1.Connection].ToString());
                 db = cString.DataSource;
@@ -434,7 +434,7 @@ namespace GARTATRO
         {
             String sqlstatement = string.Empty;
             title = (string)DB.ExecuteScalar("SELECT name FROM newreports WHERE id=@name", DB.NewDBParameter("@name", reportname));
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
             {
                 try
                 {
@@ -713,7 +713,7 @@ namespace GARTATRO
         public static void TestCommand(string commandText)
         {
 
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
             {
                 SqlConnection sqlConn = new SqlConnection(HttpContext.Current.Application[Ls1.Connection].ToString());
                 SqlCommand sqlCmd = new SqlCommand(commandText, sqlConn);
@@ -856,7 +856,7 @@ namespace GARTATRO
 
             sqlConn.Open();
 
-            if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+            if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
             {
 
                 commandText = objName;
@@ -881,7 +881,7 @@ namespace GARTATRO
             if (errorText == string.Empty)
             {
 
-                sqlda.SelectCommand = (DbCommand)NewDbCommand(commandText, sqlConn, (bool)(HttpContext.Current.Application[Ls1.Osoid]) ? CommandType.StoredProcedure : CommandType.Text);
+                sqlda.SelectCommand = (DbCommand)NewDbCommand(commandText, sqlConn, (bool)(HttpContext.Current.Application[Ls1.IsSqlServer]) ? CommandType.StoredProcedure : CommandType.Text);
 
                 foreach (DbParameter p in parameterValues)
                 {
@@ -949,7 +949,7 @@ namespace GARTATRO
 
             if (loadfromsource)
             {
-                if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+                if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
                 {
                     commandText = "exec " + Regex.Replace(reportquery, @"[^\w\.@-]", string.Empty);
                 }
@@ -972,7 +972,7 @@ namespace GARTATRO
                 {
                     try
                     {
-                        if ((bool)(HttpContext.Current.Application[Ls1.Osoid]))
+                        if ((bool)(HttpContext.Current.Application[Ls1.IsSqlServer]))
                         {
                             total = ExecuteDataset(sqlConn, commandText).Rows.Count;
                         }

@@ -6,7 +6,7 @@ namespace GARTATRO
     public static class Ls1
     {
         /// <summary>Application key of the flag that is true when the database is SQL Server</summary>
-        public const string Osoid = "sqlserverce";
+        public const string IsSqlServer = "sqlserverce";
         /// <summary>Application key of the connection string</summary>
         public const string Connection = "Constring";
         /// <summary>Session key of the current WebUser</summary>
