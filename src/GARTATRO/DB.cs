@@ -1111,13 +1111,13 @@ namespace GARTATRO
 			{
 				if(isObject)
 				{
-					cv.myDataTable = (DataTable)DB.ExecuteObject(objName,parameterValues);
+					cv.myDataTable = DB.ExecuteObject(objName,parameterValues);
 					cv.cacheDate=DateTime.Now;
 					HttpContext.Current.Application[uniqueName] = cv;
 				}
 				else
 				{
-					cv.myDataTable = (DataTable)DB.ExecuteDataset(objName,parameterValues);
+					cv.myDataTable = DB.ExecuteDataset(objName,parameterValues);
 					cv.cacheDate=DateTime.Now;
 					HttpContext.Current.Application[uniqueName] = cv;
 				}
