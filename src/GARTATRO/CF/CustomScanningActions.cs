@@ -12,13 +12,13 @@ namespace GARTATRO.CF
     {
         public static void Load(Object sender, EventArgs e)
         {
-            System.Web.UI.Page clshyper_controlpage = (System.Web.UI.Page)HttpContext.Current.Handler;
-            System.Web.HttpContext clshyper_context = System.Web.HttpContext.Current;
+            System.Web.UI.Page page = (System.Web.UI.Page)HttpContext.Current.Handler;
+            System.Web.HttpContext context = System.Web.HttpContext.Current;
 
             //ajax req
-            if (!clshyper_controlpage.IsPostBack)
+            if (!page.IsPostBack)
             {
-                switch (clshyper_context.Request["doaction"])
+                switch (context.Request["doaction"])
                 {
                     case "saveinfouser":
                         SaveInfoUser();
@@ -54,7 +54,7 @@ namespace GARTATRO.CF
             }
             else
             {
-                switch (clshyper_context.Request["doaction"])
+                switch (context.Request["doaction"])
                 {
                     case "newruletyperhwext":
                         AddNewExcludeRuleTypeRExt();
@@ -82,10 +82,10 @@ namespace GARTATRO.CF
         private static void SetUserUnitsProperties()
         {
 
-            Page clshyper_cp = (Page)HttpContext.Current.Handler;
-            HttpContext clshyper_cx = System.Web.HttpContext.Current;
-            int unitValue = int.Parse(clshyper_cx.Request["data2"]);
-            int userId = int.Parse(clshyper_cx.Request["data4"]);
+            Page page = (Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            int unitValue = int.Parse(context.Request["data2"]);
+            int userId = int.Parse(context.Request["data4"]);
             try
             {
                 DB.ExecuteNonQuery("update lsuserscf set userscfinfo = @bbb where assetusername=@aaa", DB.NewDBParameter("@aaa", userId), DB.NewDBParameter("@bbb", unitValue));
@@ -93,16 +93,16 @@ namespace GARTATRO.CF
             }
             catch (Exception)
             {
-                clshyper_cp.Response.StatusCode = 500;
-                clshyper_cp.Response.Write("Error saving the setting");
+                page.Response.StatusCode = 500;
+                page.Response.Write("Error saving the setting");
             }
         }
 
         private static void DeActivateUser()
         {
-            System.Web.UI.Page clshyper_controlpage = (System.Web.UI.Page)HttpContext.Current.Handler;
-            System.Web.HttpContext clshyper_context = System.Web.HttpContext.Current;
-            int userId = int.Parse(clshyper_context.Request["data4"]);
+            System.Web.UI.Page page = (System.Web.UI.Page)HttpContext.Current.Handler;
+            System.Web.HttpContext context = System.Web.HttpContext.Current;
+            int userId = int.Parse(context.Request["data4"]);
             try
             {
                 DB.ExecuteNonQuery("update lsuserscf set activeu = 0 where assetusername=@aaa", DB.NewDBParameter("@aaa", userId));
@@ -110,19 +110,19 @@ namespace GARTATRO.CF
             }
             catch (Exception)
             {
-                clshyper_controlpage.Response.StatusCode = 500;
-                clshyper_controlpage.Response.Write("Error removing the setting");
+                page.Response.StatusCode = 500;
+                page.Response.Write("Error removing the setting");
             }
         }
 
         private static void SetRepository()
         {
-            Page clshyper_controlpage = (Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
+            Page page = (Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
             try
             {
-                int CSFid = int.Parse(clshyper_context.Request["data8"]);
-                string repurl = clshyper_context.Request["data9"];
+                int CSFid = int.Parse(context.Request["data8"]);
+                string repurl = context.Request["data9"];
                 string sqlUpdate = "UPDATE [ConfigScanProject] set repositoryPath=@unit where CSFid = @CSFid";
 
                 DB.ExecuteNonQuery(sqlUpdate, DB.NewDBParameter("@CSFid", CSFid),
@@ -131,78 +131,78 @@ namespace GARTATRO.CF
             }
             catch (Exception)
             {
-                clshyper_controlpage.Response.StatusCode = 500;
-                clshyper_controlpage.Response.Write("Error saving the rule");
+                page.Response.StatusCode = 500;
+                page.Response.Write("Error saving the rule");
             }
         }
 
 
         private static void SaveUserGroup()
         {
-            Page clshyper_controlpage = (Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            JsReturnObject clshyper_jso = new JsReturnObject();
+            Page page = (Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            JsReturnObject returnValue = new JsReturnObject();
             try
             {
-                int ruleId = int.Parse(clshyper_context.Request["data"]);
-                string updateInfo = clshyper_context.Request["checked"]
-                    ?? clshyper_context.Request["nochecked"];
+                int ruleId = int.Parse(context.Request["data"]);
+                string updateInfo = context.Request["checked"]
+                    ?? context.Request["nochecked"];
 
-                string sources = clshyper_context.Request["source"]
-                                    ?? clshyper_context.Request["nochecked"];
+                string sources = context.Request["source"]
+                                    ?? context.Request["nochecked"];
 
                 DB.ExecuteNonQuery("update ConfigScanRuleRe set keyword = @bbb, selectors = @selectors where CSRid = @aaa", DB.NewDBParameter("@aaa", ruleId), DB.NewDBParameter("@bbb", updateInfo), DB.NewDBParameter("@selectors", sources));
                 DB.ExecuteNonQuery("insert into tsystemlog (timea,changelog,logtype) values (GETUTCDATE(),'Exclusion rules changed','User')");
-                clshyper_jso.AddedRows.Add(new string[] { HttpUtility.HtmlEncode(clshyper_context.Request["nochecked"]) });
+                returnValue.AddedRows.Add(new string[] { HttpUtility.HtmlEncode(context.Request["nochecked"]) });
             }
             catch (Exception ex)
             {
-                clshyper_jso.Error = true;
-                clshyper_jso.Emsg = ex.Message;
-                clshyper_jso.AddedRows.Add(new string[] { clshyper_context.Request["objid"] });
+                returnValue.Error = true;
+                returnValue.Emsg = ex.Message;
+                returnValue.AddedRows.Add(new string[] { context.Request["objid"] });
 
             }
-            clshyper_controlpage.Response.Write(clshyper_jso.GetJson());
+            page.Response.Write(returnValue.GetJson());
         }
 
 
         private static void SaveInfoUser()
         {
-            Page clshyper_controlpage = (Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            JsReturnObject clshyper_jso = new JsReturnObject();
+            Page page = (Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            JsReturnObject returnValue = new JsReturnObject();
             try
             {
-                int userId = int.Parse(clshyper_context.Request["data4"]);
-                string language = clshyper_context.Request["data2"];
+                int userId = int.Parse(context.Request["data4"]);
+                string language = context.Request["data2"];
 
                 DB.ExecuteNonQuery("update lsuserscf set Language = @bbb where assetusername=@aaa", DB.NewDBParameter("@aaa", userId), DB.NewDBParameter("@bbb", language));
                 DB.ExecuteNonQuery("insert into tsystemlog (timea,changelog,logtype) values (GETUTCDATE(),'Settings changed','User')");
-                clshyper_jso.AddedRows.Add(new string[] { HttpUtility.HtmlEncode(clshyper_context.Request["data2"]) });
+                returnValue.AddedRows.Add(new string[] { HttpUtility.HtmlEncode(context.Request["data2"]) });
 
 
             }
             catch (Exception ex)
             {
-                clshyper_jso.Error = true;
-                clshyper_jso.Emsg = ex.Message;
-                clshyper_jso.AddedRows.Add(new string[] { clshyper_context.Request["objid"] });
+                returnValue.Error = true;
+                returnValue.Emsg = ex.Message;
+                returnValue.AddedRows.Add(new string[] { context.Request["objid"] });
 
             }
-            clshyper_controlpage.Response.Write(clshyper_jso.GetJson());
+            page.Response.Write(returnValue.GetJson());
         }
 
         private static void ShareNote()
         {
-            Page clshyper_controlpage = (Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            JsReturnObject clshyper_jso = new JsReturnObject();
+            Page page = (Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            JsReturnObject returnValue = new JsReturnObject();
             try
             {
 
 
-                int Task = int.Parse(clshyper_context.Request["task"]);
-                string message = clshyper_context.Request["valueApply"];
+                int Task = int.Parse(context.Request["task"]);
+                string message = context.Request["valueApply"];
                 int logid = 0;
 
                 DB.ExecuteInsert("insert into Messages (Task,message) values (@Task,@message)", out logid, DB.NewDBParameter("@message", message), DB.NewDBParameter("@Task", Task));
@@ -213,25 +213,25 @@ namespace GARTATRO.CF
                                      , HttpUtility.HtmlEncode(message)
                                     , Task.ToString()
                                 };
-                clshyper_jso.AddedRows.Add(downLine);
+                returnValue.AddedRows.Add(downLine);
 
 
             }
             catch (Exception ex)
             {
-                clshyper_jso.Error = true;
-                clshyper_jso.Emsg = ex.Message;
-                clshyper_jso.AddedRows.Add(new string[] { "0" });
+                returnValue.Error = true;
+                returnValue.Emsg = ex.Message;
+                returnValue.AddedRows.Add(new string[] { "0" });
 
             }
-            clshyper_controlpage.Response.Write(clshyper_jso.GetJson());
+            page.Response.Write(returnValue.GetJson());
         }
 
         private static void RemoveNote()
         {
-            Page clshyper_controlpage = (Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            int Task = int.Parse(clshyper_context.Request["data"]);
+            Page page = (Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            int Task = int.Parse(context.Request["data"]);
 
             string sql = "DELETE from Messages where MId=@idd";
             DB.ExecuteNonQuery(sql, DB.NewDBParameter("@idd", Task));
@@ -240,41 +240,41 @@ namespace GARTATRO.CF
 
         private static void EditNote()
         {
-            Page clshyper_controlpage = (Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            JsReturnObject clshyper_jso = new JsReturnObject();
+            Page page = (Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            JsReturnObject returnValue = new JsReturnObject();
             try
             {
-                int noteId = int.Parse(clshyper_context.Request["data"]);
-                string subject = clshyper_context.Request["subject"] ?? clshyper_context.Request["data2"];
-                string message = clshyper_context.Request["valueApply"] ?? clshyper_context.Request["data2"];
+                int noteId = int.Parse(context.Request["data"]);
+                string subject = context.Request["subject"] ?? context.Request["data2"];
+                string message = context.Request["valueApply"] ?? context.Request["data2"];
 
                 DB.ExecuteNonQuery("update Messages set subject=@subject, message=@message where MId=@idd"
                                                 , DB.NewDBParameter("@idd", noteId)
                                                 , DB.NewDBParameter("@subject", subject)
                                                 , DB.NewDBParameter("@message", message));
                 DB.ExecuteNonQuery("insert into tsystemlog (timea,changelog,logtype) values (GETUTCDATE(),'Notes changed','User')");
-                clshyper_jso.AddedRows.Add(new string[] { HttpUtility.HtmlEncode(clshyper_context.Request["data2"]) });
+                returnValue.AddedRows.Add(new string[] { HttpUtility.HtmlEncode(context.Request["data2"]) });
             }
             catch (Exception ex)
             {
-                clshyper_jso.Error = true;
-                clshyper_jso.Emsg = ex.Message;
-                clshyper_jso.AddedRows.Add(new string[] { clshyper_context.Request["objid"] });
+                returnValue.Error = true;
+                returnValue.Emsg = ex.Message;
+                returnValue.AddedRows.Add(new string[] { context.Request["objid"] });
 
             }
-            clshyper_controlpage.Response.Write(clshyper_jso.GetJson());
+            page.Response.Write(returnValue.GetJson());
         }
 
         private static void AddNewExcludeRuleTypeMSExt()
         {
-            Page clshyper_controlpage = (Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            JsReturnObject clshyper_jso = new JsReturnObject();
+            Page page = (Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            JsReturnObject returnValue = new JsReturnObject();
             try
             {
-                int com = clshyper_context.Request["selectmode"] == "1" ? 1 : 0;
-                string keyword = clshyper_context.Request["newvalue"];
+                int com = context.Request["selectmode"] == "1" ? 1 : 0;
+                string keyword = context.Request["newvalue"];
                 string sql = "INSERT INTO [ConfigScanRuleWS] (com,keyword) VALUES (@com,@keyword)";
                 int logid;
 
@@ -289,34 +289,34 @@ namespace GARTATRO.CF
                         , HttpUtility.HtmlEncode(keyword)
                         , logid.ToString() 
                     };
-                clshyper_jso.AddedRows.Add(downLine);
+                returnValue.AddedRows.Add(downLine);
 
 
             }
             catch (Exception ex)
             {
-                clshyper_jso.Error = true;
-                clshyper_jso.Emsg = ex.Message;
-                clshyper_jso.AddedRows.Add(new string[] { clshyper_context.Request["objid"] });
+                returnValue.Error = true;
+                returnValue.Emsg = ex.Message;
+                returnValue.AddedRows.Add(new string[] { context.Request["objid"] });
 
             }
-            clshyper_controlpage.Response.Write(clshyper_jso.GetJson());
+            page.Response.Write(returnValue.GetJson());
         }
 
         private static void AddNewExcludeRuleTypeRExt()
         {
 
-            Page clshyper_controlpage = (Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            JsReturnObject clshyper_jso = new JsReturnObject();
+            Page page = (Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            JsReturnObject returnValue = new JsReturnObject();
             try
             {
         
 
-                int com = clshyper_context.Request["selectmode"] == "1" ? 1 : 0;
-                string keyword = clshyper_context.Request["dbfieldname"];
-                string selectors = clshyper_context.Request["tablena"];
-                string projectId = clshyper_context.Request["projectid"];
+                int com = context.Request["selectmode"] == "1" ? 1 : 0;
+                string keyword = context.Request["dbfieldname"];
+                string selectors = context.Request["tablena"];
+                string projectId = context.Request["projectid"];
                 string sql = "INSERT INTO [ConfigScanRuleRe] (com,keyword,selectors,csid) VALUES (@com,@keyword,@selectors,@projectid)";
                 int logid;
                 DB.ExecuteInsert(sql, out logid
@@ -354,18 +354,18 @@ namespace GARTATRO.CF
                         , HttpUtility.HtmlEncode(projectId)
                         , logid.ToString() 
 					};
-                clshyper_jso.AddedRows.Add(downLine);
+                returnValue.AddedRows.Add(downLine);
 
 
             }
             catch (Exception ex)
             {
-                clshyper_jso.Error = true;
-                clshyper_jso.Emsg = ex.Message;
-                clshyper_jso.AddedRows.Add(new string[] { clshyper_context.Request["objid"] });
+                returnValue.Error = true;
+                returnValue.Emsg = ex.Message;
+                returnValue.AddedRows.Add(new string[] { context.Request["objid"] });
 
             }
-            clshyper_controlpage.Response.Write(clshyper_jso.GetJson());
+            page.Response.Write(returnValue.GetJson());
         }
 
         private static string GetPrefix(string exclude)
@@ -380,9 +380,9 @@ namespace GARTATRO.CF
         private static void DeActivateUsergroup()
         {
 
-            Page clshyper_controlpage = (Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            int ruleId = int.Parse(clshyper_context.Request["data"]);
+            Page page = (Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            int ruleId = int.Parse(context.Request["data"]);
             try
             {
                 DB.ExecuteNonQuery("update ConfigScanRuleRe set activeu = 0 where  CSRid =@aaa", DB.NewDBParameter("@aaa", ruleId));
@@ -390,17 +390,17 @@ namespace GARTATRO.CF
             }
             catch (Exception)
             {
-                clshyper_controlpage.Response.StatusCode = 500;
-                clshyper_controlpage.Response.Write("Error removing the rule");
+                page.Response.StatusCode = 500;
+                page.Response.Write("Error removing the rule");
             }
         }
 
         private static void SetRemoteActDependency()
         {
-            Page clshyper_controlpage = (Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            int pingScan = int.Parse(clshyper_context.Request["data2"]);
-            int valId = int.Parse(clshyper_context.Request["data1"]);
+            Page page = (Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            int pingScan = int.Parse(context.Request["data2"]);
+            int valId = int.Parse(context.Request["data1"]);
             try
             {
                 DB.ExecuteNonQuery("UPDATE ConfigScanRemoteActionTO SET [TOEnable]=@ex WHERE CSTOid = @id",
@@ -410,8 +410,8 @@ namespace GARTATRO.CF
             }
             catch (Exception)
             {
-                clshyper_controlpage.Response.StatusCode = 500;
-                clshyper_controlpage.Response.Write("Error saving the rule");
+                page.Response.StatusCode = 500;
+                page.Response.Write("Error saving the rule");
             }
         }
 

@@ -13,25 +13,25 @@ namespace GARTATRO.CF
         public static void Load(ref DataTable results)
         {
 
-            System.Web.UI.Page clshyper_controlpage = (System.Web.UI.Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            switch (clshyper_context.Request["doaction"])
+            System.Web.UI.Page page = (System.Web.UI.Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            switch (context.Request["doaction"])
             {
                 case "getH1D":
                     results = DB.ExecuteDataset("Select * from [CSFHSummary]");
                     break;
                 case "getH2D":
-                    results = DB.ExecuteDataset("exec [CSFGetHost2Data] @id ", DB.NewDBParameter("@id", int.Parse(clshyper_context.Request["data1"])));
+                    results = DB.ExecuteDataset("exec [CSFGetHost2Data] @id ", DB.NewDBParameter("@id", int.Parse(context.Request["data1"])));
                     break;
                 default:
                     break;
             }
 
             //ajax req
-            if (!clshyper_controlpage.IsPostBack)
+            if (!page.IsPostBack)
             {
 
-                switch (clshyper_context.Request["doaction"]?.ToLower())
+                switch (context.Request["doaction"]?.ToLower())
                 {
                     case "getwsexceptionsrules":
                         GetWsExceptionsRules();
@@ -64,7 +64,7 @@ namespace GARTATRO.CF
             }
             else
             {
-                switch (clshyper_context.Request["doaction"]?.ToLower())
+                switch (context.Request["doaction"]?.ToLower())
                 {
                     case "geth1d":
                         AddRuleValues();
@@ -84,9 +84,9 @@ namespace GARTATRO.CF
 
         private static void DelItemDash()
         {
-            System.Web.UI.Page clshyper_controlpage = (System.Web.UI.Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            int id = int.Parse(clshyper_context.Request["data1"]);
+            System.Web.UI.Page page = (System.Web.UI.Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            int id = int.Parse(context.Request["data1"]);
             if (id > 7)
             {
                 string sql = "DELETE from [DashPages] where DPid=@id";
@@ -101,15 +101,15 @@ namespace GARTATRO.CF
 
         private static void SaveItemDash()
         {
-            System.Web.UI.Page clshyper_controlpage = (System.Web.UI.Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            JsReturnObject clshyper_jso = new JsReturnObject();
+            System.Web.UI.Page page = (System.Web.UI.Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            JsReturnObject returnValue = new JsReturnObject();
             try
             {
 
-                int poz = int.Parse(clshyper_context.Request["data1"]);
-                string pageUrl = clshyper_context.Request["urlpage"] ?? clshyper_context.Request["data2"];
-                string pageName = clshyper_context.Request["namepage"] ?? clshyper_context.Request["data2"];
+                int poz = int.Parse(context.Request["data1"]);
+                string pageUrl = context.Request["urlpage"] ?? context.Request["data2"];
+                string pageName = context.Request["namepage"] ?? context.Request["data2"];
 
                 DB.ExecuteNonQuery("update DashPages set DPName=@name, pageUrl=@url where DPid=@id", DB.NewDBParameter("@id", poz), DB.NewDBParameter("@name", pageName), DB.NewDBParameter("@url", pageUrl));
 
@@ -118,35 +118,35 @@ namespace GARTATRO.CF
                 string[] downLine =
                     {        
                         
-                        HttpUtility.HtmlEncode(clshyper_context.Request["data2"])
+                        HttpUtility.HtmlEncode(context.Request["data2"])
                         
                     };
-                clshyper_jso.AddedRows.Add(downLine);
+                returnValue.AddedRows.Add(downLine);
 
 
             }
             catch (Exception ex)
             {
-                clshyper_jso.Error = true;
-                clshyper_jso.Emsg = ex.Message;
-                clshyper_jso.AddedRows.Add(new string[] { clshyper_context.Request["objid"] });
+                returnValue.Error = true;
+                returnValue.Emsg = ex.Message;
+                returnValue.AddedRows.Add(new string[] { context.Request["objid"] });
             }
 
 
-            clshyper_controlpage.Response.Write(clshyper_jso.GetJson());
+            page.Response.Write(returnValue.GetJson());
         }
 
         private static void NewItemDash()
         {
-            System.Web.UI.Page clshyper_controlpage = (System.Web.UI.Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            JsReturnObject clshyper_jso = new JsReturnObject();
+            System.Web.UI.Page page = (System.Web.UI.Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            JsReturnObject returnValue = new JsReturnObject();
             try
             {
 
 
-                string nameid2 = clshyper_context.Request["data1"];
-                string poz = clshyper_context.Request["data2"];
+                string nameid2 = context.Request["data1"];
+                string poz = context.Request["data2"];
                 int position = DB.ExecuteScalar("select max(DPPosition) from [DashPages]") as int? ?? 0;
                 position++;
 
@@ -165,26 +165,26 @@ namespace GARTATRO.CF
                         , HttpUtility.HtmlEncode(poz)
                         , "<a class='edit' href='" + General.PathPrefix() + "dashboard.aspx?edit=" + position + "'><img src='" + General.PathPrefix() + "images/edit.png' /></a>"
                     };
-                clshyper_jso.AddedRows.Add(downLine);
+                returnValue.AddedRows.Add(downLine);
 
 
             }
             catch (Exception ex)
             {
-                clshyper_jso.Error = true;
-                clshyper_jso.Emsg = ex.Message;
-                clshyper_jso.AddedRows.Add(new string[] { clshyper_context.Request["objid"] });
+                returnValue.Error = true;
+                returnValue.Emsg = ex.Message;
+                returnValue.AddedRows.Add(new string[] { context.Request["objid"] });
             }
 
 
-            clshyper_controlpage.Response.Write(clshyper_jso.GetJson());
+            page.Response.Write(returnValue.GetJson());
         }
 
         private static void AddRuleValues()
         {
-            System.Web.UI.Page clshyper_controlpage = (System.Web.UI.Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            string ruleValStr = clshyper_context.Request["data"];
+            System.Web.UI.Page page = (System.Web.UI.Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            string ruleValStr = context.Request["data"];
             int projectId;
             int operatorId;
             JavaScriptSerializer serializer;
@@ -196,7 +196,7 @@ namespace GARTATRO.CF
             projectId = int.Parse(ruleValStr.Split('_')[0].Remove(0, 4));
             operatorId = int.Parse(ruleValStr.Split('_')[1]);
             serializer = new JavaScriptSerializer();
-            values = (Array)serializer.Deserialize(clshyper_context.Request["values"], Type.GetType("System.String[]"));
+            values = (Array)serializer.Deserialize(context.Request["values"], Type.GetType("System.String[]"));
             rows = new List<string[]>();
             foreach (string val in values)
             {
@@ -208,14 +208,14 @@ namespace GARTATRO.CF
                     DB.NewDBParameter("@exceptionId", val)).Rows[0]["keyword"].ToString();
                 rows.Add(new string[] { newId.ToString(), keyword });
             }
-            clshyper_controlpage.Response.Write(JSONHelper.ToJSON(rows));
+            page.Response.Write(JSONHelper.ToJSON(rows));
         }
 
         private static void DelItemReportPage()
         {
-            System.Web.UI.Page clshyper_controlpage = (System.Web.UI.Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            int dp = int.Parse(clshyper_context.Request["data1"]);
+            System.Web.UI.Page page = (System.Web.UI.Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            int dp = int.Parse(context.Request["data1"]);
 
             DB.ExecuteNonQuery("update [dddash] set active=0 where dashitemid=@id",
                 DB.NewDBParameter("@id", dp));
@@ -223,19 +223,19 @@ namespace GARTATRO.CF
 
         private static void DelTabItemDash()
         {
-            System.Web.UI.Page clshyper_controlpage = (System.Web.UI.Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            int id = int.Parse(clshyper_context.Request["tabid"]);
+            System.Web.UI.Page page = (System.Web.UI.Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            int id = int.Parse(context.Request["tabid"]);
             string sql = "DELETE from [TabPagesDash] where TPDid=@id";
             DB.ExecuteNonQuery(sql, DB.NewDBParameter("@id", id));
         }
 
         private static void SetSkipBoot()
         {
-            Page clshyper_controlpage = (Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
-            int CSFid = int.Parse(clshyper_context.Request["data1"]);
-            bool val = bool.Parse(clshyper_context.Request["data2"]);
+            Page page = (Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
+            int CSFid = int.Parse(context.Request["data1"]);
+            bool val = bool.Parse(context.Request["data2"]);
             string sqlUpdate = "UPDATE [ConfigScanProject] set [SkipBoot] = @unit where [CSFid] = @CSFid";
 
             DB.ExecuteNonQuery(sqlUpdate, DB.NewDBParameter("@CSFid", CSFid),
@@ -244,18 +244,18 @@ namespace GARTATRO.CF
 
         private static void GetRuleValues()
         {
-            Page clshyper_controlpage = (Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
+            Page page = (Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
             int i = 1;
             int myValue;
-            string ruleValStr = clshyper_context.Request["data1"];
+            string ruleValStr = context.Request["data1"];
 
             int projectId = int.Parse(ruleValStr.Split('_')[0].Remove(0, 4));
             int operatorId = int.Parse(ruleValStr.Split('_')[1]);
-            foreach (string kkey in clshyper_context.Request.Form)
+            foreach (string kkey in context.Request.Form)
             {
-                myValue = int.Parse(clshyper_context.Request.Form.GetValues(kkey)[0]);
-                clshyper_controlpage.Response.Write(i + " : " + myValue + "<br>");
+                myValue = int.Parse(context.Request.Form.GetValues(kkey)[0]);
+                page.Response.Write(i + " : " + myValue + "<br>");
 
                 DB.ExecuteNonQuery("INSERT INTO [ConfigScanRuleRVal] (csrid,rval) VALUES (@exceptionId,@ruleValue)",
                                             DB.NewDBParameter("@exceptionId", myValue),
@@ -268,13 +268,13 @@ namespace GARTATRO.CF
         private static void GetWsExceptionsRules()
         {
 
-            Page clshyper_controlpage = (Page)HttpContext.Current.Handler;
-            HttpContext clshyper_context = System.Web.HttpContext.Current;
+            Page page = (Page)HttpContext.Current.Handler;
+            HttpContext context = System.Web.HttpContext.Current;
 
-            JsReturnObject clshyper_jso = new JsReturnObject();
+            JsReturnObject returnValue = new JsReturnObject();
             try
             {
-                string ruleValStr = clshyper_context.Request["data1"];
+                string ruleValStr = context.Request["data1"];
                 int projectId;
                 projectId = int.Parse(ruleValStr.Split('_')[0]);
 
@@ -282,15 +282,15 @@ namespace GARTATRO.CF
                         DB.NewDBParameter("@exceptionId", projectId));
                 foreach (DataRow dr in dd.Rows)
                 {
-                    clshyper_jso.AddedRows.Add(Array.ConvertAll(dr.ItemArray, v => HttpUtility.HtmlEncode(v.ToString())));
+                    returnValue.AddedRows.Add(Array.ConvertAll(dr.ItemArray, v => HttpUtility.HtmlEncode(v.ToString())));
                 }
             }
             catch (Exception ex)
             {
-                clshyper_jso.Error = true;
-                clshyper_jso.Emsg = ex.Message;
+                returnValue.Error = true;
+                returnValue.Emsg = ex.Message;
             }
-            clshyper_controlpage.Response.Write(clshyper_jso.GetJson());
+            page.Response.Write(returnValue.GetJson());
         }
 
 
