@@ -107,11 +107,11 @@ namespace GARTATRO.CF
             try
             {
 
-                int poz = int.Parse(context.Request["data1"]);
+                int pageId = int.Parse(context.Request["data1"]);
                 string pageUrl = context.Request["urlpage"] ?? context.Request["data2"];
                 string pageName = context.Request["namepage"] ?? context.Request["data2"];
 
-                DB.ExecuteNonQuery("update DashPages set DPName=@name, pageUrl=@url where DPid=@id", DB.NewDBParameter("@id", poz), DB.NewDBParameter("@name", pageName), DB.NewDBParameter("@url", pageUrl));
+                DB.ExecuteNonQuery("update DashPages set DPName=@name, pageUrl=@url where DPid=@id", DB.NewDBParameter("@id", pageId), DB.NewDBParameter("@name", pageName), DB.NewDBParameter("@url", pageUrl));
 
 
 
@@ -145,24 +145,24 @@ namespace GARTATRO.CF
             {
 
 
-                string nameid2 = context.Request["data1"];
-                string poz = context.Request["data2"];
+                string pageName = context.Request["data1"];
+                string pageUrl = context.Request["data2"];
                 int position = DB.ExecuteScalar("select max(DPPosition) from [DashPages]") as int? ?? 0;
                 position++;
 
                 DB.ExecuteNonQuery("insert into [DashPages] (DPName,pageUrl,DPPosition) values (@name,@url,@id)",
-                    DB.NewDBParameter("@name", nameid2),
-                    DB.NewDBParameter("@url", poz),
+                    DB.NewDBParameter("@name", pageName),
+                    DB.NewDBParameter("@url", pageUrl),
                     DB.NewDBParameter("@id", position));
 
 
 
                 string[] downLine =
                     {        
-                        "<a href='" + General.PathPrefix() + "dashboard/" + HttpUtility.HtmlEncode(poz) + "'>open</a>"
+                        "<a href='" + General.PathPrefix() + "dashboard/" + HttpUtility.HtmlEncode(pageUrl) + "'>open</a>"
                         , position.ToString()
-                        , HttpUtility.HtmlEncode(nameid2)
-                        , HttpUtility.HtmlEncode(poz)
+                        , HttpUtility.HtmlEncode(pageName)
+                        , HttpUtility.HtmlEncode(pageUrl)
                         , "<a class='edit' href='" + General.PathPrefix() + "dashboard.aspx?edit=" + position + "'><img src='" + General.PathPrefix() + "images/edit.png' /></a>"
                     };
                 returnValue.AddedRows.Add(downLine);
@@ -252,9 +252,9 @@ namespace GARTATRO.CF
 
             int projectId = int.Parse(ruleValStr.Split('_')[0].Remove(0, 4));
             int operatorId = int.Parse(ruleValStr.Split('_')[1]);
-            foreach (string kkey in context.Request.Form)
+            foreach (string key in context.Request.Form)
             {
-                myValue = int.Parse(context.Request.Form.GetValues(kkey)[0]);
+                myValue = int.Parse(context.Request.Form.GetValues(key)[0]);
                 page.Response.Write(i + " : " + myValue + "<br>");
 
                 DB.ExecuteNonQuery("INSERT INTO [ConfigScanRuleRVal] (csrid,rval) VALUES (@exceptionId,@ruleValue)",
