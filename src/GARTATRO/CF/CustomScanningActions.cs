@@ -203,13 +203,13 @@ namespace GARTATRO.CF
 
                 int Task = int.Parse(context.Request["task"]);
                 string message = context.Request["valueApply"];
-                int logid = 0;
+                int newId = 0;
 
-                DB.ExecuteInsert("insert into Messages (Task,message) values (@Task,@message)", out logid, DB.NewDBParameter("@message", message), DB.NewDBParameter("@Task", Task));
+                DB.ExecuteInsert("insert into Messages (Task,message) values (@Task,@message)", out newId, DB.NewDBParameter("@message", message), DB.NewDBParameter("@Task", Task));
                 DB.ExecuteNonQuery("insert into tsystemlog (timea,changelog,logtype) values (GETUTCDATE(),'Notes changed','User')");
                 string[] downLine =
                 {
-                                    logid.ToString()
+                                    newId.ToString()
                                      , HttpUtility.HtmlEncode(message)
                                     , Task.ToString()
                                 };
@@ -231,10 +231,10 @@ namespace GARTATRO.CF
         {
             Page page = (Page)HttpContext.Current.Handler;
             HttpContext context = System.Web.HttpContext.Current;
-            int Task = int.Parse(context.Request["data"]);
+            int noteId = int.Parse(context.Request["data"]);
 
             string sql = "DELETE from Messages where MId=@idd";
-            DB.ExecuteNonQuery(sql, DB.NewDBParameter("@idd", Task));
+            DB.ExecuteNonQuery(sql, DB.NewDBParameter("@idd", noteId));
             DB.ExecuteNonQuery("insert into tsystemlog (timea,changelog,logtype) values (GETUTCDATE(),'Notes changed','User')");
         }
 
@@ -276,9 +276,9 @@ namespace GARTATRO.CF
                 int com = context.Request["selectmode"] == "1" ? 1 : 0;
                 string keyword = context.Request["newvalue"];
                 string sql = "INSERT INTO [ConfigScanRuleWS] (com,keyword) VALUES (@com,@keyword)";
-                int logid;
+                int newId;
 
-                DB.ExecuteInsert(sql, out logid
+                DB.ExecuteInsert(sql, out newId
                                                 , DB.NewDBParameter("@com", com)
                                                  , DB.NewDBParameter("@keyword", keyword));
                 DB.ExecuteNonQuery("insert into tsystemlog (timea,changelog,logtype) values (GETUTCDATE(),'Settings changed','User')");
@@ -287,7 +287,7 @@ namespace GARTATRO.CF
                     {
                         "<a href='" + GetPrefix(com.ToString()) + "exclusions.aspx'>exclusions</a>"
                         , HttpUtility.HtmlEncode(keyword)
-                        , logid.ToString() 
+                        , newId.ToString() 
                     };
                 returnValue.AddedRows.Add(downLine);
 
@@ -318,8 +318,8 @@ namespace GARTATRO.CF
                 string selectors = context.Request["tablena"];
                 string projectId = context.Request["projectid"];
                 string sql = "INSERT INTO [ConfigScanRuleRe] (com,keyword,selectors,csid) VALUES (@com,@keyword,@selectors,@projectid)";
-                int logid;
-                DB.ExecuteInsert(sql, out logid
+                int newId;
+                DB.ExecuteInsert(sql, out newId
                                                 , DB.NewDBParameter("@selectors", selectors)
                                                  , DB.NewDBParameter("@projectid", projectId)
                                                   , DB.NewDBParameter("@com", com)
@@ -352,7 +352,7 @@ namespace GARTATRO.CF
                         , selectHtml
                         , HttpUtility.HtmlEncode(keyword)
                         , HttpUtility.HtmlEncode(projectId)
-                        , logid.ToString() 
+                        , newId.ToString() 
 					};
                 returnValue.AddedRows.Add(downLine);
 
