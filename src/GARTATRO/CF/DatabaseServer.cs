@@ -89,8 +89,7 @@ namespace GARTATRO.CF
                 string ftpSite = context.Request[Akey.Ftp] ?? string.Empty;
                 string ftpUser = context.Request[Akey.FtpUser] ?? string.Empty;
                 string ftpPass = context.Request[Akey.FtpPass] ?? string.Empty;
-                var p = context.Request[Akey.FtpPwc];
-                string pwChg = p?? string.Empty;
+                string pwChg = context.Request[Akey.FtpPwc] ?? string.Empty;
                 int ftpNotify = context.Request[Akey.ftp_notify] == AppKey.isChecked ? 1 : 0;
 
                 string addqry = "reset=@Reset, error=@Error, info=@Info, debug=@Debug, nscan=@NetworkScan, dscan=@DetailScan, uname=@UserName, domain=@Domain, ldapserver=@LdapServer, ldapdirectory=@LdapDirectory, ldapuser=@LdapUser, ldappassword=@LdapPassword, ldapauth=@LdapAuth, ldapssl=@LdapSsl, wins=@Wins, ";
@@ -118,7 +117,7 @@ namespace GARTATRO.CF
 
                 string sql = "update serverconfig set " + addqry + " where id=@ID;";
 
-                object[] p2 = new object[] {
+                object[] parameters = new object[] {
                    DB.NewDBParameter("@ID", servername), 
                    DB.NewDBParameter("@Reset", reset),
                    DB.NewDBParameter("@Error", err),
@@ -154,7 +153,7 @@ namespace GARTATRO.CF
                    DB.NewDBParameter("@FtpPwc", pwChg),
                    DB.NewDBParameter("@FtpNotify", ftpNotify)};
 
-                DB.ExecuteNonQuery(sql, p2);
+                DB.ExecuteNonQuery(sql, parameters);
 
                 DB.ExecuteDataset(Sql.Preferences.SelectEvtLogPullDate); 
             }
