@@ -17,7 +17,7 @@ namespace LS.Widgets {
         /// a second round trip.
         /// </summary>
         public static void Load(object sender, System.EventArgs e, ref HtmlForm WidgetForm, ref String MyCount, ref String MyUrl, ref List<String> chartdata, ref String chartoptions, ref String charttypeselected, ref DataTable data, ref String error, ref Int32 height, ref String legend, ref String legendposition, ref Boolean showdata, ref Boolean showlegend, ref String ticks, ref String title, ref CheckBox chkdatatable, ref CheckBox chkShowlegend, ref DropDownList drplegendposition, ref DropDownList report, ref TextBox txtheight, ref RadioButtonList charttype, ref DataGrid tabledata) {
-            var Application = System.Web.HttpContext.Current;
+            var context = System.Web.HttpContext.Current;
             var MyWidget = (BaseControl)System.Web.HttpContext.Current.Handler;
             WidgetForm.Action = MyWidget.FormAction;
 
@@ -26,9 +26,9 @@ namespace LS.Widgets {
                 // State is replaced, not merged: every element read by MyWidget_LoadState must be
                 // added here, or the Element(...).Value calls there will throw on a missing node.
                 MyWidget.State = new XElement("lswidget", string.Empty);
-                MyWidget.State.Add(new XElement("report", Application.Request["report"]));
-                MyWidget.State.Add(new XElement("type", Application.Request["type"]));
-                MyWidget.State.Add(new XElement("height", Application.Request["height"]));
+                MyWidget.State.Add(new XElement("report", context.Request["report"]));
+                MyWidget.State.Add(new XElement("type", context.Request["type"]));
+                MyWidget.State.Add(new XElement("height", context.Request["height"]));
                 MyWidget.State.Add(new XElement("showdata", chkdatatable.Checked));
                 MyWidget.State.Add(new XElement("showlegend", chkShowlegend.Checked));
                 MyWidget.State.Add(new XElement("legendposition", drplegendposition.SelectedValue));

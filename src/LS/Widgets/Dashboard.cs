@@ -13,7 +13,6 @@ namespace LS.Widgets {
         /// the host to refresh, rather than rebinding here as Chart does.
         /// </summary>
         public static void Load(object sender, System.EventArgs e, ref HtmlForm WidgetForm, ref DropDownList SelectPage, ref DataTable dspages, ref DataTable dsreports) {
-            var Application = System.Web.HttpContext.Current;
             var MyWidget = (BaseControl)System.Web.HttpContext.Current.Handler;
             WidgetForm.Action = MyWidget.FormAction;
 

@@ -10,7 +10,6 @@ namespace LS.Widgets {
     public static class EventSummary {
         public static void Load(object sender, EventArgs e, ref HtmlForm WidgetForm, ref int dayss, ref string displaydomainrole, ref string domain, ref DataTable result, ref int thedomainrole, ref TextBox txtdomain, ref TextBox days, ref DropDownList domainrole) {
 
-            HttpContext context = HttpContext.Current;
             BaseControl dashboard = (BaseControl)HttpContext.Current.Handler;
 
             WidgetForm.Action = dashboard.FormAction;

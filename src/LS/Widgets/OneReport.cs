@@ -9,7 +9,6 @@ namespace LS.Widgets {
     public static class OneReport {
         public static void Load(object sender, EventArgs e, ref HtmlForm WidgetForm, ref Int32 count, ref DataTable dschanges, ref string errormessage, ref bool hasassetid, ref bool hasthestate, ref string height, ref DataTable result, ref string title, ref DropDownList report, ref TextBox txtheight, ref TextBox txttop, ref Int32 top) {
 
-            HttpContext context = HttpContext.Current;
             BaseControl dashboard = (BaseControl)HttpContext.Current.Handler;
 
             WidgetForm.Action = dashboard.FormAction;
