@@ -41,7 +41,7 @@ namespace LS
             int i = 0;
             foreach (char c in s)
             {
-                num = num + code.IndexOf(c) * (long)Math.Pow(36d, (double)i);
+                num = num + code.IndexOf(c) * (long)Math.Pow(36d, i);
                 i++;
             }
             return num;
@@ -936,7 +936,7 @@ namespace LS
             {
                 if (Convert.ToInt32(s) > 1023)
                 {
-                    result = ((float)Convert.ToInt32(s) / 1024f).ToString(dg.aid(-900304872)) + dg.aid(-900304881);
+                    result = (Convert.ToInt32(s) / 1024f).ToString(dg.aid(-900304872)) + dg.aid(-900304881);
                 }
                 else
                 {

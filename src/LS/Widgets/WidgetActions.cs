@@ -9,7 +9,7 @@ namespace LS.Widgets {
             HttpContext context = HttpContext.Current;
 
             if (context.Request["reportwidgetAction"] != null) {
-                switch ((string)context.Request["reportwidgetAction"]) {
+                switch (context.Request["reportwidgetAction"]) {
                     case "exportlist":
                         exportlist();
                         break;
