@@ -608,14 +608,14 @@ namespace LS
             DateTime datetime = default(DateTime);
             if (!string.IsNullOrEmpty(thedate))
             {
-                string a;
-                if ((a = Strings.Left(dateformat, 2)) != null)
+                string formatstart;
+                if ((formatstart = Strings.Left(dateformat, 2)) != null)
                 {
-                    if (!(a == dg.aid(-900313339)))
+                    if (!(formatstart == dg.aid(-900313339)))
                     {
-                        if (!(a == dg.aid(-900313332)))
+                        if (!(formatstart == dg.aid(-900313332)))
                         {
-                            if (a == dg.aid(-900313293))
+                            if (formatstart == dg.aid(-900313293))
                             {
                                 thedate = Strings.Replace(thedate, dg.aid(-900313128), dg.aid(-900313152));
                                 datetime = DateTime.ParseExact(thedate, dg.aid(-900313144), CultureInfo.InvariantCulture);
@@ -827,10 +827,10 @@ namespace LS
                         dictionary.Add(dg.aid(-900304277), 14);
                         searchTypes = dictionary;
                     }
-                    int num;
-                    if (searchTypes.TryGetValue(text, out num))
+                    int searchtype;
+                    if (searchTypes.TryGetValue(text, out searchtype))
                     {
-                        switch (num)
+                        switch (searchtype)
                         {
                             case 0:
                                 result = dg.aid(-900304366) + HttpUtility.UrlEncode(s);
