@@ -50,7 +50,7 @@ namespace LS.Widgets {
             }
 
             domain = dashboard.State.Element("Domain").Value;
-            var tempd = dashboard.State.Element("DomainRoleID").Value;
+            var domainroleid = dashboard.State.Element("DomainRoleID").Value;
             dayss = Int32.Parse(dashboard.State.Element("Days").Value);
             switch (Convert.ToInt32(dashboard.State.Element("DomainRoleID").Value)) {
                 case 2:
@@ -64,9 +64,9 @@ namespace LS.Widgets {
                     break;
             }
             txtdomain.Text = domain;
-            domainrole.SelectedValue = tempd;
+            domainrole.SelectedValue = domainroleid;
             days.Text = dayss.ToString() ?? string.Empty;
-            thedomainrole = Convert.ToInt32(tempd);
+            thedomainrole = Convert.ToInt32(domainroleid);
 
             var sql = @"SELECT COUNT(LogFile)AS HowMany,LogFile AS EventLog, 
  (CASE WHEN source='log' THEN 'System/Security/Application' WHEN source = 'Microsoft FSRM' THEN 'FSRM' else Source END) As Source, EventCode, RoleName,COUNT(ID) AS Eventcount FROM (
@@ -86,9 +86,9 @@ WHERE CAST(eventlog.DateAdded AS DATE) <= GETDATE() AND CAST(eventlog.DateAdded 
                 sql += @"AND tblAdComputers.DomainName <> 'WORKGROUP' ";
             }
 
-            if (int.Parse(tempd) == 3) {
+            if (int.Parse(domainroleid) == 3) {
                 sql += "AND tblAssets.Typeid = 2 ";
-            } else if (int.Parse(tempd) != 0) {
+            } else if (int.Parse(domainroleid) != 0) {
                 sql += "AND tblAssets.Typeid = 1 ";
             }
 

@@ -34,12 +34,12 @@ ORDER BY added ASC";
             var resultdt = DB.ExecuteDataset(sql, DB.NewDBParameter("@reportowner", reportid));
             string error;
             int total;
-            string templist;
+            string resultreportid;
             foreach (DataRow n in resultdt.Rows) {
-                templist = n["REPORTID"].ToString();
-                total = DB.GetReportTotal(templist, out error);
+                resultreportid = n["REPORTID"].ToString();
+                total = DB.GetReportTotal(resultreportid, out error);
 
-                jsret.AddedRows.Add(new [] {templist, total.ToString(), n["reportname"].ToString(), n["DATEADDED"].ToString(), n["ADDEDAT"].ToString()});
+                jsret.AddedRows.Add(new [] {resultreportid, total.ToString(), n["reportname"].ToString(), n["DATEADDED"].ToString(), n["ADDEDAT"].ToString()});
             }
             resultdt = null;
             context.Response.Write(jsret.GetJson());
