@@ -51,8 +51,7 @@ namespace LS
         {
             char[] charArray = s.ToCharArray();
             Array.Reverse(charArray);
-            string returnstring = new string(charArray);
-            return returnstring;
+            return new string(charArray);
         }
         public static void ExportLicense()
         {
