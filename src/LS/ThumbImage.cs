@@ -42,10 +42,10 @@ namespace LS
             eparams.Param[0] = qualityparam;
 
             // Check if thumbnail exists in Session
-            if (((System.Collections.Hashtable)HttpContext.Current.Session[("Thumbnails")]).ContainsKey(filename.ToLowerInvariant() + "-" + thumbsize.ToString(CultureInfo.InvariantCulture)))
+            if (((System.Collections.Hashtable)HttpContext.Current.Session["Thumbnails"]).ContainsKey(filename.ToLowerInvariant() + "-" + thumbsize.ToString(CultureInfo.InvariantCulture)))
             {
                 // Thumbnail exists in Session, Convert to Object and Display
-                System.Drawing.Bitmap OBJ_Bitmap = (System.Drawing.Bitmap)((System.Collections.Hashtable)HttpContext.Current.Session[("Thumbnails")])[filename.ToLowerInvariant() + "-" + thumbsize.ToString(CultureInfo.InvariantCulture)];
+                System.Drawing.Bitmap OBJ_Bitmap = (System.Drawing.Bitmap)((System.Collections.Hashtable)HttpContext.Current.Session["Thumbnails"])[filename.ToLowerInvariant() + "-" + thumbsize.ToString(CultureInfo.InvariantCulture)];
                 OBJ_Bitmap.Save(HttpContext.Current.Response.OutputStream, mimetype, eparams);
             }
             else
@@ -67,7 +67,7 @@ namespace LS
                 Original.Dispose();
                 Original = null;
                 // Store thumbnail in session
-                ((System.Collections.Hashtable)HttpContext.Current.Session[("Thumbnails")]).Add(filename.ToLowerInvariant() + "-" + thumbsize.ToString(CultureInfo.InvariantCulture), Thumb);
+                ((System.Collections.Hashtable)HttpContext.Current.Session["Thumbnails"]).Add(filename.ToLowerInvariant() + "-" + thumbsize.ToString(CultureInfo.InvariantCulture), Thumb);
                 // Save Thumbnail
                 Thumb.Save(HttpContext.Current.Response.OutputStream, mimetype, eparams);
                 Graph.Dispose();

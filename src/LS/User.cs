@@ -8,7 +8,7 @@ namespace LS
         public static WebUser Current()
         {
             //Return current WebUser from session
-            return (WebUser)System.Web.HttpContext.Current.Session[("User")];
+            return (WebUser)System.Web.HttpContext.Current.Session["User"];
         }
         /// <summary>
         /// Creates a new user in session if not already exists
@@ -16,8 +16,8 @@ namespace LS
         public static void Create()
         {
             // Create newWebUserSession
-            if (System.Web.HttpContext.Current.Session[("User")] == null)
-                System.Web.HttpContext.Current.Session[("User")] = new WebUser();
+            if (System.Web.HttpContext.Current.Session["User"] == null)
+                System.Web.HttpContext.Current.Session["User"] = new WebUser();
         }
     }
 }
