@@ -112,12 +112,12 @@ namespace LS.CF
             {
                 try
                 {
-                    string @string = dg.aid(-900221354);
+                    string sql = dg.aid(-900221354);
                     object[] value = new object[1]
                     {
                         DB.NewDBParameter(dg.aid(-900221418), row[dg.aid(-900250176)])
                     };
-                    DB.ExecuteNonQuery(@string, value);
+                    DB.ExecuteNonQuery(sql, value);
                 }
                 catch
                 {
@@ -132,12 +132,12 @@ namespace LS.CF
             {
                 try
                 {
-                    string @string = dg.aid(-900221354);
+                    string sql = dg.aid(-900221354);
                     object[] value = new object[1]
                     {
                         DB.NewDBParameter(dg.aid(-900221418), row[dg.aid(-900250176)])
                     };
-                    DB.ExecuteNonQuery(@string, value);
+                    DB.ExecuteNonQuery(sql, value);
                 }
                 catch
                 {
@@ -149,12 +149,12 @@ namespace LS.CF
         {
             HttpContext context = HttpContext.Current;
             string key = context.Request[dg.aid(-900252993)];
-            string @string = dg.aid(-900221100);
+            string sql = dg.aid(-900221100);
             object[] value = new object[1]
             {
                 DB.NewDBParameter(dg.aid(-900245357), key)
             };
-            DB.ExecuteNonQuery(@string, value);
+            DB.ExecuteNonQuery(sql, value);
         }
 
         private static void RunServerQuery()
@@ -172,12 +172,12 @@ namespace LS.CF
                 DB.ExecuteDataset(allQuery, allValue);
                 return;
             }
-            string @string = dg.aid(-900220964);
+            string sql = dg.aid(-900220964);
             object[] value = new object[1]
             {
                 DB.NewDBParameter(dg.aid(-900231469), server)
             };
-            DB.ExecuteDataset(@string, value);
+            DB.ExecuteDataset(sql, value);
         }
 
         private static void UpdateTaskValues()
@@ -190,14 +190,14 @@ namespace LS.CF
                 string firstValue = context.Request[dg.aid(-900221049)] ?? context.Request[dg.aid(-900246608)];
                 string secondValue = context.Request[dg.aid(-900221002)] ?? context.Request[dg.aid(-900246608)];
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
-                string @string = dg.aid(-900221871);
+                string sql = dg.aid(-900221871);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900250150), id),
                     DB.NewDBParameter(dg.aid(-900221904), firstValue),
                     DB.NewDBParameter(dg.aid(-900221918), secondValue)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -220,12 +220,12 @@ namespace LS.CF
             _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
             int num = int.Parse(context.Request[dg.aid(-900248986)]);
-            string @string = dg.aid(-900221740);
+            string sql = dg.aid(-900221740);
             object[] value = new object[1]
             {
                 DB.NewDBParameter(dg.aid(-900250150), num)
             };
-            DB.ExecuteNonQuery(@string, value);
+            DB.ExecuteNonQuery(sql, value);
         }
 
         private static void DeleteTaskEntry()
@@ -233,12 +233,12 @@ namespace LS.CF
             _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
             int num = int.Parse(context.Request[dg.aid(-900248986)]);
-            string @string = dg.aid(-900221807);
+            string sql = dg.aid(-900221807);
             object[] value = new object[1]
             {
                 DB.NewDBParameter(dg.aid(-900250150), num)
             };
-            DB.ExecuteNonQuery(@string, value);
+            DB.ExecuteNonQuery(sql, value);
         }
 
         private static void DeleteTask()
@@ -246,12 +246,12 @@ namespace LS.CF
             _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
             int num = int.Parse(context.Request[dg.aid(-900221022)]);
-            string @string = dg.aid(-900221602);
+            string sql = dg.aid(-900221602);
             object[] value = new object[1]
             {
                 DB.NewDBParameter(dg.aid(-900250150), num)
             };
-            DB.ExecuteNonQuery(@string, value);
+            DB.ExecuteNonQuery(sql, value);
         }
 
         private static void ToggleTask()
@@ -260,13 +260,13 @@ namespace LS.CF
             HttpContext context = HttpContext.Current;
             int num = int.Parse(context.Request[dg.aid(-900221022)]);
             bool enabled = context.Request[dg.aid(-900242735)] == dg.aid(-900244109);
-            string @string = dg.aid(-900221589);
+            string sql = dg.aid(-900221589);
             object[] value = new object[2]
             {
                 DB.NewDBParameter(dg.aid(-900250150), num),
                 DB.NewDBParameter(dg.aid(-900235834), (object)enabled)
             };
-            DB.ExecuteNonQuery(@string, value);
+            DB.ExecuteNonQuery(sql, value);
         }
 
         private static void AddTask()
@@ -294,7 +294,7 @@ namespace LS.CF
                 string fridayTime = context.Request[dg.aid(-900220413)];
                 string saturdayTime = context.Request[dg.aid(-900220364)];
                 string sundayTime = context.Request[dg.aid(-900220379)];
-                string @string = dg.aid(-900220202);
+                string sql = dg.aid(-900220202);
                 int num;
                 object[] value = new object[18]
                 {
@@ -317,7 +317,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900211143), saturdayTime),
                     DB.NewDBParameter(dg.aid(-900211154), sundayTime)
                 };
-                DB.ExecuteInsert(@string, out num, value);
+                DB.ExecuteInsert(sql, out num, value);
 
                 jsReturnObject.AddedRows.Add(new string[6]
                 {
@@ -349,12 +349,12 @@ namespace LS.CF
             try
             {
                 string item = context.Request[dg.aid(-900220597)];
-                string @string = dg.aid(-900220547);
+                string sql = dg.aid(-900220547);
                 object[] value = new object[1]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), item)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     item
@@ -403,12 +403,12 @@ namespace LS.CF
             string name = context.Request[dg.aid(-900250176)];
             try
             {
-                string @string = dg.aid(-900220424);
+                string sql = dg.aid(-900220424);
                 object[] value = new object[1]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), name)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -426,13 +426,13 @@ namespace LS.CF
             {
                 string newValue = context.Request[dg.aid(-900246608)];
                 string oldValue = context.Request[dg.aid(-900243991)];
-                string @string = dg.aid(-900219323);
+                string sql = dg.aid(-900219323);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), oldValue),
                     DB.NewDBParameter(dg.aid(-900245176), newValue)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     newValue
@@ -455,12 +455,12 @@ namespace LS.CF
             Page page = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
             string server = context.Request[dg.aid(-900212077)];
-            string @string = dg.aid(-900219388);
+            string sql = dg.aid(-900219388);
             object[] value = new object[1]
             {
                 DB.NewDBParameter(dg.aid(-900245357), server)
             };
-            DB.ExecuteNonQuery(@string, value);
+            DB.ExecuteNonQuery(sql, value);
             page.Response.Clear();
             page.Response.Write(dg.aid(-900219196));
         }
@@ -479,7 +479,7 @@ namespace LS.CF
                 string firstText = context.Request[dg.aid(-900219210)];
                 string secondText = context.Request[dg.aid(-900219226)];
                 string name = context.Request[dg.aid(-900219050)];
-                string @string = dg.aid(-900219069);
+                string sql = dg.aid(-900219069);
                 int num;
                 object[] value = new object[7]
                 {
@@ -491,7 +491,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900238503), mode),
                     DB.NewDBParameter(dg.aid(-900238513), enabled)
                 };
-                DB.ExecuteInsert(@string, out num, value);
+                DB.ExecuteInsert(sql, out num, value);
 
                 string kindText = kind.ToString(CultureInfo.InvariantCulture) == dg.aid(-900244109) ? dg.aid(-900218907) : dg.aid(-900218891);
                 string firstSelected = mode.ToString(CultureInfo.InvariantCulture) == dg.aid(-900218986) ? dg.aid(-900266067) : string.Empty;
@@ -530,13 +530,13 @@ namespace LS.CF
                 int flag = int.Parse(context.Request[dg.aid(-900265245)]);
                 _ = context.Request[dg.aid(-900212077)];
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
-                string @string = dg.aid(-900219897);
+                string sql = dg.aid(-900219897);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), id),
                     DB.NewDBParameter(dg.aid(-900245176), flag)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -555,23 +555,23 @@ namespace LS.CF
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
                 if (context.Request[dg.aid(-900219757)] != null)
                 {
-                    string @string = dg.aid(-900219772);
+                    string sql = dg.aid(-900219772);
                     object[] value = new object[2]
                     {
                         DB.NewDBParameter(dg.aid(-900245357), id),
                         DB.NewDBParameter(dg.aid(-900245176), int.Parse(context.Request[dg.aid(-900219757)]))
                     };
-                    DB.ExecuteNonQuery(@string, value);
+                    DB.ExecuteNonQuery(sql, value);
                 }
                 else if (context.Request[dg.aid(-900219584)] != null)
                 {
-                    string string2 = dg.aid(-900219533);
-                    object[] value2 = new object[2]
+                    string sql = dg.aid(-900219533);
+                    object[] value = new object[2]
                     {
                         DB.NewDBParameter(dg.aid(-900245357), id),
                         DB.NewDBParameter(dg.aid(-900245176), context.Request[dg.aid(-900219584)])
                     };
-                    DB.ExecuteNonQuery(string2, value2);
+                    DB.ExecuteNonQuery(sql, value);
                 }
             }
             catch (Exception)
@@ -589,13 +589,13 @@ namespace LS.CF
             {
                 string server = context.Request[dg.aid(-900212077)];
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
-                string @string = dg.aid(-900219599);
+                string sql = dg.aid(-900219599);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), id)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -616,7 +616,7 @@ namespace LS.CF
                 string thirdValue = context.Request[dg.aid(-900219472)] ?? context.Request[dg.aid(-900246608)];
                 string secondValue = context.Request[dg.aid(-900221002)] ?? context.Request[dg.aid(-900246608)];
                 string firstValue = context.Request[dg.aid(-900221049)] ?? context.Request[dg.aid(-900246608)];
-                string @string = dg.aid(-900219474);
+                string sql = dg.aid(-900219474);
                 object[] value = new object[5]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -625,7 +625,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900248167), secondValue),
                     DB.NewDBParameter(dg.aid(-900238503), thirdValue)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -652,13 +652,13 @@ namespace LS.CF
                 int credential = int.Parse(context.Request[dg.aid(-900219757)]);
                 _ = context.Request[dg.aid(-900212077)];
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
-                string @string = dg.aid(-900226524);
+                string sql = dg.aid(-900226524);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), id),
                     DB.NewDBParameter(dg.aid(-900245176), credential)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -676,13 +676,13 @@ namespace LS.CF
                 int state = int.Parse(context.Request[dg.aid(-900265245)]);
                 _ = context.Request[dg.aid(-900212077)];
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
-                string @string = dg.aid(-900226371);
+                string sql = dg.aid(-900226371);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), id),
                     DB.NewDBParameter(dg.aid(-900245176), state)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -717,7 +717,7 @@ namespace LS.CF
                 string fridayTime = context.Request[dg.aid(-900226153)];
                 string saturdayTime = context.Request[dg.aid(-900226151)];
                 string sundayTime = context.Request[dg.aid(-900226165)];
-                string @string = dg.aid(-900226115);
+                string sql = dg.aid(-900226115);
                 int num;
                 object[] value = new object[19]
                 {
@@ -741,7 +741,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900211143), saturdayTime),
                     DB.NewDBParameter(dg.aid(-900211154), sundayTime)
                 };
-                DB.ExecuteInsert(@string, out num, value);
+                DB.ExecuteInsert(sql, out num, value);
 
                 string kindText = kind.ToString(CultureInfo.InvariantCulture) == dg.aid(-900244109) ? dg.aid(-900218907) : dg.aid(-900218891);
 
@@ -776,13 +776,13 @@ namespace LS.CF
             {
                 string server = context.Request[dg.aid(-900212077)];
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
-                string @string = dg.aid(-900226573);
+                string sql = dg.aid(-900226573);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), id)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -802,7 +802,7 @@ namespace LS.CF
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
                 string firstValue = context.Request[dg.aid(-900221049)] ?? context.Request[dg.aid(-900246608)];
                 string secondValue = context.Request[dg.aid(-900221002)] ?? context.Request[dg.aid(-900246608)];
-                string @string = dg.aid(-900225424);
+                string sql = dg.aid(-900225424);
                 object[] value = new object[4]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -810,7 +810,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900251069), firstValue),
                     DB.NewDBParameter(dg.aid(-900248167), secondValue)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -836,13 +836,13 @@ namespace LS.CF
             string filter = context.Request[dg.aid(-900225339)];
             try
             {
-                string @string = dg.aid(-900225291);
+                string sql = dg.aid(-900225291);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), filter)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -860,13 +860,13 @@ namespace LS.CF
             {
                 string server = context.Request[dg.aid(-900212077)];
                 string filter = context.Request[dg.aid(-900225207)];
-                string @string = dg.aid(-900225159);
+                string sql = dg.aid(-900225159);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), filter)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     filter
@@ -918,14 +918,14 @@ namespace LS.CF
                 string server = context.Request[dg.aid(-900212077)];
                 string oldValue = context.Request[dg.aid(-900243991)];
                 string newValue = context.Request[dg.aid(-900246608)];
-                string @string = dg.aid(-900225048);
+                string sql = dg.aid(-900225048);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), oldValue),
                     DB.NewDBParameter(dg.aid(-900251069), newValue)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -972,7 +972,7 @@ namespace LS.CF
                 string fridayTime = context.Request[dg.aid(-900212624)];
                 string saturdayTime = context.Request[dg.aid(-900212714)];
                 string sundayTime = context.Request[dg.aid(-900212711)];
-                string @string = dg.aid(-900225833);
+                string sql = dg.aid(-900225833);
                 int num;
                 object[] value = new object[22]
                 {
@@ -999,7 +999,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900210989), sundayTime),
                     DB.NewDBParameter(dg.aid(-900210984), secondOption)
                 };
-                DB.ExecuteInsert(@string, out num, value);
+                DB.ExecuteInsert(sql, out num, value);
 
                 jsReturnObject.AddedRows.Add(new string[8]
                 {
@@ -1085,14 +1085,14 @@ namespace LS.CF
             string name = context.Request[dg.aid(-900224460)];
             try
             {
-                string @string = dg.aid(-900224474);
+                string sql = dg.aid(-900224474);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), name),
                     DB.NewDBParameter(dg.aid(-900251069), description)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -1114,7 +1114,7 @@ namespace LS.CF
                 string newDescription = context.Request[dg.aid(-900224512)] ?? context.Request[dg.aid(-900246608)];
                 string newName = context.Request[dg.aid(-900224460)] ?? context.Request[dg.aid(-900246608)];
                 string number = context.Request[dg.aid(-900224344)] ?? context.Request[dg.aid(-900246608)];
-                string @string = dg.aid(-900224186);
+                string sql = dg.aid(-900224186);
                 object[] value = new object[6]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -1124,7 +1124,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900248167), newDescription),
                     DB.NewDBParameter(dg.aid(-900238503), int.Parse(number))
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -1230,13 +1230,13 @@ namespace LS.CF
             string member = context.Request[dg.aid(-900223276)];
             try
             {
-                string @string = dg.aid(-900223292);
+                string sql = dg.aid(-900223292);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), member)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     member
@@ -1288,14 +1288,14 @@ namespace LS.CF
                 string server = context.Request[dg.aid(-900255348)];
                 string start = context.Request[dg.aid(-900223118)];
                 string end = context.Request[dg.aid(-900223133)];
-                string @string = dg.aid(-900223216);
+                string sql = dg.aid(-900223216);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), start),
                     DB.NewDBParameter(dg.aid(-900251069), end)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[2]
                 {
                     start,
@@ -1347,13 +1347,13 @@ namespace LS.CF
             {
                 string server = context.Request[dg.aid(-900255348)];
                 string exclusion = context.Request[dg.aid(-900250181)];
-                string @string = dg.aid(-900223909);
+                string sql = dg.aid(-900223909);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), exclusion),
                     DB.NewDBParameter(dg.aid(-900245176), server)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     exclusion
@@ -1405,14 +1405,14 @@ namespace LS.CF
                 string server = context.Request[dg.aid(-900255348)];
                 string target = context.Request[dg.aid(-900223780)];
                 string detail = context.Request[dg.aid(-900223797)];
-                string @string = dg.aid(-900223751);
+                string sql = dg.aid(-900223751);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), target),
                     DB.NewDBParameter(dg.aid(-900251069), detail)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[2]
                 {
                     target,
@@ -1463,13 +1463,13 @@ namespace LS.CF
             string server = context.Request[dg.aid(-900255348)];
             try
             {
-                string @string = dg.aid(-900223718);
+                string sql = dg.aid(-900223718);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), member)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -1488,14 +1488,14 @@ namespace LS.CF
                 string newValue = context.Request[dg.aid(-900246608)];
                 string server = context.Request[dg.aid(-900255348)];
                 string oldValue = context.Request[dg.aid(-900243991)];
-                string @string = dg.aid(-900223609);
+                string sql = dg.aid(-900223609);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), newValue),
                     DB.NewDBParameter(dg.aid(-900251069), oldValue)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -1525,7 +1525,7 @@ namespace LS.CF
                 string newEnd = context.Request[dg.aid(-900223797)] ?? context.Request[dg.aid(-900246608)];
                 string oldStart = context.Request[dg.aid(-900223118)] ?? context.Request[dg.aid(-900243991)];
                 string oldEnd = context.Request[dg.aid(-900223797)] ?? context.Request[dg.aid(-900243991)];
-                string @string = dg.aid(-900312480);
+                string sql = dg.aid(-900312480);
                 object[] value = new object[5]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), newStart),
@@ -1534,7 +1534,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900248173), oldStart),
                     DB.NewDBParameter(dg.aid(-900248167), oldEnd)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -1562,14 +1562,14 @@ namespace LS.CF
                 string server = context.Request[dg.aid(-900212077)];
                 string oldValue = context.Request[dg.aid(-900243991)];
                 string newValue = context.Request[dg.aid(-900246608)];
-                string @string = dg.aid(-900312324);
+                string sql = dg.aid(-900312324);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), oldValue),
                     DB.NewDBParameter(dg.aid(-900251069), newValue)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -1598,7 +1598,7 @@ namespace LS.CF
                 string oldTarget = context.Request[dg.aid(-900223780)] ?? context.Request[dg.aid(-900243991)];
                 string detail = context.Request[dg.aid(-900223797)] ?? context.Request[dg.aid(-900246608)];
                 string server = context.Request[dg.aid(-900212077)];
-                string @string = dg.aid(-900312389);
+                string sql = dg.aid(-900312389);
                 object[] value = new object[4]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -1606,7 +1606,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900251069), newTarget),
                     DB.NewDBParameter(dg.aid(-900248173), detail)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -1632,13 +1632,13 @@ namespace LS.CF
             string server = context.Request[dg.aid(-900212077)];
             try
             {
-                string @string = dg.aid(-900312315);
+                string sql = dg.aid(-900312315);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), target),
                     DB.NewDBParameter(dg.aid(-900245176), server)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -1656,14 +1656,14 @@ namespace LS.CF
             string start = context.Request[dg.aid(-900223118)];
             try
             {
-                string @string = dg.aid(-900312185);
+                string sql = dg.aid(-900312185);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), start),
                     DB.NewDBParameter(dg.aid(-900251069), end)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -1680,13 +1680,13 @@ namespace LS.CF
             string exclusion = context.Request[dg.aid(-900250181)];
             try
             {
-                string @string = dg.aid(-900313077);
+                string sql = dg.aid(-900313077);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), exclusion),
                     DB.NewDBParameter(dg.aid(-900245176), server)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
