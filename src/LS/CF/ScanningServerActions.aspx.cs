@@ -159,7 +159,6 @@ namespace LS.CF
 
         private static void RunServerQuery()
         {
-            _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
             string server = context.Request[dg.aid(-900212077)];
             if (context.Request[dg.aid(-900221073)] == dg.aid(-900221073))
@@ -217,7 +216,6 @@ namespace LS.CF
 
         private static void DeleteTaskRecord()
         {
-            _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
             int num = int.Parse(context.Request[dg.aid(-900248986)]);
             string sql = dg.aid(-900221740);
@@ -230,7 +228,6 @@ namespace LS.CF
 
         private static void DeleteTaskEntry()
         {
-            _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
             int num = int.Parse(context.Request[dg.aid(-900248986)]);
             string sql = dg.aid(-900221807);
@@ -243,7 +240,6 @@ namespace LS.CF
 
         private static void DeleteTask()
         {
-            _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
             int num = int.Parse(context.Request[dg.aid(-900221022)]);
             string sql = dg.aid(-900221602);
@@ -256,7 +252,6 @@ namespace LS.CF
 
         private static void ToggleTask()
         {
-            _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
             int num = int.Parse(context.Request[dg.aid(-900221022)]);
             bool enabled = context.Request[dg.aid(-900242735)] == dg.aid(-900244109);
@@ -264,7 +259,7 @@ namespace LS.CF
             object[] value = new object[2]
             {
                 DB.NewDBParameter(dg.aid(-900250150), num),
-                DB.NewDBParameter(dg.aid(-900235834), (object)enabled)
+                DB.NewDBParameter(dg.aid(-900235834), enabled)
             };
             DB.ExecuteNonQuery(sql, value);
         }
@@ -1060,20 +1055,14 @@ namespace LS.CF
 
         private static void IgnoreTaskRequest()
         {
-            _ = (Page)HttpContext.Current.Handler;
-            _ = HttpContext.Current;
         }
 
         private static void IgnoreScheduledItemRequest()
         {
-            _ = (Page)HttpContext.Current.Handler;
-            _ = HttpContext.Current;
         }
 
         private static void IgnoreScanItemRequest()
         {
-            _ = (Page)HttpContext.Current.Handler;
-            _ = HttpContext.Current;
         }
 
         private static void DeleteScheduledItem()
@@ -1699,13 +1688,11 @@ namespace LS.CF
         {
             Page page = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
-            page = (Page)HttpContext.Current.Handler;
-            context = HttpContext.Current;
             DataTable dataTable = new DataTable();
             if (!page.IsPostBack)
             {
                 string text = context.Request[dg.aid(-900263530)];
-                ((HiddenField)(object)page.FindControl(dg.aid(-900312929))).Value = context.Request[dg.aid(-900263530)];
+                ((HiddenField)page.FindControl(dg.aid(-900312929))).Value = context.Request[dg.aid(-900263530)];
                 int num;
                 HiddenField hiddenField;
                 HiddenField hiddenField2;
@@ -1730,8 +1717,8 @@ namespace LS.CF
                         DB.NewDBParameter(dg.aid(-900245357), num)
                     };
                     dataTable = DB.ExecuteDataset(strCmd, value);
-                    hiddenField = (HiddenField)(object)page.FindControl(dg.aid(-900312708));
-                    hiddenField2 = (HiddenField)(object)page.FindControl(dg.aid(-900312722));
+                    hiddenField = (HiddenField)page.FindControl(dg.aid(-900312708));
+                    hiddenField2 = (HiddenField)page.FindControl(dg.aid(-900312722));
                     hiddenField.Value = dataTable.Rows[0][dg.aid(-900224460)].ToString();
                     hiddenField2.Value = dataTable.Rows[0][dg.aid(-900224512)].ToString();
                 }
@@ -1744,7 +1731,7 @@ namespace LS.CF
                         DB.NewDBParameter(dg.aid(-900245357), num2)
                     };
                     dataTable = DB.ExecuteDataset(strCmd2, value2);
-                    hiddenField3 = (HiddenField)(object)page.FindControl(dg.aid(-900221022));
+                    hiddenField3 = (HiddenField)page.FindControl(dg.aid(-900221022));
                     hiddenField3.Value = num2.ToString();
                 }
                 else if (text == dg.aid(-900312635))
@@ -1756,34 +1743,34 @@ namespace LS.CF
                         DB.NewDBParameter(dg.aid(-900245357), num3)
                     };
                     dataTable = DB.ExecuteDataset(strCmd3, value3);
-                    hiddenField4 = (HiddenField)(object)page.FindControl(dg.aid(-900221022));
+                    hiddenField4 = (HiddenField)page.FindControl(dg.aid(-900221022));
                     hiddenField4.Value = num3.ToString();
                 }
 
                 page.FindControl(dg.aid(-900312696)).ID += context.Request[dg.aid(-900312907)];
-                htmlInputText = (HtmlInputText)(object)page.FindControl(dg.aid(-900212637));
+                htmlInputText = (HtmlInputText)page.FindControl(dg.aid(-900212637));
                 htmlInputText.Value = DateTime.Parse(dataTable.Rows[0][dg.aid(-900312661)].ToString()).ToShortTimeString();
-                ((CheckBox)(object)page.FindControl(dg.aid(-900211832))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311460)].ToString());
-                htmlInputText2 = (HtmlInputText)(object)page.FindControl(dg.aid(-900212673));
+                ((CheckBox)page.FindControl(dg.aid(-900211832))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311460)].ToString());
+                htmlInputText2 = (HtmlInputText)page.FindControl(dg.aid(-900212673));
                 htmlInputText2.Value = DateTime.Parse(dataTable.Rows[0][dg.aid(-900311487)].ToString()).ToShortTimeString();
-                ((CheckBox)(object)page.FindControl(dg.aid(-900212648))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311438)].ToString());
-                htmlInputText3 = (HtmlInputText)(object)page.FindControl(dg.aid(-900212702));
+                ((CheckBox)page.FindControl(dg.aid(-900212648))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311438)].ToString());
+                htmlInputText3 = (HtmlInputText)page.FindControl(dg.aid(-900212702));
                 htmlInputText3.Value = DateTime.Parse(dataTable.Rows[0][dg.aid(-900311449)].ToString()).ToShortTimeString();
-                ((CheckBox)(object)page.FindControl(dg.aid(-900212660))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311448)].ToString());
-                htmlInputText4 = (HtmlInputText)(object)page.FindControl(dg.aid(-900212724));
+                ((CheckBox)page.FindControl(dg.aid(-900212660))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311448)].ToString());
+                htmlInputText4 = (HtmlInputText)page.FindControl(dg.aid(-900212724));
                 htmlInputText4.Value = DateTime.Parse(dataTable.Rows[0][dg.aid(-900311523)].ToString()).ToShortTimeString();
-                ((CheckBox)(object)page.FindControl(dg.aid(-900212652))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311538)].ToString());
-                htmlInputText5 = (HtmlInputText)(object)page.FindControl(dg.aid(-900212624));
+                ((CheckBox)page.FindControl(dg.aid(-900212652))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311538)].ToString());
+                htmlInputText5 = (HtmlInputText)page.FindControl(dg.aid(-900212624));
                 htmlInputText5.Value = DateTime.Parse(dataTable.Rows[0][dg.aid(-900311501)].ToString()).ToShortTimeString();
-                ((CheckBox)(object)page.FindControl(dg.aid(-900211836))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311516)].ToString());
-                htmlInputText6 = (HtmlInputText)(object)page.FindControl(dg.aid(-900212714));
+                ((CheckBox)page.FindControl(dg.aid(-900211836))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311516)].ToString());
+                htmlInputText6 = (HtmlInputText)page.FindControl(dg.aid(-900212714));
                 htmlInputText6.Value = DateTime.Parse(dataTable.Rows[0][dg.aid(-900311511)].ToString()).ToShortTimeString();
-                ((CheckBox)(object)page.FindControl(dg.aid(-900211780))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311334)].ToString());
-                htmlInputText7 = (HtmlInputText)(object)page.FindControl(dg.aid(-900212711));
+                ((CheckBox)page.FindControl(dg.aid(-900211780))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311334)].ToString());
+                htmlInputText7 = (HtmlInputText)page.FindControl(dg.aid(-900212711));
                 htmlInputText7.Value = DateTime.Parse(dataTable.Rows[0][dg.aid(-900311345)].ToString()).ToShortTimeString();
-                ((CheckBox)(object)page.FindControl(dg.aid(-900211808))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311312)].ToString());
+                ((CheckBox)page.FindControl(dg.aid(-900211808))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311312)].ToString());
 
-                ((HiddenField)(object)page.FindControl(dg.aid(-900212077))).Value = context.Request[dg.aid(-900212077)];
+                ((HiddenField)page.FindControl(dg.aid(-900212077))).Value = context.Request[dg.aid(-900212077)];
             }
             else
             {
@@ -1793,7 +1780,6 @@ namespace LS.CF
 
         private static void saveScheduleSettings()
         {
-            _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
             string text = context.Request[dg.aid(-900212077)];
             int montop = context.Request[dg.aid(-900211832)] == dg.aid(-900242749) ? 1 : 0;
