@@ -1691,7 +1691,7 @@ namespace LS.CF
             DataTable dataTable = new DataTable();
             if (!page.IsPostBack)
             {
-                string text = context.Request[dg.aid(-900263530)];
+                string scheduleType = context.Request[dg.aid(-900263530)];
                 ((HiddenField)page.FindControl(dg.aid(-900312929))).Value = context.Request[dg.aid(-900263530)];
                 int num;
                 HiddenField hiddenField;
@@ -1708,7 +1708,7 @@ namespace LS.CF
                 HtmlInputText htmlInputText6;
                 HtmlInputText htmlInputText7;
 
-                if (text == dg.aid(-900312957))
+                if (scheduleType == dg.aid(-900312957))
                 {
                     num = int.Parse(context.Request[dg.aid(-900312907)]);
                     string strCmd = dg.aid(-900312923);
@@ -1722,7 +1722,7 @@ namespace LS.CF
                     hiddenField.Value = dataTable.Rows[0][dg.aid(-900224460)].ToString();
                     hiddenField2.Value = dataTable.Rows[0][dg.aid(-900224512)].ToString();
                 }
-                else if (text == dg.aid(-900312814))
+                else if (scheduleType == dg.aid(-900312814))
                 {
                     num2 = int.Parse(context.Request[dg.aid(-900312907)]);
                     string strCmd2 = dg.aid(-900312817);
@@ -1734,7 +1734,7 @@ namespace LS.CF
                     hiddenField3 = (HiddenField)page.FindControl(dg.aid(-900221022));
                     hiddenField3.Value = num2.ToString();
                 }
-                else if (text == dg.aid(-900312635))
+                else if (scheduleType == dg.aid(-900312635))
                 {
                     num3 = int.Parse(context.Request[dg.aid(-900312907)]);
                     string strCmd3 = dg.aid(-900312590);
@@ -1781,7 +1781,7 @@ namespace LS.CF
         private static void saveScheduleSettings()
         {
             HttpContext context = HttpContext.Current;
-            string text = context.Request[dg.aid(-900212077)];
+            string server = context.Request[dg.aid(-900212077)];
             int montop = context.Request[dg.aid(-900211832)] == dg.aid(-900242749) ? 1 : 0;
             int tuetop = context.Request[dg.aid(-900212648)] == dg.aid(-900242749) ? 1 : 0;
             int wedtop = context.Request[dg.aid(-900212660)] == dg.aid(-900242749) ? 1 : 0;
@@ -1796,20 +1796,20 @@ namespace LS.CF
             string wedtod = context.Request[dg.aid(-900212624)];
             string thutod = context.Request[dg.aid(-900212714)];
             string fritod = context.Request[dg.aid(-900212711)];
-            string text11;
-            string text12;
+            string name;
+            string description;
             int num;
             int num2;
             if (context.Request[dg.aid(-900312929)] == dg.aid(-900312957))
             {
-                text11 = context.Request[dg.aid(-900312708)];
-                text12 = context.Request[dg.aid(-900312722)];
+                name = context.Request[dg.aid(-900312708)];
+                description = context.Request[dg.aid(-900312722)];
                 string strCmd = dg.aid(-900311323);
                 object[] value = new object[17]
                 {
-                    DB.NewDBParameter(dg.aid(-900245357), text),
-                    DB.NewDBParameter(dg.aid(-900245176), text11),
-                    DB.NewDBParameter(dg.aid(-900251069), text12),
+                    DB.NewDBParameter(dg.aid(-900245357), server),
+                    DB.NewDBParameter(dg.aid(-900245176), name),
+                    DB.NewDBParameter(dg.aid(-900251069), description),
                     DB.NewDBParameter(dg.aid(-900248173), montop),
                     DB.NewDBParameter(dg.aid(-900248167), tuetop),
                     DB.NewDBParameter(dg.aid(-900238503), wedtop),
