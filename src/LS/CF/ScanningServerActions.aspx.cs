@@ -367,22 +367,22 @@ namespace LS.CF
                     jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (SqlCeException ex2)
+            catch (SqlCeException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex2.NativeError == 25016)
+                if (ex.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900220618);
                 }
                 else
                 {
-                    jsReturnObject.Emsg = ex2.ErrorCode + dg.aid(-900251083) + ex2.Message;
+                    jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
                 jsReturnObject.Error = true;
-                jsReturnObject.Emsg = ex3.Message;
+                jsReturnObject.Emsg = ex.Message;
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900243991)]
@@ -879,22 +879,22 @@ namespace LS.CF
                     jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (SqlCeException ex2)
+            catch (SqlCeException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex2.NativeError == 25016)
+                if (ex.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900225246);
                 }
                 else
                 {
-                    jsReturnObject.Emsg = ex2.ErrorCode + dg.aid(-900251083) + ex2.Message;
+                    jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
                 jsReturnObject.Error = true;
-                jsReturnObject.Emsg = ex3.Message;
+                jsReturnObject.Emsg = ex.Message;
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900243991)]
@@ -1020,22 +1020,22 @@ namespace LS.CF
                     jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (SqlCeException ex2)
+            catch (SqlCeException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex2.NativeError == 25016)
+                if (ex.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900224442);
                 }
                 else
                 {
-                    jsReturnObject.Emsg = ex2.ErrorCode + dg.aid(-900251083) + ex2.Message;
+                    jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
                 jsReturnObject.Error = true;
-                jsReturnObject.Emsg = ex3.Message;
+                jsReturnObject.Emsg = ex.Message;
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900243991)]
@@ -1243,22 +1243,22 @@ namespace LS.CF
                     jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (SqlCeException ex2)
+            catch (SqlCeException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex2.NativeError == 25016)
+                if (ex.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223350);
                 }
                 else
                 {
-                    jsReturnObject.Emsg = ex2.ErrorCode + dg.aid(-900251083) + ex2.Message;
+                    jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
                 jsReturnObject.Error = true;
-                jsReturnObject.Emsg = ex3.Message;
+                jsReturnObject.Emsg = ex.Message;
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900243991)]
@@ -1303,22 +1303,22 @@ namespace LS.CF
                     jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (SqlCeException ex2)
+            catch (SqlCeException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex2.NativeError == 25016)
+                if (ex.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223029);
                 }
                 else
                 {
-                    jsReturnObject.Emsg = ex2.ErrorCode + dg.aid(-900251083) + ex2.Message;
+                    jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
                 jsReturnObject.Error = true;
-                jsReturnObject.Emsg = ex3.Message;
+                jsReturnObject.Emsg = ex.Message;
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900243991)]
@@ -1360,22 +1360,22 @@ namespace LS.CF
                     jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (SqlCeException ex2)
+            catch (SqlCeException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex2.NativeError == 25016)
+                if (ex.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223984);
                 }
                 else
                 {
-                    jsReturnObject.Emsg = ex2.ErrorCode + dg.aid(-900251083) + ex2.Message;
+                    jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
                 jsReturnObject.Error = true;
-                jsReturnObject.Emsg = ex3.Message;
+                jsReturnObject.Emsg = ex.Message;
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900243991)]
@@ -1420,22 +1420,22 @@ namespace LS.CF
                     jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (SqlCeException ex2)
+            catch (SqlCeException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex2.NativeError == 25016)
+                if (ex.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223664);
                 }
                 else
                 {
-                    jsReturnObject.Emsg = ex2.ErrorCode + dg.aid(-900251083) + ex2.Message;
+                    jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
                 jsReturnObject.Error = true;
-                jsReturnObject.Emsg = ex3.Message;
+                jsReturnObject.Emsg = ex.Message;
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900243991)]
