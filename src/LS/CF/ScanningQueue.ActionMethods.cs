@@ -25,11 +25,11 @@ namespace LS.CF
                                 DB.ExecuteDataset("LSCoreWINSelectScanserver", DB.NewDBParameter("@servername", context.Request["scanserver"])).Rows[0];
 
             var scanserver = drserver["servername"].ToString();
-            var AIP = DB.ExecuteDataset("LSCoreWINSelectActiveIPscanToCommence", DB.NewDBParameter("@scanner", scanserver));
-            var AII = DB.ExecuteDataset("LSCoreWINSelectActiveConnectingScan", DB.NewDBParameter("@scanner", scanserver));
+            var ipScans = DB.ExecuteDataset("LSCoreWINSelectActiveIPscanToCommence", DB.NewDBParameter("@scanner", scanserver));
+            var connectingScans = DB.ExecuteDataset("LSCoreWINSelectActiveConnectingScan", DB.NewDBParameter("@scanner", scanserver));
 
-            var ipscanproc = AIP.Select("IPResult = 'In Progress'").Count(); //IPR
-            var iscanproc = AII.Select("state = 1").Count(); //WIN
+            var ipscanproc = ipScans.Select("IPResult = 'In Progress'").Count(); //IPR
+            var iscanproc = connectingScans.Select("state = 1").Count(); //WIN
 
             var jsResponse = new Dictionary<string, List<string[]>>();
 
@@ -44,12 +44,12 @@ namespace LS.CF
             jsResponse.Add("ShowQueuePendingJobs", new List<string[]> { new[] { ipscanproc.ToString() } }); //IPR
             // Pending is the rest of the list: 12 rows with 5 in progress give 5 active and 7
             // pending.
-            jsResponse.Add("ScanningPending", new List<string[]> { new[] { (AIP.Rows.Count - ipscanproc).ToString() } }); //IPR
+            jsResponse.Add("ScanningPending", new List<string[]> { new[] { (ipScans.Rows.Count - ipscanproc).ToString() } }); //IPR
             jsResponse.Add("ShowQueueActiveJobs", new List<string[]> { new[] { iscanproc.ToString() } }); //WIN
-            jsResponse.Add("ScanningActive", new List<string[]> { new[] { (AII.Rows.Count - iscanproc).ToString() } }); //WIN
+            jsResponse.Add("ScanningActive", new List<string[]> { new[] { (connectingScans.Rows.Count - iscanproc).ToString() } }); //WIN
 
-            jsResponse.Add("IpscandpList", ToJs(AIP));
-            jsResponse.Add("IpscandpList_Actived", ToJs(AII));
+            jsResponse.Add("IpscandpList", ToJs(ipScans));
+            jsResponse.Add("IpscandpList_Actived", ToJs(connectingScans));
 
             p.Response.Write(JSONHelper.ToJSON(jsResponse));
         }
@@ -60,22 +60,22 @@ namespace LS.CF
         /// </summary>
         private static List<string[]> ToJs(DataTable t)
         {
-            var resultV = new List<string[]>();
-            var invo = 50;
+            var rows = new List<string[]>();
+            var count = 50;
 
-            if (t.Rows.Count < invo) invo = t.Rows.Count;
+            if (t.Rows.Count < count) count = t.Rows.Count;
 
-            for (var j = 0; j < invo; j++)
+            for (var j = 0; j < count; j++)
             {
-                var to = new[]{ t.Rows[j]["Hostname"].ToString(),
+                var row = new[]{ t.Rows[j]["Hostname"].ToString(),
                                 t.Rows[j]["IP"].ToString(),
                                 t.Rows[j]["Domainworkgroup"].ToString(),
                                 t.Rows[j]["IPStatus"].ToString(),
                                 t.Rows[j]["IPResult"].ToString()};
-                resultV.Add(to);
+                rows.Add(row);
             }
 
-            return resultV;
+            return rows;
         }
     }
 }
