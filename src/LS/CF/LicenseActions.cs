@@ -52,7 +52,7 @@ namespace LS.CF
 				switch ((context.Request["action"] ?? string.Empty).ToLower())
 				{
 					case "multiadd":
-						add2(ref dtresults, ref licensetypes);
+						loaddevices(ref dtresults, ref licensetypes);
 						break;
 					case "excludelicensetypes":
 						excludelicensetypes(ref dtresults);
@@ -70,7 +70,7 @@ namespace LS.CF
 						excludehotfixes(ref dtresults);
 						break;
 					case "adddevices":
-						add2(ref dtresults);
+						loaddevices(ref dtresults);
 						break;
 					case "addcms":
 						addcms(ref dtresults);
@@ -130,7 +130,7 @@ namespace LS.CF
 						multiaddconfig();
 						break;
 					case "multiadddevice":
-						multiadddevice();
+						deletedevice();
 						break;
 					case "renamefile":
 						renamefile();
@@ -177,7 +177,7 @@ namespace LS.CF
 		/// </summary>
 		/// <param name="dtresults"></param>
 		/// <param name="licensetypes"></param>
-		private static void add2(ref DataTable dtresults, ref DataTable licensetypes)
+		private static void loaddevices(ref DataTable dtresults, ref DataTable licensetypes)
 		{
 			var context = HttpContext.Current;
 
@@ -197,7 +197,7 @@ namespace LS.CF
 				context.Response.Write(ex.Message);
 			}
 		}
-		private static void add2(ref DataTable dtresults)
+		private static void loaddevices(ref DataTable dtresults)
 		{
 			var context = HttpContext.Current;
 			try
@@ -619,7 +619,7 @@ namespace LS.CF
 		/// <summary>
 		/// delete a single device for license/edit
 		/// </summary>
-		private static void multiadddevice()
+		private static void deletedevice()
 		{
 			var page = (Page)HttpContext.Current.Handler;
 			var context = HttpContext.Current;
