@@ -625,9 +625,9 @@ namespace LS.CF
 			var context = HttpContext.Current;
 			try
 			{
-				var licenseid = int.Parse(context.Request["did"]);
+				var deviceid = int.Parse(context.Request["did"]);
 				DB.ExecuteNonQuery("delete from LicenseDevices where id=@id", 
-				DB.NewDBParameter("@id", licenseid));
+				DB.NewDBParameter("@id", deviceid));
 			}
 			catch (Exception ex)
 			{
@@ -898,17 +898,17 @@ namespace LS.CF
 					}
 									
 						
-					var folders1 = context.Server.MapPath("~/Uploads") + @"\";
-					if (!Directory.Exists(folders1))
+					var uploadsFolder = context.Server.MapPath("~/Uploads") + @"\";
+					if (!Directory.Exists(uploadsFolder))
 					{
-						Directory.CreateDirectory(folders1);
+						Directory.CreateDirectory(uploadsFolder);
 					}
-					var folders2 = folders1 + @"License_Uploads\";
-					if (!Directory.Exists(folders2))
+					var licenseUploadsFolder = uploadsFolder + @"License_Uploads\";
+					if (!Directory.Exists(licenseUploadsFolder))
 					{
-						Directory.CreateDirectory(folders2);
+						Directory.CreateDirectory(licenseUploadsFolder);
 					}
-					fileLocation = folders2 + newFileName + ".";
+					fileLocation = licenseUploadsFolder + newFileName + ".";
 
 					fileLocation = fileLocation + FileName;
 					try
@@ -919,7 +919,7 @@ namespace LS.CF
 									" is not permitted for security reasons(list of allowed extensions listed in upload confirm dialog)";
 							throw new Exception(error);
 						}
-						var targetFolder = System.IO.Path.GetFullPath(folders2).TrimEnd(System.IO.Path.DirectorySeparatorChar);
+						var targetFolder = System.IO.Path.GetFullPath(licenseUploadsFolder).TrimEnd(System.IO.Path.DirectorySeparatorChar);
 						var targetFolderOfFile = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(fileLocation));
 						if (!string.Equals(targetFolder, targetFolderOfFile, StringComparison.OrdinalIgnoreCase))
 						{
@@ -1061,17 +1061,17 @@ namespace LS.CF
 
 				foreach (string t in output)
 				{
-					var tmp = t.TrimEnd();
+					var name = t.TrimEnd();
 					if (intLicenseId == -1)
 					{
-						DB.ExecuteInsert(@"insert into SoftwareLicenses(ColumnSoftwareName) values(@n)", out var newLicenseId, DB.NewDBParameter("@n", tmp));
-						DB.ExecuteNonQuery(@"insert into LicenseDevices(licenseid, name, exclude) values(@lid, @n, 1)", DB.NewDBParameter("@lid", newLicenseId), DB.NewDBParameter("@n", tmp));
-						returnobject.AddedRows.Add(new[] { tmp, newLicenseId.ToString() });
+						DB.ExecuteInsert(@"insert into SoftwareLicenses(ColumnSoftwareName) values(@n)", out var newLicenseId, DB.NewDBParameter("@n", name));
+						DB.ExecuteNonQuery(@"insert into LicenseDevices(licenseid, name, exclude) values(@lid, @n, 1)", DB.NewDBParameter("@lid", newLicenseId), DB.NewDBParameter("@n", name));
+						returnobject.AddedRows.Add(new[] { name, newLicenseId.ToString() });
 					}
 					else
 					{
-						DB.ExecuteInsert(@"insert into LicenseDevices(licenseid, name, exclude) values(@lid, @n, 1)", out var rowsaffected, DB.NewDBParameter("@lid", intLicenseId), DB.NewDBParameter("@n", tmp));
-						returnobject.AddedRows.Add(new[] { tmp, rowsaffected.ToString() });
+						DB.ExecuteInsert(@"insert into LicenseDevices(licenseid, name, exclude) values(@lid, @n, 1)", out var newid, DB.NewDBParameter("@lid", intLicenseId), DB.NewDBParameter("@n", name));
+						returnobject.AddedRows.Add(new[] { name, newid.ToString() });
 					}
 				}
 			}
@@ -1282,13 +1282,13 @@ namespace LS.CF
 		/// <summary>
 		/// Try to get the date and time if valid string 
 		/// </summary>
-		/// <param name="b">The b.</param>
+		/// <param name="date">The date.</param>
 		/// <returns>System.Object.</returns>
-		private static object ParseDate(string b)
+		private static object ParseDate(string date)
 		{
 			var page = (Page)HttpContext.Current.Handler;
 			var context = HttpContext.Current;
-			if (DateTime.TryParseExact(b, User.Current().DateFormatTime.ToString().Substring(0, 10),
+			if (DateTime.TryParseExact(date, User.Current().DateFormatTime.Substring(0, 10),
 				System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal, out var dt))
 			{
 
