@@ -37,14 +37,13 @@ namespace LS.CF
                     Domains.Add(domain);
                 }
             }
-            // The loop variable is named domain but holds the ip column; UniqueIps gets one entry
-            // per distinct IP, in the ip order of the query.
+            // UniqueIps gets one entry per distinct IP, in the ip order of the query.
             foreach (DataRow dr in uniqueipcredentials.Rows)
             {
-                String domain = dr["ip"].ToString();
-                if (!UniqueIps.Contains(domain))
+                String ip = dr["ip"].ToString();
+                if (!UniqueIps.Contains(ip))
                 {
-                    UniqueIps.Add(domain);
+                    UniqueIps.Add(ip);
                 }
             }
         }
