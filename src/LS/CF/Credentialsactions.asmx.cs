@@ -106,7 +106,7 @@ namespace LS.CF
                         UpdateAddress(ref DoneObj);
                         break;
                     case "removeaddaddress":
-                        delete();
+                        DeleteAddress();
                         break;
                     case "orderiprange":
                         IpRangeOrder();
@@ -233,7 +233,7 @@ namespace LS.CF
             DB.ExecuteDataset(Scripts.CMD_CREDACNT_UPDATECREDONDB);
         }
 
-        private static void delete()
+        private static void DeleteAddress()
         {
             Page page = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
@@ -363,7 +363,7 @@ namespace LS.CF
         {
             Page page = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
-            var tmpVal = int.Parse(context.Request.QueryString["searchvalue"]);
+            var credid = int.Parse(context.Request.QueryString["searchvalue"]);
             var credusername = context.Request["username"] ?? "";
             var addexclude = context.Request["ipadd"];
             var credpassword = context.Request["password"];
@@ -378,7 +378,7 @@ namespace LS.CF
                 credpassword = Password.Encrypt(credpassword);
             }
 
-            object[] inputs = { DB.NewDBParameter("credid", tmpVal), DB.NewDBParameter("username", credusername), DB.NewDBParameter("addexclude", addexclude), DB.NewDBParameter("password", credpassword) };
+            object[] inputs = { DB.NewDBParameter("credid", credid), DB.NewDBParameter("username", credusername), DB.NewDBParameter("addexclude", addexclude), DB.NewDBParameter("password", credpassword) };
             DB.ExecuteNonQuery(sql, inputs);
             doneObj.AddedRows.Add(new string[] { addexclude, credusername });
         }
