@@ -15,8 +15,7 @@ namespace LS.CF
             }
             else
             {
-                string result = string.Empty;
-                c.Response.Write(result);
+                c.Response.Write(string.Empty);
             }
         }
 
