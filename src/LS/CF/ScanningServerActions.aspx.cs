@@ -217,11 +217,11 @@ namespace LS.CF
         private static void DeleteTaskRecord()
         {
             HttpContext context = HttpContext.Current;
-            int num = int.Parse(context.Request[dg.aid(-900248986)]);
+            int id = int.Parse(context.Request[dg.aid(-900248986)]);
             string sql = dg.aid(-900221740);
             object[] value = new object[1]
             {
-                DB.NewDBParameter(dg.aid(-900250150), num)
+                DB.NewDBParameter(dg.aid(-900250150), id)
             };
             DB.ExecuteNonQuery(sql, value);
         }
@@ -229,11 +229,11 @@ namespace LS.CF
         private static void DeleteTaskEntry()
         {
             HttpContext context = HttpContext.Current;
-            int num = int.Parse(context.Request[dg.aid(-900248986)]);
+            int id = int.Parse(context.Request[dg.aid(-900248986)]);
             string sql = dg.aid(-900221807);
             object[] value = new object[1]
             {
-                DB.NewDBParameter(dg.aid(-900250150), num)
+                DB.NewDBParameter(dg.aid(-900250150), id)
             };
             DB.ExecuteNonQuery(sql, value);
         }
@@ -241,11 +241,11 @@ namespace LS.CF
         private static void DeleteTask()
         {
             HttpContext context = HttpContext.Current;
-            int num = int.Parse(context.Request[dg.aid(-900221022)]);
+            int id = int.Parse(context.Request[dg.aid(-900221022)]);
             string sql = dg.aid(-900221602);
             object[] value = new object[1]
             {
-                DB.NewDBParameter(dg.aid(-900250150), num)
+                DB.NewDBParameter(dg.aid(-900250150), id)
             };
             DB.ExecuteNonQuery(sql, value);
         }
@@ -253,12 +253,12 @@ namespace LS.CF
         private static void ToggleTask()
         {
             HttpContext context = HttpContext.Current;
-            int num = int.Parse(context.Request[dg.aid(-900221022)]);
+            int id = int.Parse(context.Request[dg.aid(-900221022)]);
             bool enabled = context.Request[dg.aid(-900242735)] == dg.aid(-900244109);
             string sql = dg.aid(-900221589);
             object[] value = new object[2]
             {
-                DB.NewDBParameter(dg.aid(-900250150), num),
+                DB.NewDBParameter(dg.aid(-900250150), id),
                 DB.NewDBParameter(dg.aid(-900235834), enabled)
             };
             DB.ExecuteNonQuery(sql, value);
@@ -290,7 +290,7 @@ namespace LS.CF
                 string saturdayTime = context.Request[dg.aid(-900220364)];
                 string sundayTime = context.Request[dg.aid(-900220379)];
                 string sql = dg.aid(-900220202);
-                int num;
+                int newId;
                 object[] value = new object[18]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -312,16 +312,16 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900211143), saturdayTime),
                     DB.NewDBParameter(dg.aid(-900211154), sundayTime)
                 };
-                DB.ExecuteInsert(sql, out num, value);
+                DB.ExecuteInsert(sql, out newId, value);
 
                 jsReturnObject.AddedRows.Add(new string[6]
                 {
                     dg.aid(-900243404) + IsCheckedToString(enabled) + dg.aid(-900243242),
-                    num.ToString(),
+                    newId.ToString(),
                     name,
                     description,
-                    dg.aid(-900219942) + server + dg.aid(-900220025) + num + dg.aid(-900219983) + General.PathPrefix() + dg.aid(-900220826),
-                    dg.aid(-900264579) + General.PathPrefix() + dg.aid(-900220917) + num + dg.aid(-900220703) + General.PathPrefix() + dg.aid(-900220765)
+                    dg.aid(-900219942) + server + dg.aid(-900220025) + newId + dg.aid(-900219983) + General.PathPrefix() + dg.aid(-900220826),
+                    dg.aid(-900264579) + General.PathPrefix() + dg.aid(-900220917) + newId + dg.aid(-900220703) + General.PathPrefix() + dg.aid(-900220765)
                 });
             }
             catch (Exception ex)
@@ -475,7 +475,7 @@ namespace LS.CF
                 string secondText = context.Request[dg.aid(-900219226)];
                 string name = context.Request[dg.aid(-900219050)];
                 string sql = dg.aid(-900219069);
-                int num;
+                int newId;
                 object[] value = new object[7]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -486,7 +486,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900238503), mode),
                     DB.NewDBParameter(dg.aid(-900238513), enabled)
                 };
-                DB.ExecuteInsert(sql, out num, value);
+                DB.ExecuteInsert(sql, out newId, value);
 
                 string kindText = kind.ToString(CultureInfo.InvariantCulture) == dg.aid(-900244109) ? dg.aid(-900218907) : dg.aid(-900218891);
                 string firstSelected = mode.ToString(CultureInfo.InvariantCulture) == dg.aid(-900218986) ? dg.aid(-900266067) : string.Empty;
@@ -501,7 +501,7 @@ namespace LS.CF
                     kindText,
                     secondText,
                     firstText,
-                    num.ToString()
+                    newId.ToString()
                 });
             }
             catch (Exception ex)
@@ -713,7 +713,7 @@ namespace LS.CF
                 string saturdayTime = context.Request[dg.aid(-900226151)];
                 string sundayTime = context.Request[dg.aid(-900226165)];
                 string sql = dg.aid(-900226115);
-                int num;
+                int newId;
                 object[] value = new object[19]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -736,7 +736,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900211143), saturdayTime),
                     DB.NewDBParameter(dg.aid(-900211154), sundayTime)
                 };
-                DB.ExecuteInsert(sql, out num, value);
+                DB.ExecuteInsert(sql, out newId, value);
 
                 string kindText = kind.ToString(CultureInfo.InvariantCulture) == dg.aid(-900244109) ? dg.aid(-900218907) : dg.aid(-900218891);
 
@@ -746,9 +746,9 @@ namespace LS.CF
                     kindText,
                     firstValue,
                     secondValue,
-                    dg.aid(-900226732) + server + dg.aid(-900220025) + num + dg.aid(-900219983) + General.PathPrefix() + dg.aid(-900220826),
-                    num.ToString(),
-                    dg.aid(-900264579) + General.PathPrefix() + dg.aid(-900226799) + num + dg.aid(-900220703) + General.PathPrefix() + dg.aid(-900220765)
+                    dg.aid(-900226732) + server + dg.aid(-900220025) + newId + dg.aid(-900219983) + General.PathPrefix() + dg.aid(-900220826),
+                    newId.ToString(),
+                    dg.aid(-900264579) + General.PathPrefix() + dg.aid(-900226799) + newId + dg.aid(-900220703) + General.PathPrefix() + dg.aid(-900220765)
                 });
             }
             catch (Exception ex)
@@ -968,7 +968,7 @@ namespace LS.CF
                 string saturdayTime = context.Request[dg.aid(-900212714)];
                 string sundayTime = context.Request[dg.aid(-900212711)];
                 string sql = dg.aid(-900225833);
-                int num;
+                int newId;
                 object[] value = new object[22]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -994,7 +994,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900210989), sundayTime),
                     DB.NewDBParameter(dg.aid(-900210984), secondOption)
                 };
-                DB.ExecuteInsert(sql, out num, value);
+                DB.ExecuteInsert(sql, out newId, value);
 
                 jsReturnObject.AddedRows.Add(new string[8]
                 {
@@ -1005,7 +1005,7 @@ namespace LS.CF
                     dg.aid(-900243404) + IsCheckedToString(thirdOption) + dg.aid(-900225560),
                     dg.aid(-900243404) + IsCheckedToString(firstOption) + dg.aid(-900225650),
                     dg.aid(-900243404) + IsCheckedToString(secondOption) + dg.aid(-900225619),
-                    num.ToString()
+                    newId.ToString()
                 });
             }
             catch (SqlException ex)
