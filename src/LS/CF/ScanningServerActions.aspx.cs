@@ -1711,12 +1711,12 @@ namespace LS.CF
                 if (scheduleType == dg.aid(-900312957))
                 {
                     num = int.Parse(context.Request[dg.aid(-900312907)]);
-                    string strCmd = dg.aid(-900312923);
+                    string sql = dg.aid(-900312923);
                     object[] value = new object[1]
                     {
                         DB.NewDBParameter(dg.aid(-900245357), num)
                     };
-                    dataTable = DB.ExecuteDataset(strCmd, value);
+                    dataTable = DB.ExecuteDataset(sql, value);
                     hiddenField = (HiddenField)page.FindControl(dg.aid(-900312708));
                     hiddenField2 = (HiddenField)page.FindControl(dg.aid(-900312722));
                     hiddenField.Value = dataTable.Rows[0][dg.aid(-900224460)].ToString();
@@ -1725,24 +1725,24 @@ namespace LS.CF
                 else if (scheduleType == dg.aid(-900312814))
                 {
                     num2 = int.Parse(context.Request[dg.aid(-900312907)]);
-                    string strCmd2 = dg.aid(-900312817);
-                    object[] value2 = new object[1]
+                    string sql = dg.aid(-900312817);
+                    object[] value = new object[1]
                     {
                         DB.NewDBParameter(dg.aid(-900245357), num2)
                     };
-                    dataTable = DB.ExecuteDataset(strCmd2, value2);
+                    dataTable = DB.ExecuteDataset(sql, value);
                     hiddenField3 = (HiddenField)page.FindControl(dg.aid(-900221022));
                     hiddenField3.Value = num2.ToString();
                 }
                 else if (scheduleType == dg.aid(-900312635))
                 {
                     num3 = int.Parse(context.Request[dg.aid(-900312907)]);
-                    string strCmd3 = dg.aid(-900312590);
-                    object[] value3 = new object[1]
+                    string sql = dg.aid(-900312590);
+                    object[] value = new object[1]
                     {
                         DB.NewDBParameter(dg.aid(-900245357), num3)
                     };
-                    dataTable = DB.ExecuteDataset(strCmd3, value3);
+                    dataTable = DB.ExecuteDataset(sql, value);
                     hiddenField4 = (HiddenField)page.FindControl(dg.aid(-900221022));
                     hiddenField4.Value = num3.ToString();
                 }
@@ -1804,7 +1804,7 @@ namespace LS.CF
             {
                 name = context.Request[dg.aid(-900312708)];
                 description = context.Request[dg.aid(-900312722)];
-                string strCmd = dg.aid(-900311323);
+                string sql = dg.aid(-900311323);
                 object[] value = new object[17]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -1825,13 +1825,13 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900211185), thutod),
                     DB.NewDBParameter(dg.aid(-900211148), fritod)
                 };
-                DB.ExecuteNonQuery(strCmd, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             else if (context.Request[dg.aid(-900312929)] == dg.aid(-900312814))
             {
                 num = int.Parse(context.Request[dg.aid(-900221022)]);
-                string strCmd2 = dg.aid(-900311255);
-                object[] value2 = new object[15]
+                string sql = dg.aid(-900311255);
+                object[] value = new object[15]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), num),
                     DB.NewDBParameter(dg.aid(-900248173), montop),
@@ -1849,13 +1849,13 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900211185), thutod),
                     DB.NewDBParameter(dg.aid(-900211148), fritod)
                 };
-                DB.ExecuteNonQuery(strCmd2, value2);
+                DB.ExecuteNonQuery(sql, value);
             }
             else if (context.Request[dg.aid(-900312929)] == dg.aid(-900312635))
             {
                 num2 = int.Parse(context.Request[dg.aid(-900221022)]);
-                string strCmd3 = dg.aid(-900312064);
-                object[] value3 = new object[15]
+                string sql = dg.aid(-900312064);
+                object[] value = new object[15]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), num2),
                     DB.NewDBParameter(dg.aid(-900248173), montop),
@@ -1873,7 +1873,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900211185), thutod),
                     DB.NewDBParameter(dg.aid(-900211148), fritod)
                 };
-                DB.ExecuteNonQuery(strCmd3, value3);
+                DB.ExecuteNonQuery(sql, value);
             }
         }
     }
