@@ -281,7 +281,7 @@ namespace LS.CF
                 }
 
                 UserValidator.CredentialStatus authres;
-                if (typecred == 1 && password != Constants.CLIENT_HIDDEN_VALUE)
+                if (typecred == Constants.CREDENTIALTYPE_WMI && password != Constants.CLIENT_HIDDEN_VALUE)
                 {
                     authres = UserValidator.ValidateCredentials(Username, password);
                     if (authres == UserValidator.CredentialStatus.LoginFailure)
@@ -651,7 +651,7 @@ namespace LS.CF
                 string username = context.Request["username"] ?? "";
                 string ipadd = context.Request["ipadd"];
                 string password = context.Request["password"];
-                int typecred = 1;
+                int typecred = Constants.CREDENTIALTYPE_WMI;
                 if (context.Request.Form["typecred"] != null)
                 {
                     typecred = int.Parse(context.Request.Form["typecred"]);
