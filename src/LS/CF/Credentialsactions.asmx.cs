@@ -106,7 +106,7 @@ namespace LS.CF
                         UpdateAddress(ref DoneObj);
                         break;
                     case "removeaddaddress":
-                        delete();
+                        DeleteAddress();
                         break;
                     case "orderiprange":
                         IpRangeOrder();
@@ -233,7 +233,7 @@ namespace LS.CF
             DB.ExecuteDataset(Scripts.CMD_CREDACNT_UPDATECREDONDB);
         }
 
-        private static void delete()
+        private static void DeleteAddress()
         {
             Page page = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
@@ -281,7 +281,7 @@ namespace LS.CF
                 }
 
                 UserValidator.CredentialStatus authres;
-                if (typecred == 1 && password != Constants.CLIENT_HIDDEN_VALUE)
+                if (typecred == Constants.CREDENTIALTYPE_WMI && password != Constants.CLIENT_HIDDEN_VALUE)
                 {
                     authres = UserValidator.ValidateCredentials(Username, password);
                     if (authres == UserValidator.CredentialStatus.LoginFailure)
@@ -363,7 +363,7 @@ namespace LS.CF
         {
             Page page = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
-            var tmpVal = int.Parse(context.Request.QueryString["searchvalue"]);
+            var credid = int.Parse(context.Request.QueryString["searchvalue"]);
             var credusername = context.Request["username"] ?? "";
             var addexclude = context.Request["ipadd"];
             var credpassword = context.Request["password"];
@@ -378,7 +378,7 @@ namespace LS.CF
                 credpassword = Password.Encrypt(credpassword);
             }
 
-            object[] inputs = { DB.NewDBParameter("credid", tmpVal), DB.NewDBParameter("username", credusername), DB.NewDBParameter("addexclude", addexclude), DB.NewDBParameter("password", credpassword) };
+            object[] inputs = { DB.NewDBParameter("credid", credid), DB.NewDBParameter("username", credusername), DB.NewDBParameter("addexclude", addexclude), DB.NewDBParameter("password", credpassword) };
             DB.ExecuteNonQuery(sql, inputs);
             doneObj.AddedRows.Add(new string[] { addexclude, credusername });
         }
@@ -651,7 +651,7 @@ namespace LS.CF
                 string username = context.Request["username"] ?? "";
                 string ipadd = context.Request["ipadd"];
                 string password = context.Request["password"];
-                int typecred = 1;
+                int typecred = Constants.CREDENTIALTYPE_WMI;
                 if (context.Request.Form["typecred"] != null)
                 {
                     typecred = int.Parse(context.Request.Form["typecred"]);

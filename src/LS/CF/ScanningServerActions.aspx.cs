@@ -112,12 +112,12 @@ namespace LS.CF
             {
                 try
                 {
-                    string @string = dg.aid(-900221354);
+                    string sql = dg.aid(-900221354);
                     object[] value = new object[1]
                     {
                         DB.NewDBParameter(dg.aid(-900221418), row[dg.aid(-900250176)])
                     };
-                    DB.ExecuteNonQuery(@string, value);
+                    DB.ExecuteNonQuery(sql, value);
                 }
                 catch
                 {
@@ -132,12 +132,12 @@ namespace LS.CF
             {
                 try
                 {
-                    string @string = dg.aid(-900221354);
+                    string sql = dg.aid(-900221354);
                     object[] value = new object[1]
                     {
                         DB.NewDBParameter(dg.aid(-900221418), row[dg.aid(-900250176)])
                     };
-                    DB.ExecuteNonQuery(@string, value);
+                    DB.ExecuteNonQuery(sql, value);
                 }
                 catch
                 {
@@ -149,17 +149,16 @@ namespace LS.CF
         {
             HttpContext context = HttpContext.Current;
             string key = context.Request[dg.aid(-900252993)];
-            string @string = dg.aid(-900221100);
+            string sql = dg.aid(-900221100);
             object[] value = new object[1]
             {
                 DB.NewDBParameter(dg.aid(-900245357), key)
             };
-            DB.ExecuteNonQuery(@string, value);
+            DB.ExecuteNonQuery(sql, value);
         }
 
         private static void RunServerQuery()
         {
-            _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
             string server = context.Request[dg.aid(-900212077)];
             if (context.Request[dg.aid(-900221073)] == dg.aid(-900221073))
@@ -172,12 +171,12 @@ namespace LS.CF
                 DB.ExecuteDataset(allQuery, allValue);
                 return;
             }
-            string @string = dg.aid(-900220964);
+            string sql = dg.aid(-900220964);
             object[] value = new object[1]
             {
                 DB.NewDBParameter(dg.aid(-900231469), server)
             };
-            DB.ExecuteDataset(@string, value);
+            DB.ExecuteDataset(sql, value);
         }
 
         private static void UpdateTaskValues()
@@ -190,14 +189,14 @@ namespace LS.CF
                 string firstValue = context.Request[dg.aid(-900221049)] ?? context.Request[dg.aid(-900246608)];
                 string secondValue = context.Request[dg.aid(-900221002)] ?? context.Request[dg.aid(-900246608)];
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
-                string @string = dg.aid(-900221871);
+                string sql = dg.aid(-900221871);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900250150), id),
                     DB.NewDBParameter(dg.aid(-900221904), firstValue),
                     DB.NewDBParameter(dg.aid(-900221918), secondValue)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -217,56 +216,52 @@ namespace LS.CF
 
         private static void DeleteTaskRecord()
         {
-            _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
-            int num = int.Parse(context.Request[dg.aid(-900248986)]);
-            string @string = dg.aid(-900221740);
+            int id = int.Parse(context.Request[dg.aid(-900248986)]);
+            string sql = dg.aid(-900221740);
             object[] value = new object[1]
             {
-                DB.NewDBParameter(dg.aid(-900250150), num)
+                DB.NewDBParameter(dg.aid(-900250150), id)
             };
-            DB.ExecuteNonQuery(@string, value);
+            DB.ExecuteNonQuery(sql, value);
         }
 
         private static void DeleteTaskEntry()
         {
-            _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
-            int num = int.Parse(context.Request[dg.aid(-900248986)]);
-            string @string = dg.aid(-900221807);
+            int id = int.Parse(context.Request[dg.aid(-900248986)]);
+            string sql = dg.aid(-900221807);
             object[] value = new object[1]
             {
-                DB.NewDBParameter(dg.aid(-900250150), num)
+                DB.NewDBParameter(dg.aid(-900250150), id)
             };
-            DB.ExecuteNonQuery(@string, value);
+            DB.ExecuteNonQuery(sql, value);
         }
 
         private static void DeleteTask()
         {
-            _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
-            int num = int.Parse(context.Request[dg.aid(-900221022)]);
-            string @string = dg.aid(-900221602);
+            int id = int.Parse(context.Request[dg.aid(-900221022)]);
+            string sql = dg.aid(-900221602);
             object[] value = new object[1]
             {
-                DB.NewDBParameter(dg.aid(-900250150), num)
+                DB.NewDBParameter(dg.aid(-900250150), id)
             };
-            DB.ExecuteNonQuery(@string, value);
+            DB.ExecuteNonQuery(sql, value);
         }
 
         private static void ToggleTask()
         {
-            _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
-            int num = int.Parse(context.Request[dg.aid(-900221022)]);
+            int id = int.Parse(context.Request[dg.aid(-900221022)]);
             bool enabled = context.Request[dg.aid(-900242735)] == dg.aid(-900244109);
-            string @string = dg.aid(-900221589);
+            string sql = dg.aid(-900221589);
             object[] value = new object[2]
             {
-                DB.NewDBParameter(dg.aid(-900250150), num),
-                DB.NewDBParameter(dg.aid(-900235834), (object)enabled)
+                DB.NewDBParameter(dg.aid(-900250150), id),
+                DB.NewDBParameter(dg.aid(-900235834), enabled)
             };
-            DB.ExecuteNonQuery(@string, value);
+            DB.ExecuteNonQuery(sql, value);
         }
 
         private static void AddTask()
@@ -294,8 +289,8 @@ namespace LS.CF
                 string fridayTime = context.Request[dg.aid(-900220413)];
                 string saturdayTime = context.Request[dg.aid(-900220364)];
                 string sundayTime = context.Request[dg.aid(-900220379)];
-                string @string = dg.aid(-900220202);
-                int num;
+                string sql = dg.aid(-900220202);
+                int newId;
                 object[] value = new object[18]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -317,16 +312,16 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900211143), saturdayTime),
                     DB.NewDBParameter(dg.aid(-900211154), sundayTime)
                 };
-                DB.ExecuteInsert(@string, out num, value);
+                DB.ExecuteInsert(sql, out newId, value);
 
                 jsReturnObject.AddedRows.Add(new string[6]
                 {
                     dg.aid(-900243404) + IsCheckedToString(enabled) + dg.aid(-900243242),
-                    num.ToString(),
+                    newId.ToString(),
                     name,
                     description,
-                    dg.aid(-900219942) + server + dg.aid(-900220025) + num + dg.aid(-900219983) + General.PathPrefix() + dg.aid(-900220826),
-                    dg.aid(-900264579) + General.PathPrefix() + dg.aid(-900220917) + num + dg.aid(-900220703) + General.PathPrefix() + dg.aid(-900220765)
+                    dg.aid(-900219942) + server + dg.aid(-900220025) + newId + dg.aid(-900219983) + General.PathPrefix() + dg.aid(-900220826),
+                    dg.aid(-900264579) + General.PathPrefix() + dg.aid(-900220917) + newId + dg.aid(-900220703) + General.PathPrefix() + dg.aid(-900220765)
                 });
             }
             catch (Exception ex)
@@ -349,12 +344,12 @@ namespace LS.CF
             try
             {
                 string item = context.Request[dg.aid(-900220597)];
-                string @string = dg.aid(-900220547);
+                string sql = dg.aid(-900220547);
                 object[] value = new object[1]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), item)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     item
@@ -372,22 +367,22 @@ namespace LS.CF
                     jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (SqlCeException ex2)
+            catch (SqlCeException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex2.NativeError == 25016)
+                if (ex.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900220618);
                 }
                 else
                 {
-                    jsReturnObject.Emsg = ex2.ErrorCode + dg.aid(-900251083) + ex2.Message;
+                    jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
                 jsReturnObject.Error = true;
-                jsReturnObject.Emsg = ex3.Message;
+                jsReturnObject.Emsg = ex.Message;
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900243991)]
@@ -403,12 +398,12 @@ namespace LS.CF
             string name = context.Request[dg.aid(-900250176)];
             try
             {
-                string @string = dg.aid(-900220424);
+                string sql = dg.aid(-900220424);
                 object[] value = new object[1]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), name)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -426,13 +421,13 @@ namespace LS.CF
             {
                 string newValue = context.Request[dg.aid(-900246608)];
                 string oldValue = context.Request[dg.aid(-900243991)];
-                string @string = dg.aid(-900219323);
+                string sql = dg.aid(-900219323);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), oldValue),
                     DB.NewDBParameter(dg.aid(-900245176), newValue)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     newValue
@@ -455,12 +450,12 @@ namespace LS.CF
             Page page = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
             string server = context.Request[dg.aid(-900212077)];
-            string @string = dg.aid(-900219388);
+            string sql = dg.aid(-900219388);
             object[] value = new object[1]
             {
                 DB.NewDBParameter(dg.aid(-900245357), server)
             };
-            DB.ExecuteNonQuery(@string, value);
+            DB.ExecuteNonQuery(sql, value);
             page.Response.Clear();
             page.Response.Write(dg.aid(-900219196));
         }
@@ -479,8 +474,8 @@ namespace LS.CF
                 string firstText = context.Request[dg.aid(-900219210)];
                 string secondText = context.Request[dg.aid(-900219226)];
                 string name = context.Request[dg.aid(-900219050)];
-                string @string = dg.aid(-900219069);
-                int num;
+                string sql = dg.aid(-900219069);
+                int newId;
                 object[] value = new object[7]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -491,7 +486,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900238503), mode),
                     DB.NewDBParameter(dg.aid(-900238513), enabled)
                 };
-                DB.ExecuteInsert(@string, out num, value);
+                DB.ExecuteInsert(sql, out newId, value);
 
                 string kindText = kind.ToString(CultureInfo.InvariantCulture) == dg.aid(-900244109) ? dg.aid(-900218907) : dg.aid(-900218891);
                 string firstSelected = mode.ToString(CultureInfo.InvariantCulture) == dg.aid(-900218986) ? dg.aid(-900266067) : string.Empty;
@@ -506,7 +501,7 @@ namespace LS.CF
                     kindText,
                     secondText,
                     firstText,
-                    num.ToString()
+                    newId.ToString()
                 });
             }
             catch (Exception ex)
@@ -530,13 +525,13 @@ namespace LS.CF
                 int flag = int.Parse(context.Request[dg.aid(-900265245)]);
                 _ = context.Request[dg.aid(-900212077)];
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
-                string @string = dg.aid(-900219897);
+                string sql = dg.aid(-900219897);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), id),
                     DB.NewDBParameter(dg.aid(-900245176), flag)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -555,23 +550,23 @@ namespace LS.CF
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
                 if (context.Request[dg.aid(-900219757)] != null)
                 {
-                    string @string = dg.aid(-900219772);
+                    string sql = dg.aid(-900219772);
                     object[] value = new object[2]
                     {
                         DB.NewDBParameter(dg.aid(-900245357), id),
                         DB.NewDBParameter(dg.aid(-900245176), int.Parse(context.Request[dg.aid(-900219757)]))
                     };
-                    DB.ExecuteNonQuery(@string, value);
+                    DB.ExecuteNonQuery(sql, value);
                 }
                 else if (context.Request[dg.aid(-900219584)] != null)
                 {
-                    string string2 = dg.aid(-900219533);
-                    object[] value2 = new object[2]
+                    string sql = dg.aid(-900219533);
+                    object[] value = new object[2]
                     {
                         DB.NewDBParameter(dg.aid(-900245357), id),
                         DB.NewDBParameter(dg.aid(-900245176), context.Request[dg.aid(-900219584)])
                     };
-                    DB.ExecuteNonQuery(string2, value2);
+                    DB.ExecuteNonQuery(sql, value);
                 }
             }
             catch (Exception)
@@ -589,13 +584,13 @@ namespace LS.CF
             {
                 string server = context.Request[dg.aid(-900212077)];
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
-                string @string = dg.aid(-900219599);
+                string sql = dg.aid(-900219599);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), id)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -616,7 +611,7 @@ namespace LS.CF
                 string thirdValue = context.Request[dg.aid(-900219472)] ?? context.Request[dg.aid(-900246608)];
                 string secondValue = context.Request[dg.aid(-900221002)] ?? context.Request[dg.aid(-900246608)];
                 string firstValue = context.Request[dg.aid(-900221049)] ?? context.Request[dg.aid(-900246608)];
-                string @string = dg.aid(-900219474);
+                string sql = dg.aid(-900219474);
                 object[] value = new object[5]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -625,7 +620,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900248167), secondValue),
                     DB.NewDBParameter(dg.aid(-900238503), thirdValue)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -652,13 +647,13 @@ namespace LS.CF
                 int credential = int.Parse(context.Request[dg.aid(-900219757)]);
                 _ = context.Request[dg.aid(-900212077)];
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
-                string @string = dg.aid(-900226524);
+                string sql = dg.aid(-900226524);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), id),
                     DB.NewDBParameter(dg.aid(-900245176), credential)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -676,13 +671,13 @@ namespace LS.CF
                 int state = int.Parse(context.Request[dg.aid(-900265245)]);
                 _ = context.Request[dg.aid(-900212077)];
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
-                string @string = dg.aid(-900226371);
+                string sql = dg.aid(-900226371);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), id),
                     DB.NewDBParameter(dg.aid(-900245176), state)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -717,8 +712,8 @@ namespace LS.CF
                 string fridayTime = context.Request[dg.aid(-900226153)];
                 string saturdayTime = context.Request[dg.aid(-900226151)];
                 string sundayTime = context.Request[dg.aid(-900226165)];
-                string @string = dg.aid(-900226115);
-                int num;
+                string sql = dg.aid(-900226115);
+                int newId;
                 object[] value = new object[19]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -741,7 +736,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900211143), saturdayTime),
                     DB.NewDBParameter(dg.aid(-900211154), sundayTime)
                 };
-                DB.ExecuteInsert(@string, out num, value);
+                DB.ExecuteInsert(sql, out newId, value);
 
                 string kindText = kind.ToString(CultureInfo.InvariantCulture) == dg.aid(-900244109) ? dg.aid(-900218907) : dg.aid(-900218891);
 
@@ -751,9 +746,9 @@ namespace LS.CF
                     kindText,
                     firstValue,
                     secondValue,
-                    dg.aid(-900226732) + server + dg.aid(-900220025) + num + dg.aid(-900219983) + General.PathPrefix() + dg.aid(-900220826),
-                    num.ToString(),
-                    dg.aid(-900264579) + General.PathPrefix() + dg.aid(-900226799) + num + dg.aid(-900220703) + General.PathPrefix() + dg.aid(-900220765)
+                    dg.aid(-900226732) + server + dg.aid(-900220025) + newId + dg.aid(-900219983) + General.PathPrefix() + dg.aid(-900220826),
+                    newId.ToString(),
+                    dg.aid(-900264579) + General.PathPrefix() + dg.aid(-900226799) + newId + dg.aid(-900220703) + General.PathPrefix() + dg.aid(-900220765)
                 });
             }
             catch (Exception ex)
@@ -776,13 +771,13 @@ namespace LS.CF
             {
                 string server = context.Request[dg.aid(-900212077)];
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
-                string @string = dg.aid(-900226573);
+                string sql = dg.aid(-900226573);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), id)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -802,7 +797,7 @@ namespace LS.CF
                 int id = int.Parse(context.Request[dg.aid(-900221022)]);
                 string firstValue = context.Request[dg.aid(-900221049)] ?? context.Request[dg.aid(-900246608)];
                 string secondValue = context.Request[dg.aid(-900221002)] ?? context.Request[dg.aid(-900246608)];
-                string @string = dg.aid(-900225424);
+                string sql = dg.aid(-900225424);
                 object[] value = new object[4]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -810,7 +805,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900251069), firstValue),
                     DB.NewDBParameter(dg.aid(-900248167), secondValue)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -836,13 +831,13 @@ namespace LS.CF
             string filter = context.Request[dg.aid(-900225339)];
             try
             {
-                string @string = dg.aid(-900225291);
+                string sql = dg.aid(-900225291);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), filter)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -860,13 +855,13 @@ namespace LS.CF
             {
                 string server = context.Request[dg.aid(-900212077)];
                 string filter = context.Request[dg.aid(-900225207)];
-                string @string = dg.aid(-900225159);
+                string sql = dg.aid(-900225159);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), filter)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     filter
@@ -884,22 +879,22 @@ namespace LS.CF
                     jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (SqlCeException ex2)
+            catch (SqlCeException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex2.NativeError == 25016)
+                if (ex.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900225246);
                 }
                 else
                 {
-                    jsReturnObject.Emsg = ex2.ErrorCode + dg.aid(-900251083) + ex2.Message;
+                    jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
                 jsReturnObject.Error = true;
-                jsReturnObject.Emsg = ex3.Message;
+                jsReturnObject.Emsg = ex.Message;
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900243991)]
@@ -918,14 +913,14 @@ namespace LS.CF
                 string server = context.Request[dg.aid(-900212077)];
                 string oldValue = context.Request[dg.aid(-900243991)];
                 string newValue = context.Request[dg.aid(-900246608)];
-                string @string = dg.aid(-900225048);
+                string sql = dg.aid(-900225048);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), oldValue),
                     DB.NewDBParameter(dg.aid(-900251069), newValue)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -972,8 +967,8 @@ namespace LS.CF
                 string fridayTime = context.Request[dg.aid(-900212624)];
                 string saturdayTime = context.Request[dg.aid(-900212714)];
                 string sundayTime = context.Request[dg.aid(-900212711)];
-                string @string = dg.aid(-900225833);
-                int num;
+                string sql = dg.aid(-900225833);
+                int newId;
                 object[] value = new object[22]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -999,7 +994,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900210989), sundayTime),
                     DB.NewDBParameter(dg.aid(-900210984), secondOption)
                 };
-                DB.ExecuteInsert(@string, out num, value);
+                DB.ExecuteInsert(sql, out newId, value);
 
                 jsReturnObject.AddedRows.Add(new string[8]
                 {
@@ -1010,7 +1005,7 @@ namespace LS.CF
                     dg.aid(-900243404) + IsCheckedToString(thirdOption) + dg.aid(-900225560),
                     dg.aid(-900243404) + IsCheckedToString(firstOption) + dg.aid(-900225650),
                     dg.aid(-900243404) + IsCheckedToString(secondOption) + dg.aid(-900225619),
-                    num.ToString()
+                    newId.ToString()
                 });
             }
             catch (SqlException ex)
@@ -1025,22 +1020,22 @@ namespace LS.CF
                     jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (SqlCeException ex2)
+            catch (SqlCeException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex2.NativeError == 25016)
+                if (ex.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900224442);
                 }
                 else
                 {
-                    jsReturnObject.Emsg = ex2.ErrorCode + dg.aid(-900251083) + ex2.Message;
+                    jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
                 jsReturnObject.Error = true;
-                jsReturnObject.Emsg = ex3.Message;
+                jsReturnObject.Emsg = ex.Message;
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900243991)]
@@ -1060,20 +1055,14 @@ namespace LS.CF
 
         private static void IgnoreTaskRequest()
         {
-            _ = (Page)HttpContext.Current.Handler;
-            _ = HttpContext.Current;
         }
 
         private static void IgnoreScheduledItemRequest()
         {
-            _ = (Page)HttpContext.Current.Handler;
-            _ = HttpContext.Current;
         }
 
         private static void IgnoreScanItemRequest()
         {
-            _ = (Page)HttpContext.Current.Handler;
-            _ = HttpContext.Current;
         }
 
         private static void DeleteScheduledItem()
@@ -1085,14 +1074,14 @@ namespace LS.CF
             string name = context.Request[dg.aid(-900224460)];
             try
             {
-                string @string = dg.aid(-900224474);
+                string sql = dg.aid(-900224474);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), name),
                     DB.NewDBParameter(dg.aid(-900251069), description)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -1114,7 +1103,7 @@ namespace LS.CF
                 string newDescription = context.Request[dg.aid(-900224512)] ?? context.Request[dg.aid(-900246608)];
                 string newName = context.Request[dg.aid(-900224460)] ?? context.Request[dg.aid(-900246608)];
                 string number = context.Request[dg.aid(-900224344)] ?? context.Request[dg.aid(-900246608)];
-                string @string = dg.aid(-900224186);
+                string sql = dg.aid(-900224186);
                 object[] value = new object[6]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -1124,7 +1113,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900248167), newDescription),
                     DB.NewDBParameter(dg.aid(-900238503), int.Parse(number))
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -1230,13 +1219,13 @@ namespace LS.CF
             string member = context.Request[dg.aid(-900223276)];
             try
             {
-                string @string = dg.aid(-900223292);
+                string sql = dg.aid(-900223292);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), member)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     member
@@ -1254,22 +1243,22 @@ namespace LS.CF
                     jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (SqlCeException ex2)
+            catch (SqlCeException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex2.NativeError == 25016)
+                if (ex.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223350);
                 }
                 else
                 {
-                    jsReturnObject.Emsg = ex2.ErrorCode + dg.aid(-900251083) + ex2.Message;
+                    jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
                 jsReturnObject.Error = true;
-                jsReturnObject.Emsg = ex3.Message;
+                jsReturnObject.Emsg = ex.Message;
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900243991)]
@@ -1288,14 +1277,14 @@ namespace LS.CF
                 string server = context.Request[dg.aid(-900255348)];
                 string start = context.Request[dg.aid(-900223118)];
                 string end = context.Request[dg.aid(-900223133)];
-                string @string = dg.aid(-900223216);
+                string sql = dg.aid(-900223216);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), start),
                     DB.NewDBParameter(dg.aid(-900251069), end)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[2]
                 {
                     start,
@@ -1314,22 +1303,22 @@ namespace LS.CF
                     jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (SqlCeException ex2)
+            catch (SqlCeException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex2.NativeError == 25016)
+                if (ex.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223029);
                 }
                 else
                 {
-                    jsReturnObject.Emsg = ex2.ErrorCode + dg.aid(-900251083) + ex2.Message;
+                    jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
                 jsReturnObject.Error = true;
-                jsReturnObject.Emsg = ex3.Message;
+                jsReturnObject.Emsg = ex.Message;
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900243991)]
@@ -1347,13 +1336,13 @@ namespace LS.CF
             {
                 string server = context.Request[dg.aid(-900255348)];
                 string exclusion = context.Request[dg.aid(-900250181)];
-                string @string = dg.aid(-900223909);
+                string sql = dg.aid(-900223909);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), exclusion),
                     DB.NewDBParameter(dg.aid(-900245176), server)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     exclusion
@@ -1371,22 +1360,22 @@ namespace LS.CF
                     jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (SqlCeException ex2)
+            catch (SqlCeException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex2.NativeError == 25016)
+                if (ex.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223984);
                 }
                 else
                 {
-                    jsReturnObject.Emsg = ex2.ErrorCode + dg.aid(-900251083) + ex2.Message;
+                    jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
                 jsReturnObject.Error = true;
-                jsReturnObject.Emsg = ex3.Message;
+                jsReturnObject.Emsg = ex.Message;
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900243991)]
@@ -1405,14 +1394,14 @@ namespace LS.CF
                 string server = context.Request[dg.aid(-900255348)];
                 string target = context.Request[dg.aid(-900223780)];
                 string detail = context.Request[dg.aid(-900223797)];
-                string @string = dg.aid(-900223751);
+                string sql = dg.aid(-900223751);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), target),
                     DB.NewDBParameter(dg.aid(-900251069), detail)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[2]
                 {
                     target,
@@ -1431,22 +1420,22 @@ namespace LS.CF
                     jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (SqlCeException ex2)
+            catch (SqlCeException ex)
             {
                 jsReturnObject.Error = true;
-                if (ex2.NativeError == 25016)
+                if (ex.NativeError == 25016)
                 {
                     jsReturnObject.Emsg = dg.aid(-900223664);
                 }
                 else
                 {
-                    jsReturnObject.Emsg = ex2.ErrorCode + dg.aid(-900251083) + ex2.Message;
+                    jsReturnObject.Emsg = ex.ErrorCode + dg.aid(-900251083) + ex.Message;
                 }
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
                 jsReturnObject.Error = true;
-                jsReturnObject.Emsg = ex3.Message;
+                jsReturnObject.Emsg = ex.Message;
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900243991)]
@@ -1463,13 +1452,13 @@ namespace LS.CF
             string server = context.Request[dg.aid(-900255348)];
             try
             {
-                string @string = dg.aid(-900223718);
+                string sql = dg.aid(-900223718);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), member)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -1488,14 +1477,14 @@ namespace LS.CF
                 string newValue = context.Request[dg.aid(-900246608)];
                 string server = context.Request[dg.aid(-900255348)];
                 string oldValue = context.Request[dg.aid(-900243991)];
-                string @string = dg.aid(-900223609);
+                string sql = dg.aid(-900223609);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), newValue),
                     DB.NewDBParameter(dg.aid(-900251069), oldValue)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -1525,7 +1514,7 @@ namespace LS.CF
                 string newEnd = context.Request[dg.aid(-900223797)] ?? context.Request[dg.aid(-900246608)];
                 string oldStart = context.Request[dg.aid(-900223118)] ?? context.Request[dg.aid(-900243991)];
                 string oldEnd = context.Request[dg.aid(-900223797)] ?? context.Request[dg.aid(-900243991)];
-                string @string = dg.aid(-900312480);
+                string sql = dg.aid(-900312480);
                 object[] value = new object[5]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), newStart),
@@ -1534,7 +1523,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900248173), oldStart),
                     DB.NewDBParameter(dg.aid(-900248167), oldEnd)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -1562,14 +1551,14 @@ namespace LS.CF
                 string server = context.Request[dg.aid(-900212077)];
                 string oldValue = context.Request[dg.aid(-900243991)];
                 string newValue = context.Request[dg.aid(-900246608)];
-                string @string = dg.aid(-900312324);
+                string sql = dg.aid(-900312324);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), oldValue),
                     DB.NewDBParameter(dg.aid(-900251069), newValue)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -1598,7 +1587,7 @@ namespace LS.CF
                 string oldTarget = context.Request[dg.aid(-900223780)] ?? context.Request[dg.aid(-900243991)];
                 string detail = context.Request[dg.aid(-900223797)] ?? context.Request[dg.aid(-900246608)];
                 string server = context.Request[dg.aid(-900212077)];
-                string @string = dg.aid(-900312389);
+                string sql = dg.aid(-900312389);
                 object[] value = new object[4]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
@@ -1606,7 +1595,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900251069), newTarget),
                     DB.NewDBParameter(dg.aid(-900248173), detail)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
                 jsReturnObject.AddedRows.Add(new string[1]
                 {
                     context.Request[dg.aid(-900246608)]
@@ -1632,13 +1621,13 @@ namespace LS.CF
             string server = context.Request[dg.aid(-900212077)];
             try
             {
-                string @string = dg.aid(-900312315);
+                string sql = dg.aid(-900312315);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), target),
                     DB.NewDBParameter(dg.aid(-900245176), server)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -1656,14 +1645,14 @@ namespace LS.CF
             string start = context.Request[dg.aid(-900223118)];
             try
             {
-                string @string = dg.aid(-900312185);
+                string sql = dg.aid(-900312185);
                 object[] value = new object[3]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), server),
                     DB.NewDBParameter(dg.aid(-900245176), start),
                     DB.NewDBParameter(dg.aid(-900251069), end)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -1680,13 +1669,13 @@ namespace LS.CF
             string exclusion = context.Request[dg.aid(-900250181)];
             try
             {
-                string @string = dg.aid(-900313077);
+                string sql = dg.aid(-900313077);
                 object[] value = new object[2]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), exclusion),
                     DB.NewDBParameter(dg.aid(-900245176), server)
                 };
-                DB.ExecuteNonQuery(@string, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             catch (Exception)
             {
@@ -1699,13 +1688,11 @@ namespace LS.CF
         {
             Page page = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
-            page = (Page)HttpContext.Current.Handler;
-            context = HttpContext.Current;
             DataTable dataTable = new DataTable();
             if (!page.IsPostBack)
             {
-                string text = context.Request[dg.aid(-900263530)];
-                ((HiddenField)(object)page.FindControl(dg.aid(-900312929))).Value = context.Request[dg.aid(-900263530)];
+                string scheduleType = context.Request[dg.aid(-900263530)];
+                ((HiddenField)page.FindControl(dg.aid(-900312929))).Value = context.Request[dg.aid(-900263530)];
                 int num;
                 HiddenField hiddenField;
                 HiddenField hiddenField2;
@@ -1721,69 +1708,69 @@ namespace LS.CF
                 HtmlInputText htmlInputText6;
                 HtmlInputText htmlInputText7;
 
-                if (text == dg.aid(-900312957))
+                if (scheduleType == dg.aid(-900312957))
                 {
                     num = int.Parse(context.Request[dg.aid(-900312907)]);
-                    string strCmd = dg.aid(-900312923);
+                    string sql = dg.aid(-900312923);
                     object[] value = new object[1]
                     {
                         DB.NewDBParameter(dg.aid(-900245357), num)
                     };
-                    dataTable = DB.ExecuteDataset(strCmd, value);
-                    hiddenField = (HiddenField)(object)page.FindControl(dg.aid(-900312708));
-                    hiddenField2 = (HiddenField)(object)page.FindControl(dg.aid(-900312722));
+                    dataTable = DB.ExecuteDataset(sql, value);
+                    hiddenField = (HiddenField)page.FindControl(dg.aid(-900312708));
+                    hiddenField2 = (HiddenField)page.FindControl(dg.aid(-900312722));
                     hiddenField.Value = dataTable.Rows[0][dg.aid(-900224460)].ToString();
                     hiddenField2.Value = dataTable.Rows[0][dg.aid(-900224512)].ToString();
                 }
-                else if (text == dg.aid(-900312814))
+                else if (scheduleType == dg.aid(-900312814))
                 {
                     num2 = int.Parse(context.Request[dg.aid(-900312907)]);
-                    string strCmd2 = dg.aid(-900312817);
-                    object[] value2 = new object[1]
+                    string sql = dg.aid(-900312817);
+                    object[] value = new object[1]
                     {
                         DB.NewDBParameter(dg.aid(-900245357), num2)
                     };
-                    dataTable = DB.ExecuteDataset(strCmd2, value2);
-                    hiddenField3 = (HiddenField)(object)page.FindControl(dg.aid(-900221022));
+                    dataTable = DB.ExecuteDataset(sql, value);
+                    hiddenField3 = (HiddenField)page.FindControl(dg.aid(-900221022));
                     hiddenField3.Value = num2.ToString();
                 }
-                else if (text == dg.aid(-900312635))
+                else if (scheduleType == dg.aid(-900312635))
                 {
                     num3 = int.Parse(context.Request[dg.aid(-900312907)]);
-                    string strCmd3 = dg.aid(-900312590);
-                    object[] value3 = new object[1]
+                    string sql = dg.aid(-900312590);
+                    object[] value = new object[1]
                     {
                         DB.NewDBParameter(dg.aid(-900245357), num3)
                     };
-                    dataTable = DB.ExecuteDataset(strCmd3, value3);
-                    hiddenField4 = (HiddenField)(object)page.FindControl(dg.aid(-900221022));
+                    dataTable = DB.ExecuteDataset(sql, value);
+                    hiddenField4 = (HiddenField)page.FindControl(dg.aid(-900221022));
                     hiddenField4.Value = num3.ToString();
                 }
 
                 page.FindControl(dg.aid(-900312696)).ID += context.Request[dg.aid(-900312907)];
-                htmlInputText = (HtmlInputText)(object)page.FindControl(dg.aid(-900212637));
+                htmlInputText = (HtmlInputText)page.FindControl(dg.aid(-900212637));
                 htmlInputText.Value = DateTime.Parse(dataTable.Rows[0][dg.aid(-900312661)].ToString()).ToShortTimeString();
-                ((CheckBox)(object)page.FindControl(dg.aid(-900211832))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311460)].ToString());
-                htmlInputText2 = (HtmlInputText)(object)page.FindControl(dg.aid(-900212673));
+                ((CheckBox)page.FindControl(dg.aid(-900211832))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311460)].ToString());
+                htmlInputText2 = (HtmlInputText)page.FindControl(dg.aid(-900212673));
                 htmlInputText2.Value = DateTime.Parse(dataTable.Rows[0][dg.aid(-900311487)].ToString()).ToShortTimeString();
-                ((CheckBox)(object)page.FindControl(dg.aid(-900212648))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311438)].ToString());
-                htmlInputText3 = (HtmlInputText)(object)page.FindControl(dg.aid(-900212702));
+                ((CheckBox)page.FindControl(dg.aid(-900212648))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311438)].ToString());
+                htmlInputText3 = (HtmlInputText)page.FindControl(dg.aid(-900212702));
                 htmlInputText3.Value = DateTime.Parse(dataTable.Rows[0][dg.aid(-900311449)].ToString()).ToShortTimeString();
-                ((CheckBox)(object)page.FindControl(dg.aid(-900212660))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311448)].ToString());
-                htmlInputText4 = (HtmlInputText)(object)page.FindControl(dg.aid(-900212724));
+                ((CheckBox)page.FindControl(dg.aid(-900212660))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311448)].ToString());
+                htmlInputText4 = (HtmlInputText)page.FindControl(dg.aid(-900212724));
                 htmlInputText4.Value = DateTime.Parse(dataTable.Rows[0][dg.aid(-900311523)].ToString()).ToShortTimeString();
-                ((CheckBox)(object)page.FindControl(dg.aid(-900212652))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311538)].ToString());
-                htmlInputText5 = (HtmlInputText)(object)page.FindControl(dg.aid(-900212624));
+                ((CheckBox)page.FindControl(dg.aid(-900212652))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311538)].ToString());
+                htmlInputText5 = (HtmlInputText)page.FindControl(dg.aid(-900212624));
                 htmlInputText5.Value = DateTime.Parse(dataTable.Rows[0][dg.aid(-900311501)].ToString()).ToShortTimeString();
-                ((CheckBox)(object)page.FindControl(dg.aid(-900211836))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311516)].ToString());
-                htmlInputText6 = (HtmlInputText)(object)page.FindControl(dg.aid(-900212714));
+                ((CheckBox)page.FindControl(dg.aid(-900211836))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311516)].ToString());
+                htmlInputText6 = (HtmlInputText)page.FindControl(dg.aid(-900212714));
                 htmlInputText6.Value = DateTime.Parse(dataTable.Rows[0][dg.aid(-900311511)].ToString()).ToShortTimeString();
-                ((CheckBox)(object)page.FindControl(dg.aid(-900211780))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311334)].ToString());
-                htmlInputText7 = (HtmlInputText)(object)page.FindControl(dg.aid(-900212711));
+                ((CheckBox)page.FindControl(dg.aid(-900211780))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311334)].ToString());
+                htmlInputText7 = (HtmlInputText)page.FindControl(dg.aid(-900212711));
                 htmlInputText7.Value = DateTime.Parse(dataTable.Rows[0][dg.aid(-900311345)].ToString()).ToShortTimeString();
-                ((CheckBox)(object)page.FindControl(dg.aid(-900211808))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311312)].ToString());
+                ((CheckBox)page.FindControl(dg.aid(-900211808))).Checked = bool.Parse(dataTable.Rows[0][dg.aid(-900311312)].ToString());
 
-                ((HiddenField)(object)page.FindControl(dg.aid(-900212077))).Value = context.Request[dg.aid(-900212077)];
+                ((HiddenField)page.FindControl(dg.aid(-900212077))).Value = context.Request[dg.aid(-900212077)];
             }
             else
             {
@@ -1793,9 +1780,8 @@ namespace LS.CF
 
         private static void saveScheduleSettings()
         {
-            _ = (Page)HttpContext.Current.Handler;
             HttpContext context = HttpContext.Current;
-            string text = context.Request[dg.aid(-900212077)];
+            string server = context.Request[dg.aid(-900212077)];
             int montop = context.Request[dg.aid(-900211832)] == dg.aid(-900242749) ? 1 : 0;
             int tuetop = context.Request[dg.aid(-900212648)] == dg.aid(-900242749) ? 1 : 0;
             int wedtop = context.Request[dg.aid(-900212660)] == dg.aid(-900242749) ? 1 : 0;
@@ -1810,20 +1796,20 @@ namespace LS.CF
             string wedtod = context.Request[dg.aid(-900212624)];
             string thutod = context.Request[dg.aid(-900212714)];
             string fritod = context.Request[dg.aid(-900212711)];
-            string text11;
-            string text12;
+            string name;
+            string description;
             int num;
             int num2;
             if (context.Request[dg.aid(-900312929)] == dg.aid(-900312957))
             {
-                text11 = context.Request[dg.aid(-900312708)];
-                text12 = context.Request[dg.aid(-900312722)];
-                string strCmd = dg.aid(-900311323);
+                name = context.Request[dg.aid(-900312708)];
+                description = context.Request[dg.aid(-900312722)];
+                string sql = dg.aid(-900311323);
                 object[] value = new object[17]
                 {
-                    DB.NewDBParameter(dg.aid(-900245357), text),
-                    DB.NewDBParameter(dg.aid(-900245176), text11),
-                    DB.NewDBParameter(dg.aid(-900251069), text12),
+                    DB.NewDBParameter(dg.aid(-900245357), server),
+                    DB.NewDBParameter(dg.aid(-900245176), name),
+                    DB.NewDBParameter(dg.aid(-900251069), description),
                     DB.NewDBParameter(dg.aid(-900248173), montop),
                     DB.NewDBParameter(dg.aid(-900248167), tuetop),
                     DB.NewDBParameter(dg.aid(-900238503), wedtop),
@@ -1839,13 +1825,13 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900211185), thutod),
                     DB.NewDBParameter(dg.aid(-900211148), fritod)
                 };
-                DB.ExecuteNonQuery(strCmd, value);
+                DB.ExecuteNonQuery(sql, value);
             }
             else if (context.Request[dg.aid(-900312929)] == dg.aid(-900312814))
             {
                 num = int.Parse(context.Request[dg.aid(-900221022)]);
-                string strCmd2 = dg.aid(-900311255);
-                object[] value2 = new object[15]
+                string sql = dg.aid(-900311255);
+                object[] value = new object[15]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), num),
                     DB.NewDBParameter(dg.aid(-900248173), montop),
@@ -1863,13 +1849,13 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900211185), thutod),
                     DB.NewDBParameter(dg.aid(-900211148), fritod)
                 };
-                DB.ExecuteNonQuery(strCmd2, value2);
+                DB.ExecuteNonQuery(sql, value);
             }
             else if (context.Request[dg.aid(-900312929)] == dg.aid(-900312635))
             {
                 num2 = int.Parse(context.Request[dg.aid(-900221022)]);
-                string strCmd3 = dg.aid(-900312064);
-                object[] value3 = new object[15]
+                string sql = dg.aid(-900312064);
+                object[] value = new object[15]
                 {
                     DB.NewDBParameter(dg.aid(-900245357), num2),
                     DB.NewDBParameter(dg.aid(-900248173), montop),
@@ -1887,7 +1873,7 @@ namespace LS.CF
                     DB.NewDBParameter(dg.aid(-900211185), thutod),
                     DB.NewDBParameter(dg.aid(-900211148), fritod)
                 };
-                DB.ExecuteNonQuery(strCmd3, value3);
+                DB.ExecuteNonQuery(sql, value);
             }
         }
     }
